@@ -1,0 +1,55 @@
+using Unity.UIWidgets.widgets;
+using Unity.UIWidgets.painting;
+using UnityEngine;
+using Unity.UIWidgets.ui;
+using Unity.UIWidgets.animation;
+using Common;
+using Unity.UIWidgets;
+using Unity.UIWidgets.gestures;
+using Unity.UIWidgets.Redux;
+using UnityEngine.Playables;
+using UnityEngine.AddressableAssets;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using UnityEngine.Timeline;
+
+namespace PageCollect
+{
+    /// <summary>
+    /// The State instance is cached so createState returns the same object every time, letting
+    /// updateEditState reach the live state.
+    /// </summary>
+    public class PageItemAlbum : StatefulWidget
+    {
+        private bool isEditMode=false;
+        private StatePageItemAlbum pageAlbum;
+
+        public override State createState()
+        {   
+            if (pageAlbum==null)
+            {
+                pageAlbum=new StatePageItemAlbum();
+            }
+            return pageAlbum;
+        }
+
+        public bool GetIsEditMode()
+        {
+            return this.isEditMode;
+        }
+        /// <summary>
+        /// Requires createState to have run first; before that pageAlbum is null and the call
+        /// throws.
+        /// </summary>
+        public void updateEditState()
+        {
+            // Toggles the widget's flag, then pushes the new value to the state so both agree.
+            this.isEditMode=!this.isEditMode;
+            pageAlbum.updateEditState(isEditMode);
+        }
+        
+        
+        
+    }
+
+}

@@ -1,0 +1,48 @@
+using Unity.UIWidgets.widgets;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PageDL
+{
+    /**
+     * Item
+     */
+    public class DLAudioItem : Unity.UIWidgets.widgets.StatefulWidget
+    {
+        /// <summary>
+        /// The one state instance handed out by createState, kept so edit-mode changes can reach
+        /// it.
+        /// </summary>
+        private StateDlAudioItem pageDL;
+
+        private bool isEditMode;
+
+        public bool GetIsEditMode()
+        {
+            return isEditMode;
+        }
+
+        /// <summary>
+        /// Flips edit mode, then passes the new value on once a state exists.
+        /// </summary>
+        public void updateEditState()
+        {
+        
+            isEditMode = !isEditMode;
+            if (pageDL != null)
+            {
+                pageDL.updateEditState(isEditMode);
+            }
+        }
+
+        /// <summary>
+        /// Returns the same state object on every call.
+        /// </summary>
+        public override State createState()
+        {
+            if (pageDL == null)
+                pageDL = new StateDlAudioItem();
+            return pageDL;
+        }
+    }
+}
