@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+
+using Device = com.unity.android.helper.Device;
+using Broadcasts = com.unity.android.helper.internet.UnityBroadcastHelper;
+using Common;
+using Internet;
+using Pay;
+using UnityEngine;
+using Xunit;
+
+public class DeviceHelperTests
+{
+    public DeviceHelperTests() => TestEnv.Init();
+
+    [Fact]
+    public void BillingAnswersNotPaidAndNotSubscribed()
+    {
+        var pay = PayTool.GetInstance();
+        pay._initSDK();
+        Assert.False(pay._isHavePayed("album-1"));
+        Assert.False(pay._isSubscribedState());
+        pay._subscribed(PayTool.PRODUCT_SUBSCRIBE_MONTH);
+        Assert.False(pay._isSubscribedState());
+    }
+
+    [Fact]
+    public void SigningInAndOutRaiseTheEvents()
+    {
+        var log = LogTool._getInstance();
+        string signedIn = null, failed = null;
+        log._logSucess += (name, cover) => signedIn = name;
+        log._logFailed += data => failed = data;
+
+        log._checkLogState();
+        Assert.NotNull(failed);
+        log._logWeChat();
+        Assert.Equal(System.Environment.UserName, signedIn);
+        failed = null;
+        log._logOut();
+        Assert.NotNull(failed);
+    }
+
+    [Fact]
+    public void AConnectivityChangeShowsTheNetworkTypeOnlyWhileTheReminderIsOn()
+    {
+        new IntentMontior().start();
+        Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+        var extras = new Dictionary<string, string> { { "type", "mobile" } };
+        var toast = "toast " + Utils.getNetWorkType();
+
+        PlayerPrefs.SetInt(Constants.KEY_4G_TIP, 0);
+        Broadcasts.SendBroadcast("android.net.conn.CONNECTIVITY_CHANGE", extras);
+        Assert.False(Device.WasAsked(toast));
+
+        PlayerPrefs.SetInt(Constants.KEY_4G_TIP, 1);
+        Broadcasts.SendBroadcast("android.net.conn.CONNECTIVITY_CHANGE", extras);
+        Assert.True(Device.WasAsked(toast));
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+    }
+
+    [Fact]
+    public void QuitSendsTheActiveCountToTheActivity()
+    {
+        Device.Calls.Clear();
+        Quit._getIntsance()._setActive();
+        Quit._getIntsance()._setActive();
+        Assert.Equal(new[] { "setIsActive 2", "setIsActive 1" }, Device.Calls);
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The app's singletons live for the whole run, so every test shares one fresh temp copy of the
+// bundled database and one temp user folder, set before first use.
+static class TestEnv
+{
+    public static readonly string Root = Path.Combine(Path.GetTempPath(), "audiostory-tests-" + Guid.NewGuid().ToString("N"));
+
+    static TestEnv()
+    {
+        var assets = Path.Combine(Root, "StreamingAssets");
+        Directory.CreateDirectory(assets);
+        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StreamingAssets", "data.db"), Path.Combine(assets, "data.db"));
+        Application.streamingAssetsPath = assets;
+        Application.persistentDataPath = Path.Combine(Root, "user");
+        if (GameObject.Find("Loom") == null) new GameObject("Loom").AddComponent<Loom>();
+    }
+
+    public static void Init() { }
+
+    // A PCM WAV of the given length, as the audio device reads it.
+    public static string Wav(string name, int ms)
+    {
+        Init();
+        var path = Path.Combine(Root, name + ".wav");
+        int rate = 8000, dataSize = rate * 2 * ms / 1000;
+        using (var w = new BinaryWriter(File.Create(path)))
+        {
+            w.Write(0x46464952); w.Write(36 + dataSize); w.Write(0x45564157);
+            w.Write(0x20746d66); w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16);
+            w.Write(0x61746164); w.Write(dataSize); w.Write(new byte[dataSize]);
+        }
+        return path;
+    }
+
+    public static bool Wait(Func<bool> condition, double seconds = 10) => EngineLoop.RunUntil(condition, seconds);
+}
