@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public partial class AndroidJavaObject : IDisposable
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic;
         internal readonly Type type;
@@ -73,12 +73,12 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    public class AndroidJavaClass : AndroidJavaObject
+    public partial class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(FindClass(className), null) { }
     }
 
-    public class AndroidJavaProxy
+    public partial class AndroidJavaProxy
     {
         public readonly string javaInterfaceName;
 

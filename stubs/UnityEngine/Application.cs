@@ -10,7 +10,7 @@ namespace UnityEngine
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-    public static class Application
+    public static partial class Application
     {
         static string persistent;
 
@@ -57,7 +57,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Debug
+    public static partial class Debug
     {
         static readonly object gate = new object();
 
@@ -76,7 +76,7 @@ namespace UnityEngine
     }
 
     // Typed keys kept in a file under persistentDataPath, so they survive a restart.
-    public static class PlayerPrefs
+    public static partial class PlayerPrefs
     {
         static readonly object gate = new object();
         static Dictionary<string, object> values;

@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace UnityEngine
 {
-    public static class EngineLoop
+    public static partial class EngineLoop
     {
         static readonly List<Action> queued = new List<Action>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -90,7 +90,7 @@ namespace UnityEngine
         public static void Run(double seconds) => RunUntil(() => false, seconds);
     }
 
-    public static class Time
+    public static partial class Time
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }

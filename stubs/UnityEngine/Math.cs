@@ -1,7 +1,7 @@
 // Stand-in for Unity's vector types: plain value holders.
 namespace UnityEngine
 {
-    public struct Vector3
+    public partial struct Vector3
     {
         public float x, y, z;
 

@@ -7,7 +7,7 @@ using System.Threading;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public partial class WWW : IDisposable
     {
         volatile bool done;
 

@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
         internal bool destroyed;
 
@@ -62,7 +62,7 @@ namespace UnityEngine
         public override string ToString() => name ?? GetType().Name;
     }
 
-    public class GameObject : Object
+    public partial class GameObject : Object
     {
         static readonly List<GameObject> all = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
@@ -131,7 +131,7 @@ namespace UnityEngine
         }
     }
 
-    public class Component : Object
+    public partial class Component : Object
     {
         public GameObject gameObject { get; private set; }
         public virtual Transform transform => gameObject?.transform;
@@ -162,7 +162,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public partial class Transform : Component, IEnumerable
     {
         readonly List<Transform> children = new List<Transform>();
         Transform parent_;
@@ -204,7 +204,7 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component
+    public partial class Behaviour : Component
     {
         bool enabled_ = true;
 
@@ -251,7 +251,7 @@ namespace UnityEngine
         }
     }
 
-    public class MonoBehaviour : Behaviour
+    public partial class MonoBehaviour : Behaviour
     {
         internal bool started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -284,19 +284,19 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
+    public partial class YieldInstruction
     {
         internal virtual bool KeepWaiting => false;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed partial class WaitForSeconds : YieldInstruction
     {
         readonly float until;
         public WaitForSeconds(float seconds) { until = Time.time + seconds; }
         internal override bool KeepWaiting => Time.time < until;
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed partial class Coroutine : YieldInstruction
     {
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
@@ -327,7 +327,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public partial class AsyncOperation : YieldInstruction
     {
         Action<AsyncOperation> completed_;
         public bool isDone { get; private set; }
