@@ -10,10 +10,14 @@ using Xunit;
 // bundled database and one temp user folder, set before first use.
 static class TestEnv
 {
+    // The content-service stand-in, on a free loopback port, with the app pointed at it.
+    public static readonly ContentService.Server Service = ContentService.Server.Start(0);
+
     public static readonly string Root = Path.Combine(Path.GetTempPath(), "audiostory-tests-" + Guid.NewGuid().ToString("N"));
 
     static TestEnv()
     {
+        Environment.SetEnvironmentVariable("AUDIO_API_HOST", Service.BaseUrl);
         var assets = Path.Combine(Root, "StreamingAssets");
         Directory.CreateDirectory(assets);
         File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StreamingAssets", "data.db"), Path.Combine(assets, "data.db"));

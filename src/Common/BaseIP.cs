@@ -16,10 +16,13 @@ namespace Common
         /// open query parameter, so the caller appends the id or search text, which must be
         /// URL-encoded.
         /// </summary>
-        internal static readonly string FINDER = "http://api.audio-host.example/Publicapi/getFindData?package=test.test.test";
-        internal static readonly string LISTEN = "http://api.audio-host.example/Publicapi/getListenData?package=test.test.test";
-        internal static readonly string SHEET_DATA = "http://api.audio-host.example/Publicapi/getSongSheetData?package=test.test.test&id=";
-        internal static readonly string SEARCH = "http://api.audio-host.example/Publicapi/search?package=test.test.test&search=";
-        internal static readonly string PBOOK = "http://api.audio-host.example/Publicapi/getBooks?package=test.test.test";
+        // The service's address: the AUDIO_API_HOST setting, else the service's own host.
+        private static readonly string HOST = (System.Environment.GetEnvironmentVariable("AUDIO_API_HOST") ?? "http://api.audio-host.example").TrimEnd('/');
+
+        internal static readonly string FINDER = HOST + "/Publicapi/getFindData?package=test.test.test";
+        internal static readonly string LISTEN = HOST + "/Publicapi/getListenData?package=test.test.test";
+        internal static readonly string SHEET_DATA = HOST + "/Publicapi/getSongSheetData?package=test.test.test&id=";
+        internal static readonly string SEARCH = HOST + "/Publicapi/search?package=test.test.test&search=";
+        internal static readonly string PBOOK = HOST + "/Publicapi/getBooks?package=test.test.test";
     }
 }
