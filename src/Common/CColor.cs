@@ -1,7 +1,5 @@
-using UI = UnityEngine.UI;
 using Unity.UIWidgets.ui;
 using Unity.UIWidgets.painting;
-using Unity.UIWidgets.editor;
 
 namespace Common
 {

@@ -7,6 +7,7 @@ using Unity.UIWidgets.painting;
 using Unity.UIWidgets.rendering;
 using Unity.UIWidgets.widgets;
 using Unity.UIWidgets.gestures;
+using Unity.UIWidgets.ui;
 
 namespace Common
 {

@@ -1,5 +1,3 @@
-using Unity.UIWidgets.animation;
-using Unity.UIWidgets.async;
 using Unity.UIWidgets.painting;
 using Unity.UIWidgets.rendering;
 using Unity.UIWidgets.service;

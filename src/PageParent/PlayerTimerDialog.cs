@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using Unity.UIWidgets.async;
 using Unity.UIWidgets.cupertino;
 using Unity.UIWidgets.foundation;
 using Unity.UIWidgets.painting;
@@ -11,7 +10,6 @@ using Unity.UIWidgets.material;
 using Unity.UIWidgets.rendering;
 using Newtonsoft.Json;
 using Color = Unity.UIWidgets.ui.Color;
-using Canvas = Unity.UIWidgets.ui.Canvas;
 using Common;
 using TextStyle = Unity.UIWidgets.painting.TextStyle;
 using Unity.UIWidgets.service;

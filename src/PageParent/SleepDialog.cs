@@ -8,7 +8,6 @@ using Unity.UIWidgets.material;
 using Unity.UIWidgets.gestures;
 using Unity.UIWidgets.rendering;
 using Unity.UIWidgets.service;
-using Unity.UIWidgets.async;
 
 namespace PageParent
 {

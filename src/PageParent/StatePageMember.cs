@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using Common;
 using UnityEngine;
@@ -7,10 +6,7 @@ using Unity.UIWidgets.painting;
 using Unity.UIWidgets.ui;
 using Unity.UIWidgets.widgets;
 using Unity.UIWidgets.rendering;
-using Unity.UIWidgets.Redux;
 using Unity.UIWidgets.material;
-using Unity.UIWidgets.scheduler2;
-using FontStyle = Unity.UIWidgets.ui.FontStyle;
 
 namespace PageParent {
     partial class StatePageMember : State<PageMember> {

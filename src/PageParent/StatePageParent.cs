@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using DataModel;
 using Unity.UIWidgets.foundation;
 using Unity.UIWidgets.material;
 using Unity.UIWidgets.painting;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using Unity.UIWidgets.animation;
 using Unity.UIWidgets.foundation;
 using Unity.UIWidgets.material;
 using Unity.UIWidgets.painting;
@@ -12,7 +11,6 @@ using Unity.UIWidgets.widgets;
 using UnityEngine;
 using BorderStyle = Unity.UIWidgets.painting.BorderStyle;
 using Color = Unity.UIWidgets.ui.Color;
-using Material = Unity.UIWidgets.material.Material;
 using Switch = Unity.UIWidgets.material.Switch;
 using Text = Unity.UIWidgets.widgets.Text;
 

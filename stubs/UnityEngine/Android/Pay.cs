@@ -1,6 +1,6 @@
 // Stand-in for the app's Android billing helper com.unity.android.helper.pay.Pay. It answers
 // unpaid and not subscribed; buying opens no store and changes nothing. Only a test's own call
-// to MarkPaidForTest marks a product paid.
+// to MarkPaidForTest marks a product paid, and UnmarkPaidForTest takes the mark back.
 using System.Collections.Generic;
 
 namespace com.unity.android.helper.pay
@@ -29,6 +29,11 @@ namespace com.unity.android.helper.pay
         public static void MarkPaidForTest(string productId)
         {
             lock (paid) paid.Add(productId);
+        }
+
+        public static void UnmarkPaidForTest(string productId)
+        {
+            lock (paid) paid.Remove(productId);
         }
     }
 }

@@ -1,0 +1,167 @@
+// Stand-in for Unity.UIWidgets.material's tabs: a TabController holds the selected index (animateTo
+// finishes at once) and tells its listeners; each tab of a TabBar is a tappable that selects it;
+// a TabBarView builds only the selected page, so pages are created and disposed as tabs change.
+using System.Collections.Generic;
+using System.Linq;
+using Unity.UIWidgets.foundation;
+using Unity.UIWidgets.painting;
+using Unity.UIWidgets.scheduler;
+using Unity.UIWidgets.ui;
+using Unity.UIWidgets.widgets;
+
+namespace Unity.UIWidgets.material
+{
+    public partial class TabController : ChangeNotifier
+    {
+        public readonly int length;
+        int selected;
+
+        public TabController(int initialIndex = 0, int length = 0, TickerProvider vsync = null)
+        {
+            this.length = length;
+            selected = initialIndex;
+        }
+
+        public int index => selected;
+
+        public void animateTo(int value)
+        {
+            if (value == selected) return;
+            selected = value;
+            notifyListeners();
+        }
+    }
+
+    public partial class DefaultTabController : StatefulWidget
+    {
+        internal readonly int length;
+        internal readonly Widget child;
+
+        public DefaultTabController(Key key = null, int length = 0, Widget child = null) : base(key)
+        {
+            this.length = length;
+            this.child = child;
+        }
+
+        public override State createState() => new DefaultTabControllerState();
+
+        internal static TabController of(BuildContext context) =>
+            ((Element)context).Ancestors().Select(e => e.widget).OfType<TabControllerScope>().FirstOrDefault()?.controller;
+    }
+
+    internal sealed class DefaultTabControllerState : State<DefaultTabController>
+    {
+        TabController controller;
+
+        public override void initState()
+        {
+            base.initState();
+            controller = new TabController(0, widget.length);
+        }
+
+        public override void dispose()
+        {
+            controller.dispose();
+            base.dispose();
+        }
+
+        public override Widget build(BuildContext context) => new TabControllerScope(controller, widget.child);
+    }
+
+    internal sealed class TabControllerScope : SingleChildRenderObjectWidget
+    {
+        internal readonly TabController controller;
+
+        internal TabControllerScope(TabController controller, Widget child) : base(null, child)
+        {
+            this.controller = controller;
+        }
+    }
+
+    public partial class TabBar : MultiChildRenderObjectWidget
+    {
+        readonly TabController controller;
+
+        public TabBar(Key key = null, List<Widget> tabs = null, TabController controller = null, bool isScrollable = false,
+            Color indicatorColor = null, float indicatorWeight = 2.0f, Color labelColor = null, TextStyle labelStyle = null,
+            Color unselectedLabelColor = null) : base(key, tabs)
+        {
+            this.controller = controller;
+        }
+
+        internal override void Print(Element element, Printer printer)
+        {
+            var c = controller ?? DefaultTabController.of(element);
+            var i = 0;
+            foreach (var tab in element.ChildElements)
+            {
+                var index = i++;
+                printer.Tappable(new ScreenItem { tap = () => c.animateTo(index) }, () => printer.Visit(tab));
+            }
+        }
+    }
+
+    public partial class TabBarView : StatefulWidget
+    {
+        internal readonly List<Widget> children;
+        internal readonly TabController controller;
+
+        public TabBarView(Key key = null, List<Widget> children = null, TabController controller = null) : base(key)
+        {
+            this.children = children ?? new List<Widget>();
+            this.controller = controller;
+        }
+
+        public override State createState() => new TabBarViewState();
+    }
+
+    internal sealed class TabBarViewState : State<TabBarView>
+    {
+        TabController controller;
+
+        public override void initState()
+        {
+            base.initState();
+            Listen();
+        }
+
+        public override void didUpdateWidget(StatefulWidget oldWidget)
+        {
+            base.didUpdateWidget(oldWidget);
+            controller.removeListener(Changed);
+            Listen();
+        }
+
+        public override void dispose()
+        {
+            controller.removeListener(Changed);
+            base.dispose();
+        }
+
+        void Listen()
+        {
+            controller = widget.controller ?? DefaultTabController.of(context);
+            controller.addListener(Changed);
+        }
+
+        void Changed() => setState();
+
+        public override Widget build(BuildContext context) => new SelectedPage(widget.children, controller.index);
+    }
+
+    // Only the selected page has an element; each page keeps its own place, so a page of the same
+    // type on another tab gets a State of its own.
+    internal sealed class SelectedPage : Widget
+    {
+        readonly List<Widget> pages;
+        readonly int index;
+
+        internal SelectedPage(List<Widget> pages, int index)
+        {
+            this.pages = pages;
+            this.index = index;
+        }
+
+        internal override IList<Widget> Children() => pages.Select((p, i) => i == index ? p : null).ToList();
+    }
+}

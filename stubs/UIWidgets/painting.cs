@@ -1,0 +1,164 @@
+// Stand-in for Unity.UIWidgets.painting: styles, insets, alignments, borders, decorations and text
+// spans. Plain holders of what the app sets; only a span's text and tap recognizer reach the screen.
+using System.Collections.Generic;
+using Unity.UIWidgets.gestures;
+using Unity.UIWidgets.ui;
+
+namespace Unity.UIWidgets.painting
+{
+    public enum Axis { horizontal, vertical }
+
+    public enum BoxFit { fill, contain, cover, scaleDown }
+
+    public enum BorderStyle { none, solid }
+
+    public partial class TextStyle
+    {
+        public readonly bool inherit;
+        public readonly Color color;
+        public readonly Color backgroundColor;
+        public readonly float? fontSize;
+        public readonly float? height;
+        public readonly TextDecoration decoration;
+        public readonly Color decorationColor;
+        public readonly TextDecorationStyle? decorationStyle;
+
+        public TextStyle(bool inherit = true, Color color = null, Color backgroundColor = null, float? fontSize = null,
+            float? height = null, TextDecoration decoration = null, Color decorationColor = null,
+            TextDecorationStyle? decorationStyle = null)
+        {
+            this.inherit = inherit;
+            this.color = color;
+            this.backgroundColor = backgroundColor;
+            this.fontSize = fontSize;
+            this.height = height;
+            this.decoration = decoration;
+            this.decorationColor = decorationColor;
+            this.decorationStyle = decorationStyle;
+        }
+    }
+
+    public partial class EdgeInsets
+    {
+        public readonly float left, top, right, bottom;
+
+        EdgeInsets(float left, float top, float right, float bottom)
+        {
+            this.left = left;
+            this.top = top;
+            this.right = right;
+            this.bottom = bottom;
+        }
+
+        public static EdgeInsets all(float value) => new EdgeInsets(value, value, value, value);
+
+        public static EdgeInsets only(float left = 0, float top = 0, float right = 0, float bottom = 0) =>
+            new EdgeInsets(left, top, right, bottom);
+    }
+
+    public partial class Alignment
+    {
+        public readonly float x, y;
+
+        public Alignment(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public static readonly Alignment center = new Alignment(0, 0);
+        public static readonly Alignment centerLeft = new Alignment(-1, 0);
+        public static readonly Alignment topRight = new Alignment(1, -1);
+        public static readonly Alignment bottomCenter = new Alignment(0, 1);
+    }
+
+    public partial class BorderRadius
+    {
+        public readonly float radius;
+
+        BorderRadius(float radius)
+        {
+            this.radius = radius;
+        }
+
+        public static BorderRadius all(float radius) => new BorderRadius(radius);
+    }
+
+    public partial class BorderSide
+    {
+        public readonly Color color;
+        public readonly float width;
+        public readonly BorderStyle style;
+
+        public BorderSide(Color color = null, float width = 1.0f, BorderStyle style = BorderStyle.solid)
+        {
+            this.color = color;
+            this.width = width;
+            this.style = style;
+        }
+    }
+
+    public partial class Border
+    {
+        public readonly BorderSide side;
+
+        Border(BorderSide side)
+        {
+            this.side = side;
+        }
+
+        public static Border all(Color color = null, float width = 1.0f, BorderStyle style = BorderStyle.solid) =>
+            new Border(new BorderSide(color, width, style));
+    }
+
+    public abstract partial class Decoration
+    {
+    }
+
+    public partial class BoxDecoration : Decoration
+    {
+        public readonly Color color;
+        public readonly Border border;
+        public readonly BorderRadius borderRadius;
+
+        public BoxDecoration(Color color = null, Border border = null, BorderRadius borderRadius = null)
+        {
+            this.color = color;
+            this.border = border;
+            this.borderRadius = borderRadius;
+        }
+    }
+
+    public abstract partial class ShapeBorder
+    {
+    }
+
+    public partial class RoundedRectangleBorder : ShapeBorder
+    {
+        public readonly BorderSide side;
+        public readonly BorderRadius borderRadius;
+
+        public RoundedRectangleBorder(BorderSide side = null, BorderRadius borderRadius = null)
+        {
+            this.side = side;
+            this.borderRadius = borderRadius;
+        }
+    }
+
+    // A run of text with its own style, children, and the recognizer a tap on it goes to.
+    public partial class TextSpan
+    {
+        public readonly string text;
+        public readonly TextStyle style;
+        public readonly List<TextSpan> children;
+        public readonly GestureRecognizer recognizer;
+
+        public TextSpan(string text = "", TextStyle style = null, List<TextSpan> children = null, GestureRecognizer recognizer = null)
+        {
+            this.text = text;
+            this.style = style;
+            this.children = children;
+            this.recognizer = recognizer;
+        }
+    }
+}

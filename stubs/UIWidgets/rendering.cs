@@ -1,0 +1,26 @@
+// Stand-in for Unity.UIWidgets.rendering: the layout enums and constraints the app passes. Nothing
+// is laid out; these are held and ignored.
+namespace Unity.UIWidgets.rendering
+{
+    public enum MainAxisAlignment { start, end, center, spaceBetween, spaceAround, spaceEvenly }
+
+    public enum CrossAxisAlignment { start, end, center, stretch }
+
+    public enum MainAxisSize { min, max }
+
+    public enum Overflow { visible, clip }
+
+    public enum StackFit { loose, expand }
+
+    public enum TextOverflow { clip, ellipsis }
+
+    public partial class BoxConstraints
+    {
+        public readonly float minWidth;
+
+        public BoxConstraints(float minWidth = 0)
+        {
+            this.minWidth = minWidth;
+        }
+    }
+}
