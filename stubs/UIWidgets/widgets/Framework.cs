@@ -232,7 +232,8 @@ namespace Unity.UIWidgets.widgets
 
         protected abstract Widget Build();
 
-        // A build that throws shows an error line in its place, as UIWidgets shows its error widget.
+        // A build (or a child's initState) that throws shows an error line in its place, as
+        // UIWidgets shows its error widget.
         internal override void Rebuild()
         {
             dirty = false;
@@ -243,7 +244,8 @@ namespace Unity.UIWidgets.widgets
             catch (Exception e)
             {
                 Debug.LogException(e);
-                child = UpdateChild(child, new ErrorWidget(e));
+                if (child != null && child.active) child.Remove();
+                child = Inflate(new ErrorWidget(e));
             }
         }
     }
@@ -266,14 +268,7 @@ namespace Unity.UIWidgets.widgets
             state = ((StatefulWidget)widget).createState();
             state.element = this;
             state.current = (StatefulWidget)widget;
-            try
-            {
-                state.initState();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
+            state.initState();
         }
 
         internal override void Update(Widget newWidget)
