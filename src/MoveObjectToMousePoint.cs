@@ -11,7 +11,7 @@ public class MoveObjectToMousePoint : MonoBehaviour
     void Start()
     {
         // Only logs an error; the component still runs on pages with any other flip type.
-        if (GetComponent<Evnero.Book.Page>().flipBookType != Evnero.Book.Page.FlipBookType.BUTTON_CLICK_ONLY)
+        if (GetComponent<Evnero.Book.Page>().flipBookType != SystemDefine.FlipBookType.OnlyBtnFlipBook)
         {
             Debug.LogError("请将该页设置为仅支持按键翻页");
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Playables;
-using static Cinemachine.DocumentationSortingAttribute;
 
 public class timejumptest : MonoBehaviour
 {

@@ -95,6 +95,7 @@ namespace UnityEngine
         {
             if (activeSelf_ == value) return;
             activeSelf_ = value;
+            if (value && activeInHierarchy) WakeAsleep();
             foreach (var b in components.OfType<Behaviour>().ToList())
                 b.SendMessageIfPresent(value ? "OnEnable" : "OnDisable");
         }
@@ -111,8 +112,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 EngineLoop.Register(mb);
-                mb.SendMessageIfPresent("Awake");
-                if (activeInHierarchy && mb.enabled) mb.SendMessageIfPresent("OnEnable");
+                Wake(mb);
             }
             return c;
         }
@@ -331,7 +331,7 @@ namespace UnityEngine
     {
         Action<AsyncOperation> completed_;
         public bool isDone { get; private set; }
-        public float progress => isDone ? 1f : 0f;
+        public float progress => isDone ? 1f : loadProgress;
         internal override bool KeepWaiting => !isDone;
 
         // As in Unity, a handler added after completion runs at once.

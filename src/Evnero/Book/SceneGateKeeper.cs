@@ -450,7 +450,7 @@ namespace Evnero.Book
                         if (BookManager.GetInstance().currentPage_ != null)
                         {
                             MouseDownEvent();
-                            if (BookManager.GetInstance().currentPage_.timeLineState == BookPage.TimeLineState.Pausing)
+                            if (BookManager.GetInstance().currentPage_.timeLineState == Page.BookTimeLineState.isPause)
                                 BookManager.GetInstance().currentPage_.ResumePausedTimeLines();
                         }
                     }

@@ -1,10 +1,7 @@
 using System;
-using Evnero.DataCenter;
 using PictureBook;
 using UnityEngine.UI;
 using UnityEngine;
-using Evnero.Data;
-using Evnero.Tools;
 
 namespace Evnero.Book
 {
