@@ -27,28 +27,29 @@ public class ReaderTests
         for (var i = 0; i < n; i++) EngineLoop.Step();
     }
 
+    // The book as the main scene's Init loads the catalogue: its key set as in the Inspector.
+    static BookStorage Catalogued(string id)
+    {
+        TestEnv.Init();
+        if (BookHolder.getInstance()._GetBook(id) == null)
+            Node("Init").AddComponent<Init>().bookStorageRef_ = new AssetReference("BookStorage");
+        Assert.True(TestEnv.Wait(() => BookHolder.getInstance()._GetBook(id) != null));
+        return BookHolder.getInstance()._GetBook(id);
+    }
+
     [Fact]
     public void InitLoadsTheCatalogueAndBookHolderFindsTheServiceBooks()
     {
-        TestEnv.Init();
         BookHolder.getInstance()._Data = null;
-        var init = Node("Init").AddComponent<Init>();
-        init.bookStorageRef_ = new AssetReference("BookStorage");
-
-        Assert.True(TestEnv.Wait(() => BookHolder.getInstance()._GetBook("pb01") != null));
+        Assert.Equal("小兔子找月亮", Catalogued("pb01").bookName_);
         Assert.Equal(new[] { "pb01", "pb02", "pb03", "pb04" }, BookHolder.getInstance()._Data.Select(b => b.bookId_));
-        Assert.Equal("小兔子找月亮", BookHolder.getInstance()._GetBook("pb01").bookName_);
         Assert.Null(BookHolder.getInstance()._GetBook("pb09"));
     }
 
     [Fact]
     public void ABookShortcutShowsTheDownloadSizeDownloadsWithProgressThenReads()
     {
-        TestEnv.Init();
-        var book = Node("Catalogue").AddComponent<Init>();
-        book.bookStorageRef_ = new AssetReference("BookStorage");
-        Assert.True(TestEnv.Wait(() => BookHolder.getInstance()._GetBook("pb03") != null));
-        var pb03 = BookHolder.getInstance()._GetBook("pb03");
+        var pb03 = Catalogued("pb03");
 
         UI_BookShortcut Shortcut()
         {
@@ -104,7 +105,7 @@ public class ReaderTests
         public static SceneGateKeeper Open()
         {
             if (keeper != null) return keeper;
-            TestEnv.Init();
+            BookManager.GetInstance().currentReadBookAR_ = Catalogued("pb01").bookAssetRef_;
             var timelines = new[] { Timeline(0.3), Timeline(0.3), Timeline(0.3) };
             for (var i = 1; i <= 5; i++)
             {
@@ -120,7 +121,6 @@ public class ReaderTests
                 interactive.defaultTimelineIndex_ = 1;
                 Addressables.Register("pb01_page" + i, prefab);
             }
-            BookManager.GetInstance().currentReadBookAR_ = new AssetReference("pb01_book");
 
             var main = Node("Main Camera");
             main.SetActive(false);
