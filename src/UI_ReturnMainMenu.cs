@@ -10,5 +10,6 @@ public class UI_ReturnMainMenu : MonoBehaviour
     {
         SceneManager.UnloadSceneAsync("ReadBookScene", UnloadSceneOptions.UnloadAllEmbeddedSceneObjects);
         Input.simulateMouseWithTouches = false;
+        new ParentControler.ParentControler()._EndPlay();
     }
 }

@@ -28,7 +28,7 @@ public class ReaderTests
     }
 
     // The book as the main scene's Init loads the catalogue: its key set as in the Inspector.
-    static BookStorage Catalogued(string id)
+    internal static BookStorage Catalogued(string id)
     {
         TestEnv.Init();
         if (BookHolder.getInstance()._GetBook(id) == null)

@@ -54,6 +54,7 @@ namespace ParentControler
             int iPlayed = PlayerPrefs.GetInt(Constants.KEY_PLAYER_PLAYED_DURATION, 0);
             
             PlayerPrefs.SetInt(Constants.KEY_PLAYER_PLAYED_DURATION, iMinute + iPlayed);
+            PlayerPrefs.SetString(Constants.KEY_PLAYER_DATE, now);
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace PictureBook
                 children: new List<Widget>
                 {
                     new DefaultTabController(
-                        length: 2,
+                        length: datas == null ? 0 : datas.Count,
                         initialIndex: 0,
                         child: new Scaffold(
                             appBar: new PreferredSize(child:

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Evnero.Book;
-using Evnero.Common;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -13,9 +12,7 @@ using Unity.UIWidgets.rendering;
 using Unity.UIWidgets.ui;
 using Unity.UIWidgets.widgets;
 using Image = Unity.UIWidgets.widgets.Image;
-using Tacticsoft;
 using Random = System.Random;
-using Evnero.Data;
 using System;
 using Common;
 using BookData;
