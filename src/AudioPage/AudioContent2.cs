@@ -1,4 +1,3 @@
-using Unity.UIWidgets.external.simplejson;
 using Unity.UIWidgets.widgets;
 using Unity.UIWidgets.material;
 using Unity.UIWidgets.painting;

@@ -62,6 +62,8 @@ namespace AudioPage {
         }
 
         void _OnPlayingItem(Song song) {
+            // A stop reports no song; the page keeps the last track and the stop goes on to the device.
+            if (song == null) return;
             // The window scope is entered because these callbacks come from the player, outside
             // the widget's own build and event flow. setState must run inside that scope.
             using (WindowProvider.of(this.context).getScope()) {
@@ -397,7 +399,7 @@ namespace AudioPage {
                                                             // The playlist opens as a general dialog. The
                                                             // transition below slides it in horizontally over
                                                             // 500 ms.
-                                                            Unity.UIWidgets.widgets.DialogUtils.showGeneralDialog(context,
+                                                            Unity.UIWidgets.material.DialogUtils.showGeneralDialog(context,
                                                                 this._GetPageRouteBuilder, true, null,
                                                                 TimeSpan.FromMilliseconds(500), (context1, animation, _sceondary, child) => {
                                                                         return new FractionalTranslation(

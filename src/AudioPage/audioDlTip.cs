@@ -8,7 +8,6 @@ using Unity.UIWidgets.ui;
 using Color = Unity.UIWidgets.ui.Color;
 using Material = UnityEngine.Material;
 using Image = Unity.UIWidgets.widgets.Image;
-using Canvas = Unity.UIWidgets.ui.Canvas;
 using Unity.UIWidgets.gestures;
 using Unity.UIWidgets.painting;
 

@@ -8,7 +8,6 @@ using Image = Unity.UIWidgets.widgets.Image;
 using Unity.UIWidgets.gestures;
 using Unity.UIWidgets.painting;
 using Unity.UIWidgets.rendering;
-using Unity.UIWidgets.Utils;
 
 namespace AudioPage
 {

@@ -4,8 +4,6 @@ using Unity.UIWidgets.widgets;
 using UnityEngine.SceneManagement;
 using Unity.UIWidgets.foundation;
 using Evnero.Book;
-using Unity.UIWidgets.ScrollWaterfall;
-using Evnero.UI.Home;
 using AudioManager;
 
 namespace Search

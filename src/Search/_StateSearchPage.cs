@@ -10,7 +10,6 @@ using Unity.UIWidgets.service;
 using Unity.UIWidgets.ui;
 using Unity.UIWidgets.widgets;
 using Color = Unity.UIWidgets.ui.Color;
-using Rect = Unity.UIWidgets.ui.Rect;
 using Window = Unity.UIWidgets.ui.Window;
 using Object = UnityEngine.Object;
 using Transform = UnityEngine.Transform;

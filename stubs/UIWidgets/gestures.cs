@@ -3,6 +3,8 @@ namespace Unity.UIWidgets.gestures
 {
     public delegate void GestureTapCallback();
 
+    public enum DragStartBehavior { down, start }
+
     public abstract partial class GestureRecognizer
     {
     }

@@ -8,7 +8,9 @@ namespace Unity.UIWidgets.painting
 {
     public enum Axis { horizontal, vertical }
 
-    public enum BoxFit { fill, contain, cover, scaleDown }
+    public enum BoxFit { fill, contain, cover, fitWidth, scaleDown }
+
+    public enum BoxShape { rectangle, circle }
 
     public enum BorderStyle { none, solid }
 
@@ -25,7 +27,8 @@ namespace Unity.UIWidgets.painting
 
         public TextStyle(bool inherit = true, Color color = null, Color backgroundColor = null, float? fontSize = null,
             float? height = null, TextDecoration decoration = null, Color decorationColor = null,
-            TextDecorationStyle? decorationStyle = null)
+            TextDecorationStyle? decorationStyle = null, string fontFamily = null, FontStyle? fontStyle = null,
+            Paint foreground = null)
         {
             this.inherit = inherit;
             this.color = color;
@@ -54,6 +57,9 @@ namespace Unity.UIWidgets.painting
 
         public static EdgeInsets only(float left = 0, float top = 0, float right = 0, float bottom = 0) =>
             new EdgeInsets(left, top, right, bottom);
+
+        public static EdgeInsets fromLTRB(float left, float top, float right, float bottom) =>
+            new EdgeInsets(left, top, right, bottom);
     }
 
     public partial class Alignment
@@ -67,6 +73,9 @@ namespace Unity.UIWidgets.painting
         }
 
         public static readonly Alignment center = new Alignment(0, 0);
+        public static readonly Alignment topLeft = new Alignment(-1, -1);
+        public static readonly Alignment topCenter = new Alignment(0, -1);
+        public static readonly Alignment bottomRight = new Alignment(1, 1);
         public static readonly Alignment centerLeft = new Alignment(-1, 0);
         public static readonly Alignment topRight = new Alignment(1, -1);
         public static readonly Alignment bottomCenter = new Alignment(0, 1);
@@ -82,6 +91,10 @@ namespace Unity.UIWidgets.painting
         }
 
         public static BorderRadius all(float radius) => new BorderRadius(radius);
+
+        // Held as the radius of the first corner given.
+        public static BorderRadius only(float? topLeft = null, float? topRight = null, float? bottomRight = null,
+            float? bottomLeft = null) => new BorderRadius(topLeft ?? topRight ?? bottomRight ?? bottomLeft ?? 0);
     }
 
     public partial class BorderSide
@@ -120,12 +133,15 @@ namespace Unity.UIWidgets.painting
         public readonly Color color;
         public readonly Border border;
         public readonly BorderRadius borderRadius;
+        public readonly BoxShape shape;
 
-        public BoxDecoration(Color color = null, Border border = null, BorderRadius borderRadius = null)
+        public BoxDecoration(Color color = null, Border border = null, BorderRadius borderRadius = null,
+            BoxShape shape = BoxShape.rectangle)
         {
             this.color = color;
             this.border = border;
             this.borderRadius = borderRadius;
+            this.shape = shape;
         }
     }
 

@@ -8,6 +8,8 @@ namespace Unity.UIWidgets.rendering
 
     public enum MainAxisSize { min, max }
 
+    public enum VerticalDirection { up, down }
+
     public enum Overflow { visible, clip }
 
     public enum StackFit { loose, expand }
@@ -16,11 +18,15 @@ namespace Unity.UIWidgets.rendering
 
     public partial class BoxConstraints
     {
-        public readonly float minWidth;
+        public readonly float minWidth, maxWidth, minHeight, maxHeight;
 
-        public BoxConstraints(float minWidth = 0)
+        public BoxConstraints(float minWidth = 0, float maxWidth = float.PositiveInfinity, float minHeight = 0,
+            float maxHeight = float.PositiveInfinity)
         {
             this.minWidth = minWidth;
+            this.maxWidth = maxWidth;
+            this.minHeight = minHeight;
+            this.maxHeight = maxHeight;
         }
     }
 }

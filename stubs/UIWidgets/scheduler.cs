@@ -1,5 +1,5 @@
-// Stand-in for Unity.UIWidgets.scheduler: what hands out tickers. Animations here finish at once,
-// so nothing ticks.
+// Stand-in for Unity.UIWidgets.scheduler: what hands out tickers. Nothing ticks through it: an
+// AnimationController follows the engine's frames itself.
 namespace Unity.UIWidgets.scheduler
 {
     public partial interface TickerProvider

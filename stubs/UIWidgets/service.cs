@@ -14,6 +14,7 @@ namespace Unity.UIWidgets.service
         }
 
         public static readonly TextInputType number = new TextInputType("number");
+        public static readonly TextInputType text = new TextInputType("text");
 
         public override string ToString() => name;
     }

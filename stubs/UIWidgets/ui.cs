@@ -16,6 +16,7 @@ namespace Unity.UIWidgets.ui
         }
 
         public static readonly Color white = new Color(0xFFFFFFFF);
+        public static readonly Color black = new Color(0xFF000000);
 
         public static Color fromARGB(int a, int r, int g, int b) => new Color(((long)a << 24) | ((long)r << 16) | ((long)g << 8) | (long)b);
 
@@ -40,6 +41,29 @@ namespace Unity.UIWidgets.ui
     public enum TextDecorationStyle { solid, dashed }
 
     public enum Clip { none, hardEdge, antiAlias }
+
+    public enum BlendMode { srcOver, srcIn }
+
+    public enum FontStyle { normal, italic }
+
+    public enum TextBaseline { alphabetic, ideographic }
+
+    public enum TextDirection { rtl, ltr }
+
+    public partial class Offset
+    {
+        public readonly float dx, dy;
+
+        public Offset(float dx, float dy)
+        {
+            this.dx = dx;
+            this.dy = dy;
+        }
+    }
+
+    public partial class Paint
+    {
+    }
 
     public partial class TextDecoration
     {

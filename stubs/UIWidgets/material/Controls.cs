@@ -52,6 +52,7 @@ namespace Unity.UIWidgets.material
 
     public abstract partial class InputBorder : ShapeBorder
     {
+        public static readonly InputBorder none = new UnderlineInputBorder(new BorderSide(style: BorderStyle.none));
     }
 
     public partial class UnderlineInputBorder : InputBorder
@@ -83,7 +84,8 @@ namespace Unity.UIWidgets.material
 
         public TextField(Key key = null, TextEditingController controller = null, TextInputType keyboardType = null,
             TextStyle style = null, TextAlign? textAlign = null, int? maxLines = 1, Color cursorColor = null,
-            InputDecoration decoration = null, ValueChanged<string> onChanged = null, ValueChanged<string> onSubmitted = null) : base(key)
+            InputDecoration decoration = null, ValueChanged<string> onChanged = null, ValueChanged<string> onSubmitted = null,
+            float cursorWidth = 2.0f) : base(key)
         {
             this.controller = controller;
             this.onChanged = onChanged;

@@ -35,11 +35,13 @@ namespace Unity.UIWidgets.material
     public partial class DefaultTabController : StatefulWidget
     {
         internal readonly int length;
+        internal readonly int initialIndex;
         internal readonly Widget child;
 
-        public DefaultTabController(Key key = null, int length = 0, Widget child = null) : base(key)
+        public DefaultTabController(Key key = null, int length = 0, int initialIndex = 0, Widget child = null) : base(key)
         {
             this.length = length;
+            this.initialIndex = initialIndex;
             this.child = child;
         }
 
@@ -56,7 +58,7 @@ namespace Unity.UIWidgets.material
         public override void initState()
         {
             base.initState();
-            controller = new TabController(0, widget.length);
+            controller = new TabController(widget.initialIndex, widget.length);
         }
 
         public override void dispose()

@@ -10,6 +10,7 @@ using Unity.UIWidgets.gestures;
 using Unity.UIWidgets.painting;
 using Unity.UIWidgets.rendering;
 using Unity.UIWidgets.ui;
+using FilterMode = UnityEngine.FilterMode;
 
 namespace Unity.UIWidgets.widgets
 {
@@ -41,9 +42,14 @@ namespace Unity.UIWidgets.widgets
 
     public partial class Container : SingleChildRenderObjectWidget
     {
+        public readonly float? height;
+
         public Container(Key key = null, Alignment alignment = null, EdgeInsets padding = null, Color color = null,
             Decoration decoration = null, float? width = null, float? height = null, BoxConstraints constraints = null,
-            EdgeInsets margin = null, Widget child = null) : base(key, child) { }
+            EdgeInsets margin = null, Widget child = null) : base(key, child)
+        {
+            this.height = height;
+        }
     }
 
     public partial class Center : SingleChildRenderObjectWidget
@@ -81,7 +87,8 @@ namespace Unity.UIWidgets.widgets
     {
         public Row(Key key = null, MainAxisAlignment mainAxisAlignment = MainAxisAlignment.start,
             MainAxisSize mainAxisSize = MainAxisSize.max, CrossAxisAlignment crossAxisAlignment = CrossAxisAlignment.center,
-            List<Widget> children = null) : base(key, children) { }
+            List<Widget> children = null, VerticalDirection verticalDirection = VerticalDirection.down,
+            TextBaseline? textBaseline = null, TextDirection? textDirection = null) : base(key, children) { }
     }
 
     public partial class Column : MultiChildRenderObjectWidget
@@ -193,10 +200,11 @@ namespace Unity.UIWidgets.widgets
         }
 
         public static Image asset(string name, Key key = null, float? width = null, float? height = null, BoxFit? fit = null,
-            Alignment alignment = null) =>
+            Alignment alignment = null, float scale = 1.0f, BlendMode? colorBlendMode = null) =>
             new Image(InResources(name) ? "[" + name + "]" : "[missing image " + name + "]", key);
 
-        public static Image network(string src, Key key = null) => new Image("[" + src + "]", key);
+        public static Image network(string src, Key key = null, float? width = null, float? height = null, BoxFit? fit = null,
+            BlendMode? colorBlendMode = null, FilterMode filterMode = FilterMode.Bilinear) => new Image("[" + src + "]", key);
 
         internal override void Print(Element element, Printer printer) => printer.Line(shown);
     }

@@ -67,6 +67,7 @@ namespace Unity.UIWidgets.widgets
         public bool mounted => element != null;
 
         public virtual void initState() { }
+        public virtual void didChangeDependencies() { }
         public virtual void didUpdateWidget(StatefulWidget oldWidget) { }
         public virtual void deactivate() { }
         public virtual void dispose() { }
@@ -82,6 +83,10 @@ namespace Unity.UIWidgets.widgets
     }
 
     public abstract partial class TickerProviderStateMixin<T> : State<T>, TickerProvider where T : StatefulWidget
+    {
+    }
+
+    public abstract partial class SingleTickerProviderStateMixin<T> : State<T>, TickerProvider where T : StatefulWidget
     {
     }
 
@@ -269,6 +274,7 @@ namespace Unity.UIWidgets.widgets
             state.element = this;
             state.current = (StatefulWidget)widget;
             state.initState();
+            state.didChangeDependencies();
         }
 
         internal override void Update(Widget newWidget)

@@ -1,0 +1,242 @@
+using System;
+using System.IO;
+using System.Reflection;
+using AudioManager;
+using AudioPage;
+using Bean;
+using Common;
+using Data;
+using DL;
+using Pay;
+using Search;
+using Unity.UIWidgets.engine;
+using UnityEngine;
+using Xunit;
+using Device = com.unity.android.helper.Device;
+using Timer = System.Timers.Timer;
+
+// The listening screens (listen page, albums, player screen, floating button, search), acted on
+// through the text screen against the content-service stand-in.
+public class AudioScreenTests : IDisposable
+{
+    static AudioPlayer Player => AudioPlayer.getInstance();
+    static SqliteHelper Db => SqliteHelper.GetInstance();
+
+    public AudioScreenTests()
+    {
+        TestEnv.Init();
+        PayTool.GetInstance()._initSDK();
+        Player.stop();
+        while (Player.getPlayerMode() != AudioPlayer.PLAYER_MODE_CYCLE) Player.updatePlayerMode();
+    }
+
+    public void Dispose() => Player.stop();
+
+    static Album Bedtime => new Album("a01", "小兔子的晚安故事", price: "0");
+
+    [Fact]
+    public void TheListenPageShowsEachCategoryAsATabWithItsAlbumsAndOpensOne()
+    {
+        Screen.Page(new AudioList());
+        Screen.WaitFor("小兔子的晚安故事");
+        Screen.Number("童话森林");
+        Screen.Number("成语故事");
+        Assert.Contains("月亮船", Screen.Shown);
+        Assert.DoesNotContain("小熊找朋友", Screen.Shown);
+
+        Screen.Tap("童话森林");
+        Screen.WaitFor("小熊找朋友");
+        Assert.Contains("[ic_vip_tag]", Screen.Shown);
+        Assert.DoesNotContain("月亮船", Screen.Shown);
+        Screen.Tap("小熊找朋友");
+        Screen.WaitFor("小熊和月亮");
+        Assert.Contains("小熊和朋友们的温暖故事。", Screen.Shown);
+    }
+
+    [Fact]
+    public void AnAlbumLoadsTwelveTracksAtATimePlaysAllAndStoresFavourites()
+    {
+        Screen.Page(new AudioContent(Bedtime));
+        Screen.WaitFor("小兔子搬新家");
+        Assert.Contains("(12)", Screen.Shown);
+        Assert.DoesNotContain("小兔子堆雪人", Screen.Shown);
+        TextScreen.ScrollEnd(Screen.After("小兔子搬新家", "scroll"));
+        Screen.WaitFor("小兔子说晚安");
+        Assert.Contains("(15)", Screen.Shown);
+
+        Screen.Tap("[ic_heart_unactive]");
+        Assert.True(Db.CheckAlbumCollectState("a01"));
+        Screen.Tap("[ic_more_menu]", 1);
+        Screen.Tap("收藏");
+        Assert.True(Db.CheckAudioCollectState("s02"));
+        Screen.Tap("收藏");
+        Assert.False(Db.CheckAudioCollectState("s02"));
+        Screen.Tap("[ic_heart_active]");
+        Assert.False(Db.CheckAlbumCollectState("a01"));
+
+        Screen.Tap("播放全部");
+        Screen.WaitFor("[ic_playlist]");
+        Assert.Equal("s01", Player.getPlayingItem().id);
+        Assert.Equal(15, Player.getPlaylist().Count);
+    }
+
+    [Fact]
+    public void ATracksMenuQueuesItsDownloadOrShowsTheNetworkTips()
+    {
+        Screen.Page(new AudioContent2(new FinderItem("a01", "小兔子的晚安故事", price: "0", type: 2)));
+        Screen.WaitFor("小兔子的生日");
+        Screen.Tap("[ic_more_menu]", 6);
+        Screen.Tap("下载");
+        Assert.True(Db.CheckDLAudioItem("s07"));
+        Screen.WaitFor("[ic_downloaded]");
+        Assert.True(TestEnv.Wait(() => Db.GetDLStatus("s07") == Status.STATUS_FINISHED, 20));
+
+        try
+        {
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Screen.Tap("[ic_more_menu]", 7);
+            Screen.Tap("下载");
+            Screen.WaitFor("网络连接失败！请检查网络设置");
+            TextScreen.Back();
+            Screen.WaitGone("网络连接失败");
+
+            Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+            PlayerPrefs.SetInt(Constants.KEY_ONLY_WIFI_DL, 1);
+            Screen.Tap("下载");
+            Screen.WaitFor("你正在使用手机网络下载, 确认下载?");
+            Assert.False(Db.CheckDLAudioItem("s08"));
+            Screen.Tap("确定");
+            Screen.WaitGone("是否使用流量下载");
+            Assert.True(Db.CheckDLAudioItem("s08"));
+        }
+        finally
+        {
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            PlayerPrefs.SetInt(Constants.KEY_ONLY_WIFI_DL, 0);
+        }
+    }
+
+    [Fact]
+    public void APaidAlbumNotBoughtOpensThePayTipInsteadOfPlaying()
+    {
+        Screen.Page(new AudioContent(new Album("a05", "成语小故事", price: "3")));
+        Screen.WaitFor("守株待兔");
+        Screen.Tap("播放全部");
+        Screen.WaitFor("购买歌单3元");
+
+        Screen.Page(new AudioContent2(new FinderItem("a03", "森林里的音乐会", price: "6", type: 2)));
+        Screen.Tap("小鸟唱歌");
+        Screen.WaitFor("购买歌单6元");
+        Assert.Null(Player.getPlayingItem());
+    }
+
+    [Fact]
+    public void ThePlayerScreenControlsPlaybackAndItsLyricsFollowTheProgress()
+    {
+        Screen.Page(new AudioContent(Bedtime));
+        Screen.Tap("小兔子过河"); // s04: 6 s, lines at 0, 2 and 4 s
+        Screen.WaitFor("小兔子站在河边想办法");
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "cache/lrc/s04.lrc")));
+        Screen.Tap("[ic_playing]");
+        Screen.WaitFor("[ic_paused]");
+        Assert.False(Player.isPlaying());
+        Screen.Tap("[ic_paused]");
+        Screen.WaitFor("[ic_playing]");
+        Screen.Tap("[ic_next]");
+        Assert.Equal("s05", Player.getPlayingItem().id);
+        Screen.WaitFor("小兔子的新衣服");
+        Screen.Tap("[ic_previous]");
+        Screen.WaitFor("小兔子站在河边想办法");
+
+        Screen.WaitFor(": 24/252]");
+        TextScreen.Slide(Screen.After("[ic_playlist]", "slider"), 4000);
+        Screen.WaitFor("[slider " + Screen.After("[ic_playlist]", "slider") + ": 4000]");
+        Screen.WaitFor(": 48/252]");
+
+        // The mode cycles: cycle, single, random, cycle.
+        Screen.Tap("[ic_cycle]");
+        Screen.Tap("[ic_single]");
+        Assert.Equal(AudioPlayer.PLAYER_MODE_RANDOM, Player.getPlayerMode());
+        Screen.Tap("[ic_random]");
+        Screen.WaitFor("[ic_cycle]");
+
+        Screen.Tap("[ic_playlist]");
+        Screen.Tap("小兔子和大灰狼");
+        Assert.Equal("s03", Player.getPlayingItem().id);
+        Screen.WaitFor("咚咚咚，是谁在敲门");
+        TextScreen.Back();
+        Screen.WaitGone("播放列表");
+
+        Screen.Tap("[ic_share]");
+        Assert.True(Device.WasAsked("share 小兔子和大灰狼 " + Player.getPlayingItem().url));
+        Screen.Tap("[ic_heart_unactive]");
+        Assert.True(Db.CheckAudioCollectState("s03"));
+        Screen.Tap("[ic_download]");
+        Assert.True(Db.CheckDLAudioItem("s03"));
+    }
+
+    [Fact]
+    public void TheFloatingButtonShowsOnlyWhilePlayingAndOpensThePlayer()
+    {
+        Screen.Page(new AudioList());
+        Screen.Tap("小兔子的晚安故事");
+        Screen.WaitFor("小兔子种萝卜");
+        Assert.DoesNotContain("cover/s02.png", Screen.Shown);
+        Screen.Tap("小兔子种萝卜");
+        Screen.WaitFor("[ic_playlist]");
+        TextScreen.Back();
+        Screen.WaitGone("[ic_playlist]");
+        Screen.Tap("[" + Player.getPlayingItem().pic + "]");
+        Screen.WaitFor("[ic_playlist]");
+        Assert.Contains("萝卜快长大", Screen.Shown);
+    }
+
+    [Fact]
+    public void SearchListsTheMatchingSongsPlaysOneAndShowsTheEmptyImageForNoMatch()
+    {
+        Screen.Page(new SearchPage());
+        Search("月亮");
+        Screen.WaitFor("小熊和月亮");
+        Assert.Contains("小兔子找月亮", Screen.Shown);
+        Assert.DoesNotContain("[ic_empty]", Screen.Shown);
+        Search("xyz");
+        Screen.WaitGone("小熊和月亮");
+        Assert.Contains("[ic_empty]", Screen.Shown);
+
+        Search("月亮");
+        Screen.Tap("[ic_more_menu]", 2);
+        Screen.Tap("[ic_heart_unactive]");
+        Assert.True(Db.CheckAudioCollectState("s24"));
+        Screen.WaitFor("[ic_heart_active]");
+        Screen.Tap("月亮船");
+        Screen.WaitFor("[ic_playlist]");
+        Assert.Equal("s16", Player.getPlayingItem().id);
+    }
+
+    static void Search(string text)
+    {
+        var input = Screen.After("搜索", "input");
+        TextScreen.Type(input, text);
+        TextScreen.Submit(input);
+        EngineLoop.Step();
+        Screen.WaitGone("正在检索...");
+    }
+
+    [Fact]
+    public void TheSleepTimerStopsPlaybackWhileThePlayerScreenIsOpen()
+    {
+        Screen.Page(new AudioContent(new Album("a02", "月亮船", price: "0")));
+        Screen.Tap("星星的眼睛");
+        Screen.WaitFor("[ic_playing]");
+
+        var sleep = SleepManager.getInstance();
+        sleep.timers = 1;
+        sleep.startTimer();
+        var timer = (Timer)typeof(SleepManager).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sleep);
+        timer.Interval = 100; // a minute is too long to wait for here
+
+        Assert.True(TestEnv.Wait(() => !Player.isPlaying() && Player.getPlayingItem() == null));
+        Screen.WaitFor("[ic_paused]");
+        Assert.Contains("星星的眼睛", Screen.Shown);
+    }
+}
