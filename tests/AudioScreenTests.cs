@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using AudioManager;
 using AudioPage;
@@ -33,6 +34,11 @@ public class AudioScreenTests : IDisposable
     public void Dispose() => Player.stop();
 
     static Album Bedtime => new Album("a01", "小兔子的晚安故事", price: "0");
+
+    // The download finishes before the test ends: the app's database helper shares one command
+    // between the download thread and the screens, so downloads must not run into the next test.
+    static void Downloaded(string id) =>
+        Assert.True(TestEnv.Wait(() => Db.GetDLStatus(id) == Status.STATUS_FINISHED, 20), id + " did not finish downloading");
 
     [Fact]
     public void TheListenPageShowsEachCategoryAsATabWithItsAlbumsAndOpensOne()
@@ -71,13 +77,17 @@ public class AudioScreenTests : IDisposable
         Assert.True(Db.CheckAudioCollectState("s02"));
         Screen.Tap("收藏");
         Assert.False(Db.CheckAudioCollectState("s02"));
-        Screen.Tap("[ic_heart_active]");
-        Assert.False(Db.CheckAlbumCollectState("a01"));
 
         Screen.Tap("播放全部");
         Screen.WaitFor("[ic_playlist]");
         Assert.Equal("s01", Player.getPlayingItem().id);
         Assert.Equal(15, Player.getPlaylist().Count);
+
+        // Opened again, the album shows the stored favourite.
+        Screen.Page(new AudioContent(Bedtime));
+        Screen.WaitFor("小兔子搬新家");
+        Screen.Tap("[ic_heart_active]");
+        Assert.False(Db.CheckAlbumCollectState("a01"));
     }
 
     [Fact]
@@ -89,7 +99,7 @@ public class AudioScreenTests : IDisposable
         Screen.Tap("下载");
         Assert.True(Db.CheckDLAudioItem("s07"));
         Screen.WaitFor("[ic_downloaded]");
-        Assert.True(TestEnv.Wait(() => Db.GetDLStatus("s07") == Status.STATUS_FINISHED, 20));
+        Downloaded("s07");
 
         try
         {
@@ -107,7 +117,7 @@ public class AudioScreenTests : IDisposable
             Assert.False(Db.CheckDLAudioItem("s08"));
             Screen.Tap("确定");
             Screen.WaitGone("是否使用流量下载");
-            Assert.True(Db.CheckDLAudioItem("s08"));
+            Downloaded("s08");
         }
         finally
         {
@@ -172,7 +182,27 @@ public class AudioScreenTests : IDisposable
         Screen.Tap("[ic_heart_unactive]");
         Assert.True(Db.CheckAudioCollectState("s03"));
         Screen.Tap("[ic_download]");
-        Assert.True(Db.CheckDLAudioItem("s03"));
+        Downloaded("s03");
+    }
+
+    [Fact]
+    public void ACachedLyricFileIsCompletedOrReplacedFromTheService()
+    {
+        string Cached(string id) => Path.Combine(Application.persistentDataPath, "cache/lrc/" + id + ".lrc");
+        byte[] Served(string id) => new System.Net.WebClient().DownloadData(TestEnv.Service.BaseUrl + "media/lrc/" + id + ".lrc");
+        Directory.CreateDirectory(Path.GetDirectoryName(Cached("s05")));
+        File.WriteAllBytes(Cached("s05"), Served("s05").Take(15).ToArray());
+        File.WriteAllBytes(Cached("s06"), Served("s06").Concat(System.Text.Encoding.UTF8.GetBytes("[00:09.00]坏了\n")).ToArray());
+
+        Screen.Page(new AudioContent(Bedtime));
+        Screen.Tap("小兔子的新衣服");
+        Screen.WaitFor("小兔子穿上笑哈哈");
+        Assert.Contains("妈妈拿起针和线", Screen.Shown);
+        Assert.Equal(Served("s05"), File.ReadAllBytes(Cached("s05")));
+        Screen.Tap("[ic_next]");
+        Screen.WaitFor("扑通扑通，我会游啦");
+        Assert.DoesNotContain("坏了", Screen.Shown);
+        Assert.Equal(Served("s06"), File.ReadAllBytes(Cached("s06")));
     }
 
     [Fact]
