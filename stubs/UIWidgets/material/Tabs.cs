@@ -1,6 +1,7 @@
 // Stand-in for Unity.UIWidgets.material's tabs: a TabController holds the selected index (animateTo
 // finishes at once) and tells its listeners; each tab of a TabBar is a tappable that selects it;
-// a TabBarView builds only the selected page, so pages are created and disposed as tabs change.
+// a TabBarView builds only the selected page, so pages are created and disposed as tabs change,
+// and shows the error line when its controller's length is not its number of pages.
 using System.Collections.Generic;
 using System.Linq;
 using Unity.UIWidgets.foundation;
@@ -35,11 +36,13 @@ namespace Unity.UIWidgets.material
     public partial class DefaultTabController : StatefulWidget
     {
         internal readonly int length;
+        internal readonly int initialIndex;
         internal readonly Widget child;
 
-        public DefaultTabController(Key key = null, int length = 0, Widget child = null) : base(key)
+        public DefaultTabController(Key key = null, int length = 0, int initialIndex = 0, Widget child = null) : base(key)
         {
             this.length = length;
+            this.initialIndex = initialIndex;
             this.child = child;
         }
 
@@ -56,6 +59,15 @@ namespace Unity.UIWidgets.material
         public override void initState()
         {
             base.initState();
+            controller = new TabController(widget.initialIndex, widget.length);
+        }
+
+        // A new length (the app's tabs arrived) gives a new controller of that length.
+        public override void didUpdateWidget(StatefulWidget oldWidget)
+        {
+            base.didUpdateWidget(oldWidget);
+            if (widget.length == controller.length) return;
+            controller.dispose();
             controller = new TabController(0, widget.length);
         }
 
@@ -78,13 +90,15 @@ namespace Unity.UIWidgets.material
         }
     }
 
+    public enum TabBarIndicatorSize { tab, label }
+
     public partial class TabBar : MultiChildRenderObjectWidget
     {
         readonly TabController controller;
 
         public TabBar(Key key = null, List<Widget> tabs = null, TabController controller = null, bool isScrollable = false,
             Color indicatorColor = null, float indicatorWeight = 2.0f, Color labelColor = null, TextStyle labelStyle = null,
-            Color unselectedLabelColor = null) : base(key, tabs)
+            Color unselectedLabelColor = null, TabBarIndicatorSize? indicatorSize = null) : base(key, tabs)
         {
             this.controller = controller;
         }
@@ -146,7 +160,11 @@ namespace Unity.UIWidgets.material
 
         void Changed() => setState();
 
-        public override Widget build(BuildContext context) => new SelectedPage(widget.children, controller.index);
+        public override Widget build(BuildContext context) =>
+            controller.length == widget.children.Count
+                ? new SelectedPage(widget.children, controller.index)
+                : throw new System.InvalidOperationException("Controller's length property (" + controller.length +
+                    ") does not match the number of tabs (" + widget.children.Count + ").");
     }
 
     // Only the selected page has an element; each page keeps its own place, so a page of the same
