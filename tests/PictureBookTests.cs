@@ -27,7 +27,7 @@ public class PictureBookTests : IDisposable
         NoParentalLimits();
     }
 
-    static void NoParentalLimits()
+    internal static void NoParentalLimits()
     {
         PlayerPrefs.DeleteKey(Constants.KEY_PLAYER_TIMER);
         PlayerPrefs.SetInt(Constants.KEY_PLAYER_PLAYED_DURATION, 0);

@@ -6,7 +6,6 @@ using Unity.UIWidgets.animation;
 using Common;
 using Unity.UIWidgets;
 using Unity.UIWidgets.gestures;
-using Unity.UIWidgets.Redux;
 using UnityEngine.Playables;
 using UnityEngine.AddressableAssets;
 using Newtonsoft.Json.Linq;

@@ -1,6 +1,5 @@
 using Bean;
 using Common;
-using Common.Uis;
 using Newtonsoft.Json;
 using Unity.UIWidgets.foundation;
 using Unity.UIWidgets.material;
@@ -10,7 +9,6 @@ using Unity.UIWidgets.ui;
 using Unity.UIWidgets.widgets;
 using Color = Unity.UIWidgets.ui.Color;
 using Image = Unity.UIWidgets.widgets.Image;
-using Shader = Unity.UIWidgets.ui.Shader;
 
 namespace PageCollect
 {

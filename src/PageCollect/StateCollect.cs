@@ -8,7 +8,6 @@ using Unity.UIWidgets.material;
 using Unity.UIWidgets.rendering;
 using System.Collections.Generic;
 using Unity.UIWidgets.gestures;
-using Unity.UIWidgets.Redux;
 using Image = Unity.UIWidgets.widgets.Image;
 using TextStyle = Unity.UIWidgets.painting.TextStyle;
 

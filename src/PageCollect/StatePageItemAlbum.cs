@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Bean;
 using Common;
-using Common.Uis;
 using Data;
 using Newtonsoft.Json;
 using Unity.UIWidgets.foundation;
@@ -13,7 +12,6 @@ using Unity.UIWidgets.ui;
 using Unity.UIWidgets.widgets;
 using Color = Unity.UIWidgets.ui.Color;
 using Image = Unity.UIWidgets.widgets.Image;
-using Shader = Unity.UIWidgets.ui.Shader;
 
 namespace PageCollect
 {
@@ -94,7 +92,7 @@ namespace PageCollect
                                  padding: EdgeInsets.only(0, -6, -6, 0),
                                  child:new GestureDetector(
                                      child: new Image(image: new AssetImage("ic_delete")),
-                                     onTap: () => { if(datas.Remove(album)){SqliteHelper.GetInstance().DelBookItem(album.id);setState((() =>{ }));} })))
+                                     onTap: () => { if(datas.Remove(album)){SqliteHelper.GetInstance().DelAlbumItem(album.id);setState((() =>{ }));} })))
                      }
                  ),
                  new Container(

@@ -192,6 +192,7 @@ namespace PageDL
             if (status == DL.Status.STATUS_FINISHED)
             {
                 song.url = SqliteHelper.GetInstance().getDLPath(song.id);
+                song.localPath = song.url;
             }
             return _getWidgetByStatus(status, song);
         }

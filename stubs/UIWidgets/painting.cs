@@ -1,5 +1,6 @@
-// Stand-in for Unity.UIWidgets.painting: styles, insets, alignments, borders, decorations and text
-// spans. Plain holders of what the app sets; only a span's text and tap recognizer reach the screen.
+// Stand-in for Unity.UIWidgets.painting: styles, insets, alignments, borders, decorations, asset
+// images and text spans. Plain holders of what the app sets; only a span's text and tap recognizer
+// reach the screen.
 using System.Collections.Generic;
 using Unity.UIWidgets.gestures;
 using Unity.UIWidgets.ui;
@@ -28,7 +29,9 @@ namespace Unity.UIWidgets.painting
         public TextStyle(bool inherit = true, Color color = null, Color backgroundColor = null, float? fontSize = null,
             float? height = null, TextDecoration decoration = null, Color decorationColor = null,
             TextDecorationStyle? decorationStyle = null, string fontFamily = null, FontStyle? fontStyle = null,
-            Paint foreground = null)
+            Paint foreground = null, Paint background = null, FontWeight fontWeight = null, float? letterSpacing = null,
+            float? wordSpacing = null, TextBaseline? textBaseline = null, float? decorationThickness = null,
+            string debugLabel = null, List<string> fontFamilyFallback = null)
         {
             this.inherit = inherit;
             this.color = color;
@@ -39,6 +42,10 @@ namespace Unity.UIWidgets.painting
             this.decorationColor = decorationColor;
             this.decorationStyle = decorationStyle;
         }
+    }
+
+    public partial class StrutStyle
+    {
     }
 
     public partial class EdgeInsets
@@ -158,6 +165,21 @@ namespace Unity.UIWidgets.painting
         {
             this.side = side;
             this.borderRadius = borderRadius;
+        }
+    }
+
+    public abstract partial class ImageProvider
+    {
+    }
+
+    // An image of the app's Resources folder, by name.
+    public partial class AssetImage : ImageProvider
+    {
+        public readonly string assetName;
+
+        public AssetImage(string assetName)
+        {
+            this.assetName = assetName;
         }
     }
 

@@ -1,5 +1,7 @@
-// Stand-in for Unity.UIWidgets.rendering: the layout enums and constraints the app passes. Nothing
-// is laid out; these are held and ignored.
+// Stand-in for Unity.UIWidgets.rendering: the layout enums and constraints the app passes, and the
+// custom painter. Nothing is laid out or painted; these are held and ignored.
+using Unity.UIWidgets.ui;
+
 namespace Unity.UIWidgets.rendering
 {
     public enum MainAxisAlignment { start, end, center, spaceBetween, spaceAround, spaceEvenly }
@@ -28,5 +30,17 @@ namespace Unity.UIWidgets.rendering
             this.minHeight = minHeight;
             this.maxHeight = maxHeight;
         }
+    }
+
+    public partial interface CustomPainter
+    {
+        void paint(Canvas canvas, Size size);
+        bool shouldRepaint(CustomPainter oldDelegate);
+    }
+
+    public abstract partial class AbstractCustomPainter : CustomPainter
+    {
+        public abstract void paint(Canvas canvas, Size size);
+        public abstract bool shouldRepaint(CustomPainter oldDelegate);
     }
 }

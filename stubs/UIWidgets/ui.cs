@@ -1,5 +1,6 @@
-// Stand-in for Unity.UIWidgets.ui: colours, sizes, text enums and the window. Plain holders; the
-// window's scope does nothing, since callbacks from other threads are safe here without it.
+// Stand-in for Unity.UIWidgets.ui: colours, sizes, text enums, paints, rects, the canvas and the
+// window. Plain holders; nothing is drawn on a canvas, and the window's scope does nothing, since
+// callbacks from other threads are safe here without it.
 using System;
 
 namespace Unity.UIWidgets.ui
@@ -61,8 +62,55 @@ namespace Unity.UIWidgets.ui
         }
     }
 
+    public partial class FontWeight
+    {
+    }
+
+    public enum PaintingStyle { fill, stroke }
+
+    public enum BlurStyle { normal, solid, outer, inner }
+
+    public partial class MaskFilter
+    {
+        public readonly BlurStyle style;
+        public readonly float sigma;
+
+        MaskFilter(BlurStyle style, float sigma)
+        {
+            this.style = style;
+            this.sigma = sigma;
+        }
+
+        public static MaskFilter blur(BlurStyle style, float sigma) => new MaskFilter(style, sigma);
+    }
+
     public partial class Paint
     {
+        public Color color;
+        public PaintingStyle style;
+        public MaskFilter maskFilter;
+        public float strokeWidth;
+    }
+
+    // Held as the two points it is made from.
+    public partial class Rect
+    {
+        public readonly Offset a, b;
+
+        Rect(Offset a, Offset b)
+        {
+            this.a = a;
+            this.b = b;
+        }
+
+        public static Rect fromPoints(Offset a, Offset b) => new Rect(a, b);
+    }
+
+    // What a painter draws on; nothing is drawn here, so nothing implements it.
+    public partial interface Canvas
+    {
+        void drawCircle(Offset c, float radius, Paint paint);
+        void drawArc(Rect rect, float startAngle, float sweepAngle, bool useCenter, Paint paint);
     }
 
     public partial class TextDecoration

@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using RSG;
 using Unity.UIWidgets.foundation;
+using Unity.UIWidgets.gestures;
 using Unity.UIWidgets.ui;
 using Unity.UIWidgets.widgets;
 
@@ -26,13 +27,27 @@ namespace Unity.UIWidgets.material
         readonly Widget appBar;
         readonly Widget body;
 
-        public Scaffold(Key key = null, Widget appBar = null, Widget body = null) : base(key)
+        // Only the app bar and body are shown; the other parts (which the app leaves empty) are not.
+        public Scaffold(Key key = null, Widget appBar = null, Widget body = null, Widget floatingActionButton = null,
+            FloatingActionButtonLocation floatingActionButtonLocation = null,
+            FloatingActionButtonAnimator floatingActionButtonAnimator = null, List<Widget> persistentFooterButtons = null,
+            Widget drawer = null, Widget endDrawer = null, Widget bottomNavigationBar = null, Widget bottomSheet = null,
+            Color backgroundColor = null, bool? resizeToAvoidBottomPadding = null, bool? resizeToAvoidBottomInset = null,
+            bool primary = true, DragStartBehavior drawerDragStartBehavior = DragStartBehavior.start) : base(key)
         {
             this.appBar = appBar;
             this.body = body;
         }
 
         internal override IList<Widget> Children() => new[] { appBar, body };
+    }
+
+    public abstract partial class FloatingActionButtonLocation
+    {
+    }
+
+    public abstract partial class FloatingActionButtonAnimator
+    {
     }
 
     public static partial class Colors

@@ -5,6 +5,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Unity.UIWidgets.foundation;
+using Unity.UIWidgets.gestures;
 using Unity.UIWidgets.painting;
 using Unity.UIWidgets.scheduler;
 using Unity.UIWidgets.ui;
@@ -95,12 +96,16 @@ namespace Unity.UIWidgets.material
     public partial class TabBar : MultiChildRenderObjectWidget
     {
         readonly TabController controller;
+        readonly ValueChanged<int> onTap;
 
         public TabBar(Key key = null, List<Widget> tabs = null, TabController controller = null, bool isScrollable = false,
             Color indicatorColor = null, float indicatorWeight = 2.0f, Color labelColor = null, TextStyle labelStyle = null,
-            Color unselectedLabelColor = null, TabBarIndicatorSize? indicatorSize = null) : base(key, tabs)
+            Color unselectedLabelColor = null, TabBarIndicatorSize? indicatorSize = null, EdgeInsets indicatorPadding = null,
+            Decoration indicator = null, EdgeInsets labelPadding = null, TextStyle unselectedLabelStyle = null,
+            DragStartBehavior dragStartBehavior = DragStartBehavior.start, ValueChanged<int> onTap = null) : base(key, tabs)
         {
             this.controller = controller;
+            this.onTap = onTap;
         }
 
         internal override void Print(Element element, Printer printer)
@@ -110,7 +115,7 @@ namespace Unity.UIWidgets.material
             foreach (var tab in element.ChildElements)
             {
                 var index = i++;
-                printer.Tappable(new ScreenItem { tap = () => c.animateTo(index) }, () => printer.Visit(tab));
+                printer.Tappable(new ScreenItem { tap = () => { c.animateTo(index); onTap?.Invoke(index); } }, () => printer.Visit(tab));
             }
         }
     }
@@ -120,7 +125,8 @@ namespace Unity.UIWidgets.material
         internal readonly List<Widget> children;
         internal readonly TabController controller;
 
-        public TabBarView(Key key = null, List<Widget> children = null, TabController controller = null) : base(key)
+        public TabBarView(Key key = null, List<Widget> children = null, TabController controller = null, ScrollPhysics physics = null,
+            DragStartBehavior dragStartBehavior = DragStartBehavior.start) : base(key)
         {
             this.children = children ?? new List<Widget>();
             this.controller = controller;

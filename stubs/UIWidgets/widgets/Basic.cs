@@ -141,7 +141,7 @@ namespace Unity.UIWidgets.widgets
         public readonly TextStyle style;
 
         public Text(string data, Key key = null, TextStyle style = null, TextAlign? textAlign = null, bool? softWrap = null,
-            TextOverflow? overflow = null, int? maxLines = null) : base(key)
+            TextOverflow? overflow = null, int? maxLines = null, StrutStyle strutStyle = null) : base(key)
         {
             this.data = data;
             this.style = style;
@@ -199,12 +199,17 @@ namespace Unity.UIWidgets.widgets
             return File.Exists(path) || Directory.Exists(folder) && Directory.GetFiles(folder, Path.GetFileName(path) + ".*").Length > 0;
         }
 
-        public static Image asset(string name, Key key = null, float? width = null, float? height = null, BoxFit? fit = null,
-            Alignment alignment = null, float scale = 1.0f, BlendMode? colorBlendMode = null) =>
-            new Image(InResources(name) ? "[" + name + "]" : "[missing image " + name + "]", key);
+        static string Shown(string name) => InResources(name) ? "[" + name + "]" : "[missing image " + name + "]";
 
-        public static Image network(string src, Key key = null, float? width = null, float? height = null, BoxFit? fit = null,
-            BlendMode? colorBlendMode = null, FilterMode filterMode = FilterMode.Bilinear) => new Image("[" + src + "]", key);
+        // Shows an AssetImage as Image.asset shows its name.
+        public Image(Key key = null, ImageProvider image = null, float? width = null, float? height = null)
+            : this(Shown(((AssetImage)image).assetName), key) { }
+
+        public static Image asset(string name, Key key = null, float? width = null, float? height = null, BoxFit? fit = null,
+            Alignment alignment = null, float scale = 1.0f, BlendMode? colorBlendMode = null) => new Image(Shown(name), key);
+
+        public static Image network(string url, Key key = null, float? width = null, float? height = null, BoxFit? fit = null,
+            BlendMode? colorBlendMode = null, FilterMode filterMode = FilterMode.Bilinear) => new Image("[" + url + "]", key);
 
         internal override void Print(Element element, Printer printer) => printer.Line(shown);
     }

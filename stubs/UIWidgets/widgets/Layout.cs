@@ -1,9 +1,11 @@
-// Stand-in for more of Unity.UIWidgets' layout and transition widgets: like the basic ones, they
-// keep their child or children and nothing else; sizes, clips, offsets and turns are not drawn.
+// Stand-in for more of Unity.UIWidgets' layout, transition and paint widgets: like the basic ones,
+// they keep their child or children and nothing else; sizes, clips, offsets, turns and custom
+// painters are not drawn.
 using System.Collections.Generic;
 using Unity.UIWidgets.animation;
 using Unity.UIWidgets.foundation;
 using Unity.UIWidgets.painting;
+using Unity.UIWidgets.rendering;
 using Unity.UIWidgets.ui;
 
 namespace Unity.UIWidgets.widgets
@@ -42,5 +44,10 @@ namespace Unity.UIWidgets.widgets
     public partial class RotationTransition : SingleChildRenderObjectWidget
     {
         public RotationTransition(Key key = null, Animation<float> turns = null, Widget child = null) : base(key, child) { }
+    }
+
+    public partial class CustomPaint : SingleChildRenderObjectWidget
+    {
+        public CustomPaint(Key key = null, CustomPainter painter = null, Widget child = null) : base(key, child) { }
     }
 }

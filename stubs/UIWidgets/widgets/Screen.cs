@@ -1,9 +1,9 @@
 // Stand-in for UIWidgets' rendering, as text: the visible routes are walked and printed one line
 // per visible leaf (a text, [image name], [input N: text], [switch N: on|off], [slider N: value],
-// [picker N: item], and below a scrolling list's items [scroll N: offset/max]); the lines of
-// something tappable start with <N>. Numbers count from 1 in the order of the print, so they are
-// stable within one print. A route under a dialog is shown without numbers: the dialog's barrier
-// keeps a user from acting on it.
+// [picker N: item], below a scrolling list's items [scroll N: offset/max], and below a reorderable
+// list's [reorder N: count]); the lines of something tappable start with <N>. Numbers count from
+// 1 in the order of the print, so they are stable within one print. A route under a dialog is
+// shown without numbers: the dialog's barrier keeps a user from acting on it.
 using System;
 using System.Collections.Generic;
 

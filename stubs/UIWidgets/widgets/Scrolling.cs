@@ -1,9 +1,11 @@
-// Stand-in for Unity.UIWidgets' scrolling lists: ListView and GridView build all their items. A
-// ScrollController keeps an offset and a max extent: a list gives its controller the total of its
-// items' heights (each item's first Container or SizedBox height, through the widgets that hold
-// one child; the viewport is not measured). A scroll to the end ([scroll N: offset/max], printed
-// below the items; TextScreen.ScrollEnd) or an animateTo (finished at once, within 0..max) moves
-// the offset and notifies the controller's listeners.
+// Stand-in for Unity.UIWidgets' scrolling lists: ListView, GridView and ReorderableListView build
+// all their items. A ScrollController keeps an offset and a max extent: a list gives its
+// controller the total of its items' heights (each item's first Container or SizedBox height,
+// through the widgets that hold one child; the viewport is not measured). A scroll to the end
+// ([scroll N: offset/max], printed below the items; TextScreen.ScrollEnd) or an animateTo
+// (finished at once, within 0..max) moves the offset and notifies the controller's listeners. A
+// reorderable list's drag ([reorder N: count], below its items; TextScreen.Reorder) calls its
+// onReorder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -74,9 +76,34 @@ namespace Unity.UIWidgets.widgets
         }
 
         public static GridView count(Key key = null, Axis scrollDirection = Axis.vertical, int crossAxisCount = 0,
-            EdgeInsets padding = null, List<Widget> children = null) => new GridView(key, children);
+            EdgeInsets padding = null, float mainAxisSpacing = 0.0f, float crossAxisSpacing = 0.0f, float childAspectRatio = 1.0f,
+            bool addAutomaticKeepAlives = true, bool addRepaintBoundaries = true, List<Widget> children = null) =>
+            new GridView(key, children);
 
         public override Widget build(BuildContext context) => new ScrollList(null, children);
+    }
+
+    public delegate void ReorderCallback(int oldIndex, int newIndex);
+
+    // Its items, then [reorder N: count]. A user's drag of the item at from to the place to (both
+    // counted in the list as shown) calls onReorder as a drag reports it: newIndex is counted before
+    // the item is taken out, so a move down gives to + 1.
+    public partial class ReorderableListView : MultiChildRenderObjectWidget
+    {
+        readonly ReorderCallback onReorder;
+
+        public ReorderableListView(Key key = null, List<Widget> children = null, ReorderCallback onReorder = null)
+            : base(key, children)
+        {
+            this.onReorder = onReorder;
+        }
+
+        internal override void Print(Element element, Printer printer)
+        {
+            printer.VisitChildren(element);
+            printer.ItemLine(new ScreenItem { reorder = (from, to) => onReorder(from, to > from ? to + 1 : to) }, "reorder",
+                children.Count.ToString(CultureInfo.InvariantCulture));
+        }
     }
 
     // The items of a list; with a controller, the line a user scrolls it by.
