@@ -69,31 +69,31 @@ public class CollectDownloadTests : IDisposable
     public void FavouriteSongsKeepTheirStoredOrderWhichADragChangesAndEditModeDeletes()
     {
         foreach (var s in Db.GetSongs()) Db.DelAudioItem(s.id);
-        Db.InsertAudioItem(Track("s01", "小兔子找月亮"));
-        Db.InsertAudioItem(Track("s02", "小兔子种萝卜"));
-        Db.InsertAudioItem(Track("s03", "小兔子和大灰狼"));
+        Db.InsertAudioItem(Track("s09", "小兔子数星星"));
+        Db.InsertAudioItem(Track("s10", "小兔子和小松鼠"));
+        Db.InsertAudioItem(Track("s11", "小兔子的雨伞"));
         Screen.Page(new Collect());
         Screen.Tap("歌曲");
-        Assert.EndsWith("1\n<5> 小兔子找月亮\n2\n<6> 小兔子种萝卜\n3\n<7> 小兔子和大灰狼\n[reorder 8: 3]", Screen.Shown);
+        Assert.EndsWith("1\n<5> 小兔子数星星\n2\n<6> 小兔子和小松鼠\n3\n<7> 小兔子的雨伞\n[reorder 8: 3]", Screen.Shown);
 
         // The first song dragged to the end, then the last one up a place.
         TextScreen.Reorder(8, 0, 2);
         EngineLoop.Step();
-        Assert.Equal(new[] { "s02", "s03", "s01" }, Db.GetSongs().Select(s => s.id));
-        Assert.EndsWith("<5> 小兔子种萝卜\n2\n<6> 小兔子和大灰狼\n3\n<7> 小兔子找月亮\n[reorder 8: 3]", Screen.Shown);
+        Assert.Equal(new[] { "s10", "s11", "s09" }, Db.GetSongs().Select(s => s.id));
+        Assert.EndsWith("<5> 小兔子和小松鼠\n2\n<6> 小兔子的雨伞\n3\n<7> 小兔子数星星\n[reorder 8: 3]", Screen.Shown);
         TextScreen.Reorder(8, 2, 1);
         EngineLoop.Step();
-        Assert.Equal(new[] { "s02", "s01", "s03" }, Db.GetSongs().Select(s => s.id));
+        Assert.Equal(new[] { "s10", "s09", "s11" }, Db.GetSongs().Select(s => s.id));
 
         Screen.Tap("[ic_edit]");
         Screen.Tap("[ic_delete]", 1);
-        Screen.WaitGone("小兔子找月亮");
-        Assert.Equal(new[] { "s02", "s03" }, Db.GetSongs().Select(s => s.id));
+        Screen.WaitGone("小兔子数星星");
+        Assert.Equal(new[] { "s10", "s11" }, Db.GetSongs().Select(s => s.id));
         Screen.Tap("完成");
-        Screen.Tap("小兔子和大灰狼");
+        Screen.Tap("小兔子的雨伞");
         Screen.WaitFor("[ic_playlist]");
-        Assert.Equal("s03", Player.getPlayingItem().id);
-        Assert.Equal(new[] { "s02", "s03" }, Player.getPlaylist().Select(s => s.id));
+        Assert.Equal("s11", Player.getPlayingItem().id);
+        Assert.Equal(new[] { "s10", "s11" }, Player.getPlaylist().Select(s => s.id));
     }
 
     // A queued download waits, shows its percent while it runs, stops on pause and finishes on
@@ -101,6 +101,7 @@ public class CollectDownloadTests : IDisposable
     [Fact]
     public void ADownloadShowsItsPercentPausesResumesThenPlaysLocallyAndDeletesItsFile()
     {
+        foreach (var s in Db.GetAllDLAudioItems()) Db.delDLAudioItem(s.id);
         using (var held = new HeldSong("dl01", 12500))
         {
             var song = new Song("dl01", "慢慢下载的故事", url: held.Url);
@@ -129,7 +130,7 @@ public class CollectDownloadTests : IDisposable
         Assert.True(TestEnv.Wait(() => Player.isPlaying()));
         TextScreen.Back();
         Screen.Tap("[ic_edit]");
-        Screen.Tap("[ic_delete]", Db.GetAllDLAudioItems().FindIndex(s => s.id == "dl01"));
+        Screen.Tap("[ic_delete]");
         Screen.WaitGone("慢慢下载的故事");
         Assert.False(Db.CheckDLAudioItem("dl01"));
         Assert.False(File.Exists(file));
