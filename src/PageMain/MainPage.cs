@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using Common;
 using Internet;
@@ -11,7 +10,6 @@ using Unity.UIWidgets.painting;
 using Unity.UIWidgets.foundation;
 using Unity.UIWidgets.material;
 using Unity.UIWidgets.ui;
-using Material = Unity.UIWidgets.material.Material;
 using Color = Unity.UIWidgets.ui.Color;
 using Rect = Unity.UIWidgets.ui.Rect;
 using Img = Unity.UIWidgets.widgets.Image;

@@ -27,6 +27,11 @@ namespace RSG
 
         public PromiseState CurState { get; private set; }
 
+        // Ends the chain; nothing is left to hand on.
+        public void Done()
+        {
+        }
+
         public void Resolve(PromisedT value)
         {
             List<Action<PromisedT>> run;

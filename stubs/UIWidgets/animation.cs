@@ -8,6 +8,7 @@ using System.Linq;
 using Unity.UIWidgets.foundation;
 using Unity.UIWidgets.scheduler;
 using UnityEngine;
+using Unity.UIWidgets.ui;
 
 namespace Unity.UIWidgets.animation
 {
@@ -109,6 +110,38 @@ namespace Unity.UIWidgets.animation
                 }
                 c.notifyListeners();
             }
+        }
+    }
+
+    // A tween between two offsets, following its parent animation's value.
+    public partial class OffsetTween
+    {
+        readonly Offset begin, end;
+
+        public OffsetTween(Offset begin, Offset end)
+        {
+            this.begin = begin;
+            this.end = end;
+        }
+
+        public Animation<Offset> animate(Animation<float> parent) => new Tweened(this, parent);
+
+        sealed class Tweened : Animation<Offset>
+        {
+            readonly OffsetTween tween;
+            readonly Animation<float> parent;
+
+            internal Tweened(OffsetTween tween, Animation<float> parent)
+            {
+                this.tween = tween;
+                this.parent = parent;
+            }
+
+            public override Offset value =>
+                new Offset(tween.begin.dx + (tween.end.dx - tween.begin.dx) * parent.value,
+                    tween.begin.dy + (tween.end.dy - tween.begin.dy) * parent.value);
+
+            public override AnimationStatus status => parent.status;
         }
     }
 

@@ -86,6 +86,7 @@ namespace Unity.UIWidgets.painting
         public static readonly Alignment centerLeft = new Alignment(-1, 0);
         public static readonly Alignment topRight = new Alignment(1, -1);
         public static readonly Alignment bottomCenter = new Alignment(0, 1);
+        public static readonly Alignment centerRight = new Alignment(1, 0);
     }
 
     public partial class BorderRadius
@@ -122,9 +123,10 @@ namespace Unity.UIWidgets.painting
     {
         public readonly BorderSide side;
 
-        Border(BorderSide side)
+        // Held as the first side given.
+        public Border(BorderSide top = null, BorderSide right = null, BorderSide bottom = null, BorderSide left = null)
         {
-            this.side = side;
+            side = top ?? right ?? bottom ?? left;
         }
 
         public static Border all(Color color = null, float width = 1.0f, BorderStyle style = BorderStyle.solid) =>
@@ -135,6 +137,30 @@ namespace Unity.UIWidgets.painting
     {
     }
 
+    public abstract partial class Gradient
+    {
+    }
+
+    public partial class LinearGradient : Gradient
+    {
+        public LinearGradient(Alignment begin = null, Alignment end = null, List<Color> colors = null) { }
+    }
+
+    // A corner's radius, held as its length.
+    public partial class Radius
+    {
+        readonly float x;
+
+        Radius(float x)
+        {
+            this.x = x;
+        }
+
+        public static Radius circular(float radius) => new Radius(radius);
+
+        public static implicit operator float(Radius r) => r.x;
+    }
+
     public partial class BoxDecoration : Decoration
     {
         public readonly Color color;
@@ -143,7 +169,7 @@ namespace Unity.UIWidgets.painting
         public readonly BoxShape shape;
 
         public BoxDecoration(Color color = null, Border border = null, BorderRadius borderRadius = null,
-            BoxShape shape = BoxShape.rectangle)
+            BoxShape shape = BoxShape.rectangle, Gradient gradient = null)
         {
             this.color = color;
             this.border = border;

@@ -6,7 +6,7 @@ namespace Unity.UIWidgets.rendering
 {
     public enum MainAxisAlignment { start, end, center, spaceBetween, spaceAround, spaceEvenly }
 
-    public enum CrossAxisAlignment { start, end, center, stretch }
+    public enum CrossAxisAlignment { start, end, center, stretch, baseline }
 
     public enum MainAxisSize { min, max }
 

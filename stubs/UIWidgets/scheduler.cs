@@ -5,4 +5,6 @@ namespace Unity.UIWidgets.scheduler
     public partial interface TickerProvider
     {
     }
+
+    public delegate void FrameCallback(System.TimeSpan timeStamp);
 }

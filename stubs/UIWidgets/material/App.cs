@@ -14,7 +14,7 @@ namespace Unity.UIWidgets.material
     {
         readonly Widget home;
 
-        public MaterialApp(Key key = null, Widget home = null) : base(key)
+        public MaterialApp(Key key = null, Widget home = null, string title = "") : base(key)
         {
             this.home = home;
         }

@@ -41,6 +41,17 @@ namespace Unity.UIWidgets.widgets
         public FractionalTranslation(Key key = null, Offset translation = null, Widget child = null) : base(key, child) { }
     }
 
+    public partial class SlideTransition : SingleChildRenderObjectWidget
+    {
+        public SlideTransition(Key key = null, Animation<Offset> position = null, Widget child = null) : base(key, child) { }
+    }
+
+    // Its children in runs; printed in order.
+    public partial class Wrap : MultiChildRenderObjectWidget
+    {
+        public Wrap(Key key = null, float spacing = 0.0f, float runSpacing = 0.0f, List<Widget> children = null) : base(key, children) { }
+    }
+
     public partial class RotationTransition : SingleChildRenderObjectWidget
     {
         public RotationTransition(Key key = null, Animation<float> turns = null, Widget child = null) : base(key, child) { }

@@ -23,6 +23,10 @@ namespace Unity.UIWidgets.widgets
     {
     }
 
+    public partial class NeverScrollableScrollPhysics : ScrollPhysics
+    {
+    }
+
     public partial class ScrollPosition
     {
         public float pixels { get; internal set; }
@@ -77,7 +81,8 @@ namespace Unity.UIWidgets.widgets
 
         public static GridView count(Key key = null, Axis scrollDirection = Axis.vertical, int crossAxisCount = 0,
             EdgeInsets padding = null, float mainAxisSpacing = 0.0f, float crossAxisSpacing = 0.0f, float childAspectRatio = 1.0f,
-            bool addAutomaticKeepAlives = true, bool addRepaintBoundaries = true, List<Widget> children = null) =>
+            bool addAutomaticKeepAlives = true, bool addRepaintBoundaries = true, List<Widget> children = null,
+            ScrollPhysics physics = null, bool shrinkWrap = false) =>
             new GridView(key, children);
 
         public override Widget build(BuildContext context) => new ScrollList(null, children);

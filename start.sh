@@ -1,0 +1,20 @@
+#!/bin/bash
+# Starts the app: the content-service stand-in on a free loopback port, then the player
+# (stubs/Player) pointed at it with AUDIO_API_HOST. Commands are read from standard input.
+set -euo pipefail
+cd "$(dirname "$0")"
+if ! command -v mono >/dev/null || [ ! -f /usr/lib/mono/4.5/Mono.Data.Sqlite.dll ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete libmono-sqlite4.0-cil libsqlite3-0 >/dev/null
+fi
+if [ ! -f stubs/Player/bin/Debug/net48/Player.exe ] || [ -n "$(find src stubs -newer stubs/Player/bin/Debug/net48/Player.exe \( -name '*.cs' -o -name '*.csproj' -o -name '*.json' \) -not -path '*/obj/*' -not -path '*/bin/*' | head -1)" ]; then
+  dotnet build stubs/Player/Player.csproj -nologo -v q >&2
+  dotnet build stubs/ContentService/ContentService.csproj -nologo -v q >&2
+fi
+service_out=$(mktemp)
+mono stubs/ContentService/bin/Debug/net48/ContentService.exe 0 --until-killed </dev/null >"$service_out" &
+service=$!
+trap 'kill $service 2>/dev/null; rm -f "$service_out"' EXIT
+for _ in $(seq 100); do [ -s "$service_out" ] && break; sleep 0.1; done
+export AUDIO_API_HOST=$(head -1 "$service_out")
+mono stubs/Player/bin/Debug/net48/Player.exe
