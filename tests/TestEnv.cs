@@ -24,6 +24,15 @@ static class TestEnv
         Application.streamingAssetsPath = assets;
         Application.persistentDataPath = Path.Combine(Root, "user");
         if (GameObject.Find("Loom") == null) new GameObject("Loom").AddComponent<Loom>();
+
+        // The app's download loop is a foreground thread that never ends; the run must still end.
+        var loop = typeof(DL.LoopDLUtil).GetField("_loopThread", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        ((Thread)loop.GetValue(DL.LoopDLUtil.GetInstance())).IsBackground = true;
+        AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+        {
+            try { Directory.Delete(Root, true); }
+            catch (IOException) { }
+        };
     }
 
     public static void Init() { }
