@@ -94,17 +94,20 @@ public class PictureBookTests : IDisposable
     [Fact]
     public void ReturningFromTheReaderAddsThePlayedMinutesAndTheDailyLimitThenBlocks()
     {
-        // Yesterday's minutes do not count today.
+        // Yesterday's minutes do not count today, whether reading ends first or the limit is checked first.
         PlayerPrefs.SetInt(Constants.KEY_PLAYER_TIMER, 5);
         PlayerPrefs.SetInt(Constants.KEY_PLAYER_PLAYED_DURATION, 100);
         PlayerPrefs.SetString(Constants.KEY_PLAYER_DATE, DateTime.Now.AddDays(-1).ToString());
         var control = new ParentControler.ParentControler();
-        Assert.False(control._IsOutOfPlayerDuration());
 
         // Six minutes of reading, over the limit of five.
         PlayerPrefs.SetString(Constants.KEY_PLAYER_START, DateTime.Now.AddMinutes(-6).ToString());
         new GameObject("Return").AddComponent<UI_ReturnMainMenu>().ReturnMainMenu();
         Assert.Equal(6, PlayerPrefs.GetInt(Constants.KEY_PLAYER_PLAYED_DURATION));
         Assert.True(control._IsOutOfPlayerDuration());
+
+        PlayerPrefs.SetInt(Constants.KEY_PLAYER_PLAYED_DURATION, 100);
+        PlayerPrefs.SetString(Constants.KEY_PLAYER_DATE, DateTime.Now.AddDays(-1).ToString());
+        Assert.False(control._IsOutOfPlayerDuration());
     }
 }

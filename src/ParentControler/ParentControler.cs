@@ -52,6 +52,12 @@ namespace ParentControler
             int iMinute = (int)tsSub.TotalMinutes;
 
             int iPlayed = PlayerPrefs.GetInt(Constants.KEY_PLAYER_PLAYED_DURATION, 0);
+
+            // Minutes stored under another day's date are that day's, not today's.
+            if (!DateTime.Parse(PlayerPrefs.GetString(Constants.KEY_PLAYER_DATE, now)).ToString("yyyy-MM-dd").Equals(DateTime.Parse(now).ToString("yyyy-MM-dd")))
+            {
+                iPlayed = 0;
+            }
             
             PlayerPrefs.SetInt(Constants.KEY_PLAYER_PLAYED_DURATION, iMinute + iPlayed);
             PlayerPrefs.SetString(Constants.KEY_PLAYER_DATE, now);
