@@ -5,6 +5,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -55,7 +56,7 @@ namespace UnityEngine
                 .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
             if (m == null) throw new Exception("java.lang.NoSuchMethodError: " + type.FullName + "." + methodName);
             try { return m.Invoke(isStatic ? null : instance, args); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
+            catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
         }
 
         public void Call(string methodName, params object[] args) => Invoke(false, methodName, args);
@@ -93,7 +94,7 @@ namespace UnityEngine
                 .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
             if (m == null) throw new Exception("No such proxy method: " + javaInterfaceName + "." + methodName);
             try { return m.Invoke(this, args); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
+            catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
         }
     }
 }

@@ -60,7 +60,12 @@ namespace com.unity.android.helper.player
             lock (gate) return generation == mine;
         }
 
-        void Notify(string method, params object[] args) => listener?.Invoke(method, args);
+        // What the app's listener throws is logged; the device plays on.
+        void Notify(string method, params object[] args)
+        {
+            try { listener?.Invoke(method, args); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
 
         void Run(string url, int mine)
         {
