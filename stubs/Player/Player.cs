@@ -80,7 +80,7 @@ public static class Player
         switch (w[0])
         {
             case "tap": TextScreen.Tap(N(w, 1)); break;
-            case "type": TextScreen.Type(N(w, 1), line.Split(new[] { ' ' }, 3).Length > 2 ? line.Split(new[] { ' ' }, 3)[2] : ""); break;
+            case "type": TextScreen.Type(N(w, 1), w.Length > 2 ? line.Split(new[] { ' ' }, 3)[2] : ""); break;
             case "submit": TextScreen.Submit(N(w, 1)); break;
             case "switch": TextScreen.Switch(N(w, 1)); break;
             case "slide": TextScreen.Slide(N(w, 1), double.Parse(w[2], CultureInfo.InvariantCulture)); break;
