@@ -90,10 +90,16 @@ public class CollectDownloadTests : IDisposable
         Screen.WaitGone("小兔子数星星");
         Assert.Equal(new[] { "s10", "s11" }, Db.GetSongs().Select(s => s.id));
         Screen.Tap("完成");
+        // After the delete a drag still moves a song, and a new favourite goes to the end.
+        TextScreen.Reorder(Screen.After("小兔子的雨伞", "reorder"), 0, 1);
+        EngineLoop.Step();
+        Assert.Equal(new[] { "s11", "s10" }, Db.GetSongs().Select(s => s.id));
+        Db.InsertAudioItem(Track("s09", "小兔子数星星"));
+        Assert.Equal(new[] { "s11", "s10", "s09" }, Db.GetSongs().Select(s => s.id));
         Screen.Tap("小兔子的雨伞");
         Screen.WaitFor("[ic_playlist]");
         Assert.Equal("s11", Player.getPlayingItem().id);
-        Assert.Equal(new[] { "s10", "s11" }, Player.getPlaylist().Select(s => s.id));
+        Assert.Equal(new[] { "s11", "s10" }, Player.getPlaylist().Select(s => s.id));
     }
 
     // A queued download waits, shows its percent while it runs, stops on pause and finishes on

@@ -332,6 +332,9 @@ namespace Data
             SqliteDataReader sdr = null;
             try
             {
+                // The songs after it move up one place, so orderNum stays 0, 1, 2… with no gaps.
+                execute("update " + Tables.TABLE_COLLECT_AUDIO + " set orderNum = orderNum - 1 where orderNum > " +
+                        "(select orderNum from " + Tables.TABLE_COLLECT_AUDIO + " where id = @p0)", id).Close();
                 sdr = execute("delete from " + Tables.TABLE_COLLECT_AUDIO + " where id = @p0", id);
             }
             catch (Exception e)
