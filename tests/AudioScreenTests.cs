@@ -179,8 +179,15 @@ public class AudioScreenTests : IDisposable
 
         Screen.Tap("[ic_share]");
         Assert.True(Device.WasAsked("share 小兔子和大灰狼 " + Player.getPlayingItem().url));
+        Db.DelAudioItem("s04");
         Screen.Tap("[ic_heart_unactive]");
         Assert.True(Db.CheckAudioCollectState("s03"));
+        // The next track's heart shows its own stored state, and the previous one's again.
+        Screen.Tap("[ic_next]");
+        Assert.Equal("s04", Player.getPlayingItem().id);
+        Screen.WaitFor("[ic_heart_unactive]");
+        Screen.Tap("[ic_previous]");
+        Screen.WaitFor("[ic_heart_active]");
         Screen.Tap("[ic_download]");
         Downloaded("s03");
     }

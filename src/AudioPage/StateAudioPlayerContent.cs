@@ -189,9 +189,10 @@ namespace AudioPage {
                                                                 "ic_heart_unactive",
                                                                 isActive => {
                                                                     // The database is written directly from the toggle.
-                                                                    // isCollected is not updated here, so the heart
-                                                                    // state is rebuilt from the database on the next
-                                                                    // track change.
+                                                                    // isCollected follows the heart, so the heart state
+                                                                    // is rebuilt from the database on the next track
+                                                                    // change.
+                                                                    setState(() => { isCollected = isActive; });
                                                                     if (isActive) {
                                                                         SqliteHelper.GetInstance().InsertAudioItem(playingItem);
                                                                     }
