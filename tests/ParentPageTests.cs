@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using AudioManager;
+using Bean;
 using Common;
 using PageParent;
 using Pay;
@@ -52,9 +55,14 @@ public class ParentPageTests
     [Fact]
     public void FunctionSettingsStoreTheSwitchesSetTheSleepTimerAndClearTheCache()
     {
+        // A track played from the service (s01: 3 s, 48044 bytes) is kept in the device's cache.
         var cache = Path.Combine(Application.persistentDataPath, "download", "cache");
-        Directory.CreateDirectory(Path.Combine(cache, "album"));
-        File.WriteAllBytes(Path.Combine(cache, "album", "song.mp3"), new byte[1536]);
+        if (Directory.Exists(cache)) Directory.Delete(cache, true);
+        var player = AudioPlayer.getInstance();
+        player.setPlayList(new List<Song> { new Song("s01", "小兔子找月亮", url: TestEnv.Service.BaseUrl + "media/audio/s01.wav") });
+        player.setPlayerIndex(0);
+        Assert.True(TestEnv.Wait(() => player.isPlaying()));
+        player.stop();
         PlayerPrefs.SetInt(Constants.KEY_ONLY_WIFI_DL, 0);
         PlayerPrefs.SetInt(Constants.KEY_4G_TIP, 1);
         PlayerPrefs.SetInt(Constants.KEY_SLEEP, 0);
@@ -86,9 +94,9 @@ public class ParentPageTests
         sleep.stopTimer();
         PlayerPrefs.SetInt(Constants.KEY_SLEEP, 0);
 
-        Assert.Equal("1.5KB", Screen.Beside("清除缓存"));
-        Screen.Tap("1.5KB");
-        Screen.WaitFor("当前应用缓存大小为1.5KB, 确定清理？");
+        Assert.Equal("46.9KB", Screen.Beside("清除缓存"));
+        Screen.Tap("46.9KB");
+        Screen.WaitFor("当前应用缓存大小为46.9KB, 确定清理？");
         Screen.Tap("确定清理");
         Screen.WaitGone("确定清理");
         Assert.Equal("0B", Screen.Beside("清除缓存"));

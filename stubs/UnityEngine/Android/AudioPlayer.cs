@@ -1,7 +1,9 @@
 // Stand-in for the app's Android helper com.unity.android.helper.player.AudioPlayer (the device's
 // media player). It makes no sound: play reads the file or URL (else onError), takes the duration
 // from the WAV header, and from its own thread reports onPlayerStateChanged, onProgress(totalMs,
-// currentMs) about twice a second and onCompleted at the end, through the app's proxy.
+// currentMs) about twice a second and onCompleted at the end, through the app's proxy. Like a
+// device's media cache, what it fetches from an http address is kept in
+// persistentDataPath/download/cache/ (named by the URL's file name) and played from there next time.
 using System;
 using System.IO;
 using System.Net;
@@ -32,10 +34,24 @@ namespace com.unity.android.helper.player
             new Thread(() => Run(url, mine)) { IsBackground = true, Name = "audio device" }.Start();
         }
 
+        static readonly object cacheGate = new object();
+
         static byte[] Read(string url)
         {
             if (url.StartsWith("http", StringComparison.OrdinalIgnoreCase))
-                using (var client = new WebClient()) return client.DownloadData(url);
+            {
+                var cached = Path.Combine(Application.persistentDataPath, "download/cache", Path.GetFileName(new Uri(url).LocalPath));
+                lock (cacheGate)
+                    if (File.Exists(cached)) return File.ReadAllBytes(cached);
+                byte[] data;
+                using (var client = new WebClient()) data = client.DownloadData(url);
+                lock (cacheGate)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(cached));
+                    File.WriteAllBytes(cached, data);
+                }
+                return data;
+            }
             return File.ReadAllBytes(url.StartsWith("file://") ? new Uri(url).LocalPath : url);
         }
 
