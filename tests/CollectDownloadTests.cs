@@ -34,7 +34,7 @@ public class CollectDownloadTests : IDisposable
         PictureBookTests.NoParentalLimits();
     }
 
-    static Song Track(string id, string title) =>
+    internal static Song Track(string id, string title) =>
         new Song(id, title, url: TestEnv.Service.BaseUrl + "media/audio/" + id + ".wav");
 
     static void Stored(string id, string name, string price) =>

@@ -59,7 +59,7 @@ public class ParentPageTests
         var cache = Path.Combine(Application.persistentDataPath, "download", "cache");
         if (Directory.Exists(cache)) Directory.Delete(cache, true);
         var player = AudioPlayer.getInstance();
-        player.setPlayList(new List<Song> { new Song("s01", "小兔子找月亮", url: TestEnv.Service.BaseUrl + "media/audio/s01.wav") });
+        player.setPlayList(new List<Song> { CollectDownloadTests.Track("s01", "小兔子找月亮") });
         player.setPlayerIndex(0);
         Assert.True(TestEnv.Wait(() => player.isPlaying()));
         player.stop();
