@@ -12,11 +12,12 @@ if [ ! -f stubs/Player/bin/Debug/net48/Player.exe ] || [ -n "$(find src stubs -n
   dotnet build stubs/Player/Player.csproj -nologo -v q >&2
   dotnet build stubs/ContentService/ContentService.csproj -nologo -v q >&2
 fi
+port=5000
 service_out=$(mktemp)
-mono stubs/ContentService/bin/Debug/net48/ContentService.exe 5000 --until-killed </dev/null >"$service_out" &
+mono stubs/ContentService/bin/Debug/net48/ContentService.exe $port --until-killed </dev/null >"$service_out" &
 service=$!
 trap 'kill $service 2>/dev/null; rm -f "$service_out"' EXIT
 for _ in $(seq 100); do [ -s "$service_out" ] && break; kill -0 $service 2>/dev/null || break; sleep 0.1; done
-[ -s "$service_out" ] || { echo "the content service did not start on 127.0.0.1:5000 (port in use?)" >&2; exit 1; }
+[ -s "$service_out" ] || { echo "the content service did not start on 127.0.0.1:$port (port in use?)" >&2; exit 1; }
 export AUDIO_API_HOST=$(head -1 "$service_out")
 mono stubs/Player/bin/Debug/net48/Player.exe
