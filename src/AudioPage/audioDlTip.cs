@@ -56,7 +56,6 @@ namespace AudioPage
                     new Container(
                         width: 256,
                         height: 144,
-                        color: Colors.white,
                         decoration: new BoxDecoration(
                             color: Colors.white, border: null, borderRadius: BorderRadius.all(8)),
                         child: new Column(

@@ -65,7 +65,6 @@ namespace Log
                                     height: 256,
                                     alignment: Alignment.center,
                                     padding: EdgeInsets.only(0,0,0,16),
-                                    color: Colors.white,
                                     decoration: new BoxDecoration(
                                         color: Colors.white,
                                         borderRadius: BorderRadius.all(16.0f)

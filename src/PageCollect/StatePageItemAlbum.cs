@@ -89,7 +89,6 @@ namespace PageCollect
                                  alignment:Alignment.topRight,
                                  width: 24,
                                  height:24,
-                                 padding: EdgeInsets.only(0, -6, -6, 0),
                                  child:new GestureDetector(
                                      child: new Image(image: new AssetImage("ic_delete")),
                                      onTap: () => { if(datas.Remove(album)){SqliteHelper.GetInstance().DelAlbumItem(album.id);setState((() =>{ }));} })))

@@ -87,7 +87,6 @@ namespace PageDL
                                     new Offstage(
                                         offstage: !isEditMode,
                                         child: new Container(
-                                            margin: EdgeInsets.only(left: 0, top: -6f, right: -6f, bottom: 0f),
                                             alignment: Alignment.topRight,
                                             width: 24, height: 24,
                                             child:

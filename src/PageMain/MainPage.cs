@@ -125,7 +125,6 @@ namespace PageMain
                                 children: new List<Widget>
                                 {
                                     new Container(
-                                        color: Colors.white,
                                         width: 296,
                                         height: 200,
                                         decoration: new BoxDecoration(

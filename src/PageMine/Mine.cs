@@ -100,12 +100,12 @@ namespace PageMine
             return new GestureDetector(
                 onTap: () => { Navigator.of(context).pop(); },
                 child: new Container(
-                    color: Color.white,
                     padding: EdgeInsets.only(48, 0, 48, 0),
                     decoration: decoration1,
                     child: new Row(
                         mainAxisAlignment: MainAxisAlignment.spaceAround,
                         crossAxisAlignment: CrossAxisAlignment.baseline,
+                        textBaseline: TextBaseline.alphabetic,
                         children: new List<Widget>
                         {
                             new AnimIcon("ic_collect", "收藏", 500,

@@ -28,7 +28,6 @@ namespace PageParent
                         children: new List<Widget>()
                         {
                         new Container(
-                            color: Colors.white,
                             decoration: new BoxDecoration(
                                 color: Colors.white,
                                 borderRadius: BorderRadius.all(8)

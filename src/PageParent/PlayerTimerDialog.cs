@@ -80,7 +80,6 @@ namespace PageParent
                      width: 348,
                      height: 292,
                      alignment: Alignment.center,
-                     color: Color.white,
                      decoration: new BoxDecoration(
                         color: Color.white,
                         borderRadius: BorderRadius.all(8.0f)

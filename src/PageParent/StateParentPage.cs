@@ -222,7 +222,6 @@ namespace PageParent
                                 new Container(
                                     width: 436,
                                     height: 273,
-                                    color: Color.white,
                                     padding: EdgeInsets.all(16),
                                     alignment: Alignment.center,
                                     decoration: new BoxDecoration(

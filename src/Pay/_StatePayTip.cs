@@ -37,7 +37,6 @@ namespace Pay
                     height: 272,
                     alignment: Alignment.center,
                     padding: EdgeInsets.only(0,0,0,16),
-                    color: Colors.white,
                     decoration:new BoxDecoration(color:Colors.white,borderRadius: BorderRadius.all(16f)),
                     child: new Column(
                         mainAxisAlignment : MainAxisAlignment.spaceBetween,

@@ -100,7 +100,6 @@ namespace PictureBook
                             new Container(
                                 alignment: Alignment.center,
                                 child: new Text(_GetErrorMsg(), style: new TextStyle(fontSize: 14, color: CColor.a3)),
-                                color: Colors.white,
                                 width: 256,
                                 height: 96,
                                 decoration: new BoxDecoration(color: Colors.white, borderRadius: BorderRadius.all(8))
@@ -122,7 +121,6 @@ namespace PictureBook
                             new Container(
                                 alignment: Alignment.center,
                                 child: new Text("正在加载...", style: new TextStyle(fontSize: 14, color: CColor.a3)),
-                                color: Colors.white,
                                 width: 256,
                                 height: 96,
                                 decoration: new BoxDecoration(color: Colors.white, borderRadius: BorderRadius.all(8))
@@ -209,7 +207,6 @@ namespace PictureBook
                                         )
                                     }
                                 ),
-                                color: Colors.white,
                                 width: 256,
                                 height: 144,
                                 decoration: new BoxDecoration(color: Colors.white, borderRadius: BorderRadius.all(8))
@@ -283,7 +280,6 @@ namespace PictureBook
                                         )
                                     }
                                 ),
-                                color: Colors.white,
                                 width: 256,
                                 height: 144,
                                 decoration: new BoxDecoration(color: Colors.white, borderRadius: BorderRadius.all(8))
@@ -302,7 +298,6 @@ namespace PictureBook
                         {
                             new Container(
                                 child: new Center(child: new Text("已下载 " + Convert.ToString(_DownloadedPercent) + "%", style: new TextStyle(fontSize: 14, color: CColor.a2))),
-                                color: Colors.white,
                                 width: 244,
                                 height: 144,
                                 decoration: new BoxDecoration(color: Colors.white, borderRadius: BorderRadius.all(8))
@@ -360,7 +355,6 @@ namespace PictureBook
                                         )
                                     }
                                 ),
-                                color: Colors.white,
                                 width: 244,
                                 height: 144,
                                 decoration: new BoxDecoration(color: Colors.white, borderRadius: BorderRadius.all(8))

@@ -123,7 +123,6 @@ namespace Search
                                         width: 410,
                                         height:32,
                                         padding:EdgeInsets.only(left:20.0f,right:20.0f,bottom:0,top:0),
-                                        color:CColor.a8,
                                         alignment:Alignment.center,
                                         decoration: new BoxDecoration(
                                             color: CColor.a8,

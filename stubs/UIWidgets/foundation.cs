@@ -1,10 +1,17 @@
-// Stand-in for Unity.UIWidgets.foundation: keys, value callbacks and change notifiers.
+// Stand-in for Unity.UIWidgets.foundation: keys, value callbacks, change notifiers and the error its
+// checks throw.
 using System.Collections.Generic;
 using Unity.UIWidgets.ui;
 
 namespace Unity.UIWidgets.foundation
 {
     public delegate void ValueChanged<T>(T value);
+
+    // What a framework check throws when a widget is given values it does not accept.
+    public partial class AssertionError : System.Exception
+    {
+        public AssertionError(string message) : base(message) { }
+    }
 
     public abstract partial class Key
     {

@@ -60,6 +60,8 @@ namespace Unity.UIWidgets.painting
             this.bottom = bottom;
         }
 
+        public bool isNonNegative => left >= 0 && top >= 0 && right >= 0 && bottom >= 0;
+
         public static EdgeInsets all(float value) => new EdgeInsets(value, value, value, value);
 
         public static EdgeInsets only(float left = 0, float top = 0, float right = 0, float bottom = 0) =>

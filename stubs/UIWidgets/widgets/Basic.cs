@@ -1,7 +1,8 @@
 // Stand-in for Unity.UIWidgets' basic widgets. Layout widgets keep their child or children and
 // nothing else; Text, RichText and Image print themselves; GestureDetector makes what it holds a
 // tappable; Offstage builds its child but keeps it off the screen. Image.asset looks its name up in
-// the app's Resources folder beside the program; Image.network fetches nothing.
+// the app's Resources folder beside the program; Image.network fetches nothing. Container and Row
+// make the checks UIWidgets makes of their arguments.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +49,11 @@ namespace Unity.UIWidgets.widgets
             Decoration decoration = null, float? width = null, float? height = null, BoxConstraints constraints = null,
             EdgeInsets margin = null, Widget child = null) : base(key, child)
         {
+            // UIWidgets' own checks: one of color and decoration, and no negative insets.
+            if (color != null && decoration != null)
+                throw new AssertionError("Cannot provide both a color and a decoration");
+            if (padding != null && !padding.isNonNegative || margin != null && !margin.isNonNegative)
+                throw new AssertionError("Container's padding and margin must not be negative");
             this.height = height;
         }
     }
@@ -88,7 +94,11 @@ namespace Unity.UIWidgets.widgets
         public Row(Key key = null, MainAxisAlignment mainAxisAlignment = MainAxisAlignment.start,
             MainAxisSize mainAxisSize = MainAxisSize.max, CrossAxisAlignment crossAxisAlignment = CrossAxisAlignment.center,
             List<Widget> children = null, VerticalDirection verticalDirection = VerticalDirection.down,
-            TextBaseline? textBaseline = null, TextDirection? textDirection = null) : base(key, children) { }
+            TextBaseline? textBaseline = null, TextDirection? textDirection = null) : base(key, children)
+        {
+            if (crossAxisAlignment == CrossAxisAlignment.baseline && textBaseline == null)
+                throw new AssertionError("A baseline alignment needs a textBaseline");
+        }
     }
 
     public partial class Column : MultiChildRenderObjectWidget
