@@ -52,5 +52,16 @@ static class TestEnv
         return path;
     }
 
+    // What the app has logged so far (Player.log in the user folder): errors and exceptions that
+    // the frame caught land here.
+    public static string Log
+    {
+        get
+        {
+            var path = Path.Combine(Application.persistentDataPath, "Player.log");
+            return File.Exists(path) ? File.ReadAllText(path) : "";
+        }
+    }
+
     public static bool Wait(Func<bool> condition, double seconds = 10) => EngineLoop.RunUntil(condition, seconds);
 }
