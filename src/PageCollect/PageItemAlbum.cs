@@ -15,8 +15,8 @@ using UnityEngine.Timeline;
 namespace PageCollect
 {
     /// <summary>
-    /// The State instance is cached so createState returns the same object every time, letting
-    /// updateEditState reach the live state.
+    /// The latest State instance is kept, letting updateEditState reach the live state; a new one
+    /// is made each time the tab view mounts the page again after disposing it.
     /// </summary>
     public class PageItemAlbum : StatefulWidget
     {
@@ -25,10 +25,7 @@ namespace PageCollect
 
         public override State createState()
         {   
-            if (pageAlbum==null)
-            {
-                pageAlbum=new StatePageItemAlbum();
-            }
+            pageAlbum=new StatePageItemAlbum();
             return pageAlbum;
         }
 

@@ -13,19 +13,17 @@ using Image = Unity.UIWidgets.widgets.Image;
 namespace PageCollect
 {
     /// <summary>
-    /// Widget for the audio tab; it keeps one state instance and forwards edit-mode toggles to it.
+    /// Widget for the audio tab; it keeps its latest state instance and forwards edit-mode toggles
+    /// to it.
     /// </summary>
     public class PageItemAudio: StatefulWidget
     {
          bool isEditMode=false;
          public override State createState()
          {
-             // The state is created once and reused, so later calls return the same object that
-             // updateEditState talks to.
-             if(pageAudio==null)
-             {
-                 pageAudio = new StatePageItemAudio();
-             }
+             // A new state each time the tab view mounts the page again (it disposes a page swiped
+             // away); the latest one is kept for updateEditState to talk to.
+             pageAudio = new StatePageItemAudio();
              return pageAudio;
          }
          

@@ -27,6 +27,8 @@ namespace PageCollect
         public override void initState()
         {
             base.initState();
+            // A page mounted again after its tab was left starts in the edit mode its widget keeps.
+            isEditMode = widget.GetIsEditMode();
             GetAlbums();
         }
 
