@@ -202,8 +202,8 @@ namespace  PageCollect
         private StatePageItemPB pagePB;
         
         /// <summary>
-        /// Caches the state so updateEditState can reach it; createState must run before
-        /// updateEditState or pagePB is null.
+        /// Caches the state so updateEditState can reach it; before createState runs, updateEditState
+        /// only flips the flag.
         /// </summary>
         public override State createState()
         {
@@ -221,10 +221,12 @@ namespace  PageCollect
 
         public void updateEditState()
         {
-            // Toggles the flag here and passes the new value down, so widget and state stay in
-            // step.
+            // Toggles the flag here and passes the new value down to the state once it exists.
             isEditMode = !isEditMode;
-            pagePB.updateEditState(isEditMode);
+            if (pagePB != null)
+            {
+                pagePB.updateEditState(isEditMode);
+            }
         }
     }
 
