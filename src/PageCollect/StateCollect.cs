@@ -64,9 +64,9 @@ namespace PageCollect
 
         public override void dispose()
         {
-            base.dispose();
-            // Disposed after base.dispose, which is where the ticker mixin checks its tickers.
+            // Disposed before base.dispose, which is where the ticker mixin checks its tickers.
             _controller.dispose();
+            base.dispose();
         }
 
         public override Widget build(BuildContext context)

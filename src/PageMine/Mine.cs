@@ -50,9 +50,9 @@ namespace PageMine
         public override void dispose()
         {
             // The controller was created with vsync: this, so it must be disposed when the state
-            // goes away, or its ticker keeps running.
-            base.dispose();
+            // goes away, or its ticker keeps running; before base.dispose, which checks the ticker.
             _controller.dispose();
+            base.dispose();
         }
 
         public override Widget build(BuildContext context)
