@@ -250,6 +250,23 @@ public class AudioScreenTests : IDisposable
         Assert.Equal("s16", Player.getPlayingItem().id);
     }
 
+    // Left by its back arrow before the results come, the page (pushed over another, here as a
+    // dialog route) handles no results.
+    [Fact]
+    public void SearchResultsArrivingAfterThePageWasLeftAreIgnored()
+    {
+        Screen.Dialog(context => new SearchPage());
+        var input = Screen.After("搜索", "input");
+        var arrow = Screen.Number("[ic_arrow_gray]");
+        var logged = TestEnv.Log.Length;
+        TextScreen.Type(input, "月亮");
+        TextScreen.Submit(input);
+        TextScreen.Tap(arrow);
+        EngineLoop.Step();
+        Screen.WaitGone("搜索");
+        Assert.False(TestEnv.Wait(() => TestEnv.Log.Substring(logged).Contains("_StateSearchPage"), 2), TestEnv.Log.Substring(logged));
+    }
+
     static void Search(string text)
     {
         var input = Screen.After("搜索", "input");

@@ -456,10 +456,11 @@ namespace Search
                 // as spaces, '&' or '#' reach the server exactly as the user entered them.
                 var request = UnityWebRequest.Get(BaseIP.SEARCH + txt);
                 // The completion callback runs later on the main thread, possibly after the page
-                // was popped; it reaches setState through context, so nothing here checks whether
-                // the state is still mounted.
+                // was popped; it reaches setState through context, so it returns when the state is
+                // no longer mounted.
                 request.SendWebRequest().completed += (AsyncOperation operation) =>
                 {
+                    if (!mounted) return;
                     if (request.responseCode == 200)
                     {
                         string data = System.Text.Encoding.UTF8.GetString(request.downloadHandler.data);
