@@ -6,6 +6,7 @@ using Common;
 using Data;
 using Evnero.Book;
 using PictureBook;
+using Unity.UIWidgets.engine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -89,6 +90,26 @@ public class PictureBookTests : IDisposable
 
         Open("pb09", "不在目录里");
         Screen.WaitFor("出错啦！请重试");
+    }
+
+    // The shelf, opened from the main screen's menu and left before its categories, then before a
+    // category's books, have been handled: nothing is set on its states once they are gone.
+    [Fact]
+    public void LeavingTheShelfBeforeItsCategoriesOrBooksArriveSetsNothingOnIt()
+    {
+        PlayerPrefs.SetInt("PROTOCOL", 1);
+        Screen.Page(new PageMain.MainPage());
+        var logged = TestEnv.Log.Length;
+        Screen.Tap("绘本");
+        TextScreen.Back();
+        EngineLoop.Run(1);
+        Assert.DoesNotContain("_StatePBook", TestEnv.Log.Substring(logged));
+
+        Screen.Tap("绘本");
+        Screen.Tap("经典童话");
+        TextScreen.Back();
+        EngineLoop.Run(1);
+        Assert.DoesNotContain("_StatePBPageItem", TestEnv.Log.Substring(logged));
     }
 
     [Fact]

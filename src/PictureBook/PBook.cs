@@ -149,6 +149,13 @@ namespace PictureBook
             UnityWebRequest request = UnityWebRequest.Get(Common.BaseIP.PBOOK);
             request.SendWebRequest().completed += operation =>
             {
+                // The user may have left the shelf before the response arrived; the request is released
+                // on every path.
+                if (!mounted)
+                {
+                    request.Dispose();
+                    return;
+                }
                 // Only a 200 response is handled; any other code, or a null or empty category
                 // list, leaves datas null, so the screen keeps its empty header and pages.
                 if (request.responseCode == 200)
@@ -172,6 +179,7 @@ namespace PictureBook
                         }
                     }
                 }
+                request.Dispose();
             };
         }
     }

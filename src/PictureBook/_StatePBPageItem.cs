@@ -168,6 +168,13 @@ namespace PictureBook
             var request = UnityWebRequest.Get(BaseIP.SHEET_DATA + widget._id);
             ((UnityEngine.AsyncOperation)request.SendWebRequest()).completed += operation =>
             {
+                // The page may be gone (another tab chosen, or the shelf left) before the response
+                // arrived; the request is released on every path.
+                if (!mounted)
+                {
+                    request.Dispose();
+                    return;
+                }
                 // Network failures and non-200 responses are ignored here, so datas stays null and
                 // the "加载中..." placeholder remains on screen.
                 if (request.responseCode == 200)
@@ -188,6 +195,7 @@ namespace PictureBook
                             setState(() => { datas = _pbook.data; });
                         }
                 }
+                request.Dispose();
             };
         }
     }
