@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using AudioManager;
 using Bean;
@@ -90,6 +91,35 @@ public class PictureBookTests : IDisposable
 
         Open("pb09", "不在目录里");
         Screen.WaitFor("出错啦！请重试");
+    }
+
+    // A download that fails shows the error and records nothing; a book whose dialog was closed
+    // while it downloaded is recorded when the download ends, with nothing set on the dialog.
+    [Fact]
+    public void AFailedDownloadShowsTheErrorAndABookWhoseDialogWasClosedIsRecordedWhenItEnds()
+    {
+        // The book's files are gone from where they are fetched once its size is known.
+        var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AddressableAssets", "pb04_book.json");
+        Open("pb04", "龟兔赛跑");
+        Screen.WaitFor("需要下载");
+        File.Move(file, file + ".gone");
+        try
+        {
+            Screen.Tap("确定");
+            Screen.WaitFor("出错啦！请重试");
+        }
+        finally
+        {
+            File.Move(file + ".gone", file);
+        }
+        Assert.DoesNotContain("pb04", SqliteHelper.GetInstance()._GetAllBooks().Select(b => b.id));
+
+        var logged = TestEnv.Log.Length;
+        Open("pb04", "龟兔赛跑");
+        Screen.Tap("确定");
+        TextScreen.Back();
+        Assert.True(TestEnv.Wait(() => SqliteHelper.GetInstance()._GetAllBooks().Any(b => b.id == "pb04")));
+        Assert.DoesNotContain("_StatePBTask", TestEnv.Log.Substring(logged));
     }
 
     // The shelf, opened from the main screen's menu and left before its categories, then before a

@@ -415,6 +415,8 @@ namespace PictureBook
         {
             Addressables.GetDownloadSizeAsync(_book.bookAssetRef_).Completed += obj =>
             {
+                // The user may have closed the dialog before the size arrived.
+                if (!mounted) return;
                 if (obj.Status == AsyncOperationStatus.Succeeded)
                 {
                     // A result of zero means the assets are already local, which leads straight to
@@ -483,8 +485,8 @@ namespace PictureBook
         }
 
         /// <summary>
-        /// Starts the download on a background thread. Progress is reported through _DLProgress as
-        /// whole percentages from 0 to 100.
+        /// Starts the download's pacing thread. Progress is reported through _DLProgress as whole
+        /// percentages from 0 to 100, or -1 for a failed download.
         /// </summary>
         private void _DownloadBook(BookStorage _book)
         {
@@ -500,21 +502,29 @@ namespace PictureBook
 
         private void _DLProgress(int progress)
         {
-            // Progress reports come from the download thread, so the state change is wrapped in
-            // the window scope, just as in the size query callback.
+            // 添加到数据库: a finished book is recorded even if the user has closed the dialog
+            // while it downloaded; the closed dialog is then left alone.
+            if (progress == 100)
+                Data.SqliteHelper.GetInstance().InsertBookItem(widget._book);
+            if (!mounted) return;
+            // Progress reports come through Loom, outside the widget's own event handling, so the
+            // state change is wrapped in the window scope, just as in the size query callback.
             using (WindowProvider.of(context).getScope())
             {
                 setState(() =>
                 {
                     // Only 100 counts as finished. Clearing both _NeedLoad and _Downloading makes
-                    // build fall through to the play prompt. Any value below 100 keeps the
-                    // progress panel and updates the percentage.
+                    // build fall through to the play prompt. A failed download shows the error
+                    // panel. Any other value keeps the progress panel and updates the percentage.
                     if (progress == 100)
                     {
                         _NeedLoad = false;
                         _Downloading = false;
-                        // 添加到数据库
-                        Data.SqliteHelper.GetInstance().InsertBookItem(widget._book);
+                    }
+                    else if (progress < 0)
+                    {
+                        _Downloading = false;
+                        _Error = true;
                     }
                     else
                     {
@@ -537,22 +547,27 @@ namespace PictureBook
 
             public void _DownloadBookTask()
             {
-                // autoReleaseHandle is false, so the handle stays valid while PercentComplete is
-                // read in the loop below.
-                var _downloadHandle = Addressables.DownloadDependenciesAsync(_book.bookAssetRef_, autoReleaseHandle: false);
-                var percent = _downloadHandle.PercentComplete;
+                // Addressables and the dialog are main-thread only, so Loom starts the download
+                // and takes each sample there; this thread only waits between the samples.
+                // autoReleaseHandle is false, so the handle stays valid while it is sampled.
+                var _downloadHandle = new AsyncOperationHandle();
+                var ended = false;
+                Loom.QueueOnMainThread(() => _downloadHandle = Addressables.DownloadDependenciesAsync(_book.bookAssetRef_, autoReleaseHandle: false));
                 // The progress is sampled about once a second. Convert.ToInt32 rounds to the
-                // nearest whole number, so for example 0.426 is reported as 43. The loop returns
-                // right after the report made once PercentComplete reaches 1, so 100 is reported
-                // once and is the last report.
-                while (_downloadHandle.PercentComplete <= 1)
+                // nearest whole number, so for example 0.426 is reported as 43, and a download
+                // still running reports at most 99. Once it has ended, 100 is reported if it
+                // succeeded and -1 if it failed, once, as the last report.
+                while (!ended)
                 {
-                    percent = _downloadHandle.PercentComplete;
-                    _DLProgress?.Invoke(Convert.ToInt32(percent * 100));
-                    if (percent >= 1)
+                    Loom.QueueOnMainThread(() =>
                     {
-                        return;
-                    }
+                        if (ended) return;
+                        ended = _downloadHandle.Status != AsyncOperationStatus.None;
+                        if (!ended)
+                            _DLProgress?.Invoke(Math.Min(Convert.ToInt32(_downloadHandle.PercentComplete * 100), 99));
+                        else
+                            _DLProgress?.Invoke(_downloadHandle.Status == AsyncOperationStatus.Succeeded ? 100 : -1);
+                    });
                     System.Threading.Thread.Sleep(1000);
                 }
             }
