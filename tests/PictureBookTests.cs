@@ -123,9 +123,10 @@ public class PictureBookTests : IDisposable
     }
 
     // The shelf, opened from the main screen's menu and left before its categories, then before a
-    // category's books, have been handled: nothing is set on its states once they are gone.
+    // category's books, have been handled: nothing is set on its states once they are gone, and
+    // its tabs match its pages before and after the categories arrive.
     [Fact]
-    public void LeavingTheShelfBeforeItsCategoriesOrBooksArriveSetsNothingOnIt()
+    public void TheShelfsTabsMatchItsPagesAndLeavingItEarlySetsNothingOnIt()
     {
         PlayerPrefs.SetInt("PROTOCOL", 1);
         Screen.Page(new PageMain.MainPage());
@@ -140,6 +141,7 @@ public class PictureBookTests : IDisposable
         TextScreen.Back();
         EngineLoop.Run(1);
         Assert.DoesNotContain("_StatePBPageItem", TestEnv.Log.Substring(logged));
+        Assert.DoesNotContain("does not match the number of tabs", TestEnv.Log.Substring(logged));
     }
 
     [Fact]
