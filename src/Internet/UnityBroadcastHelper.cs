@@ -29,7 +29,9 @@ namespace Internet
             getJ();
             // Registration happens before the listener is set, so an event arriving between the
             // two calls finds no listener.
-            javaObject.Call<string>("startRegister", actions);
+            // Wrapped in object[] so the array reaches Java as one String[] argument, not as
+            // separate strings.
+            javaObject.Call<string>("startRegister", new object[] { actions });
             NetStateListenerAdapter adapter = new NetStateListenerAdapter(listener, javaObject);
             javaObject.Call("setListener", adapter);
         }

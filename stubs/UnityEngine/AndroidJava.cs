@@ -37,9 +37,11 @@ namespace UnityEngine
             throw new Exception("java.lang.ClassNotFoundException: " + className);
         }
 
-        // A typed array (string[]) handed to params object[] is one Java array argument.
+        // As in Unity, each element of args is one Java argument: a typed array (string[]) handed
+        // alone to params object[] becomes args itself, its elements separate arguments; a Java
+        // array argument is passed as new object[] { array }.
         static object[] Unwrap(object[] args) =>
-            (args == null ? new object[0] : args.GetType() != typeof(object[]) ? new object[] { args } : args).Select(a => a is AndroidJavaObject o && !(a is AndroidJavaClass) ? o.instance : a).ToArray();
+            (args ?? new object[0]).Select(a => a is AndroidJavaObject o && !(a is AndroidJavaClass) ? o.instance : a).ToArray();
 
         static object Wrap<T>(object value)
         {
