@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 using Device = com.unity.android.helper.Device;
 using Broadcasts = com.unity.android.helper.internet.UnityBroadcastHelper;
@@ -43,7 +44,8 @@ public class DeviceHelperTests
     [Fact]
     public void AConnectivityChangeShowsTheNetworkTypeOnlyWhileTheReminderIsOn()
     {
-        new IntentMontior().start();
+        var monitor = new IntentMontior();
+        monitor.start();
         Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
         var extras = new Dictionary<string, string> { { "type", "mobile" } };
         var toast = "toast " + Utils.getNetWorkType();
@@ -55,7 +57,23 @@ public class DeviceHelperTests
         PlayerPrefs.SetInt(Constants.KEY_4G_TIP, 1);
         Broadcasts.SendBroadcast("android.net.conn.CONNECTIVITY_CHANGE", extras);
         Assert.True(Device.WasAsked(toast));
+
+        // Stopped, the monitor shows nothing more (any other monitor still does); started again,
+        // it shows the type once more.
+        monitor.stop();
+        var others = Toasts(toast, extras);
+        monitor.start();
+        Assert.Equal(others + 1, Toasts(toast, extras));
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+    }
+
+    // How many toasts one connectivity change shows.
+    static int Toasts(string toast, Dictionary<string, string> extras)
+    {
+        int Count() { lock (Device.Calls) return Device.Calls.Count(c => c == toast); }
+        var before = Count();
+        Broadcasts.SendBroadcast("android.net.conn.CONNECTIVITY_CHANGE", extras);
+        return Count() - before;
     }
 
     [Fact]

@@ -27,9 +27,9 @@ namespace Internet
         {
             if (helper != null)
             {
-                // The helper is kept after stopping, so a later start call does not register
-                // again.
+                // The helper is dropped after stopping, so a later start call registers again.
                 helper.stopLitener();
+                helper = null;
             }
         }
 
