@@ -181,6 +181,25 @@ public class ParentPageTests
         PlayerPrefs.SetInt(Constants.KEY_PLAYER_PLAYED_DURATION, 0);
     }
 
+    [Fact]
+    public void ALockPeriodOverMidnightBlocksPlaying()
+    {
+        // From a minute ago until a minute before that on the next day: the start is later than
+        // the end, and now is inside.
+        var now = DateTime.Now;
+        PlayerPrefs.SetInt(Constants.KEY_LOCK_PLAYER, 1);
+        foreach (var key in new[] { Constants.KEY_LOCK_TIMER_FIRST, Constants.KEY_LOCK_TIMER_THIRD }) PlayerPrefs.SetString(key, now.AddMinutes(-1).ToString("HH:mm"));
+        foreach (var key in new[] { Constants.KEY_LOCK_TIMER_SECOND, Constants.KEY_LOCK_TIMER_FOURTH }) PlayerPrefs.SetString(key, now.AddMinutes(-2).ToString("HH:mm"));
+        try
+        {
+            Assert.True(new ParentControler.ParentControler()._IsInControlTime());
+        }
+        finally
+        {
+            PlayerPrefs.SetInt(Constants.KEY_LOCK_PLAYER, 0);
+        }
+    }
+
     // Opens the nth time still showing 00:00 and picks the hour and minute.
     static void LockTime(int nth, int hour, int minute)
     {

@@ -141,7 +141,9 @@ namespace ParentControler
             }
 
             //计算本地时间在配置的时间内
-            if( current  > lockFirst && current < lockSecond)
+            // A start later than the end is a period over midnight, from the start until the end
+            // time on the next day.
+            if (lockFirst > lockSecond ? current > lockFirst || current < lockSecond : current > lockFirst && current < lockSecond)
             {
                 return true;
             }
