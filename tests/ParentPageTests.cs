@@ -89,9 +89,22 @@ public class ParentPageTests
         Assert.Equal("30分钟后", Screen.Beside("睡眠模式"));
         TextScreen.Back();
         Screen.WaitGone("自定义");
-        var timer = (Timer)typeof(SleepManager).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sleep);
-        Assert.Equal(30 * 60 * 1000, timer.Interval);
-        sleep.stopTimer();
+        var timer = typeof(SleepManager).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.Equal(30 * 60 * 1000, ((Timer)timer.GetValue(sleep)).Interval);
+
+        // Turned off, closing stops the timer; turned on with no delay left (the timer has stopped
+        // playback), closing starts none.
+        Screen.Tap("30分钟后");
+        TextScreen.Switch(Screen.After("睡眠模式", "switch"));
+        TextScreen.Back();
+        Screen.WaitGone("自定义");
+        Assert.Null(timer.GetValue(sleep));
+        sleep.timers = 0;
+        Screen.Tap("不开启");
+        TextScreen.Switch(Screen.After("睡眠模式", "switch"));
+        TextScreen.Back();
+        Screen.WaitGone("自定义");
+        Assert.Null(timer.GetValue(sleep));
         PlayerPrefs.SetInt(Constants.KEY_SLEEP, 0);
 
         Assert.Equal("46.9KB", Screen.Beside("清除缓存"));

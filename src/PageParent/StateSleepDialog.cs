@@ -43,13 +43,13 @@ namespace PageParent
                 // Text that does not parse, such as an empty field or a lone minus sign, is
                 // ignored, so the stored delay keeps its last value.
                 if (!int.TryParse(_controller.text, out var _time)) return;
-                // The typed delay is clamped to 0–720 minutes before it is stored. The hint reads
-                // "1-720", but 0 is still accepted.
-                if (_time < 0) _time = 0;
+                // The typed delay is clamped to 1–720 minutes before it is stored, as the hint
+                // "1-720" reads.
+                if (_time < 1) _time = 1;
                 else if (_time > 720) _time = 720;
                 SleepManager.getInstance().timers = _time;
                 // Rewriting the text with the clamped value keeps the field in step with what was
-                // stored: typing 900 shows 720, and "-5" becomes 0. The cursor is moved to the end
+                // stored: typing 900 shows 720, and "-5" becomes 1. The cursor is moved to the end
                 // of the new text, for example to offset 3 for "720". The write fires this
                 // listener again, but the text then parses to the same value and the clamp changes
                 // nothing.
@@ -76,11 +76,16 @@ namespace PageParent
             // The controller belongs to this state and is released here.
             this._controller.dispose();
 
-            // The timer starts only when the dialog goes away with sleep mode on. It runs with
-            // whatever delay was last stored, from a preset or from the typed field.
-            if (isSleepOpen)
+            // The timer starts only when the dialog goes away with sleep mode on and a delay
+            // stored. It runs with whatever delay was last stored, from a preset or from the typed
+            // field. Otherwise a timer still running is stopped.
+            if (isSleepOpen && SleepManager.getInstance().timers > 0)
             {
                 SleepManager.getInstance().startTimer();
+            }
+            else
+            {
+                SleepManager.getInstance().stopTimer();
             }
 
             base.dispose();
