@@ -48,10 +48,11 @@ public class Quit
     /// Sends the current _count to the Android activity's setIsActive after every change.
     /// </summary>
     void _updateState() {
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        
-        activity.CallStatic("setIsActive",_count);
+        using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            activity.CallStatic("setIsActive",_count);
+        }
     }
   
 

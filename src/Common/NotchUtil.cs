@@ -10,10 +10,12 @@ namespace Common
         /// </summary>
         public static bool _IsNotch()
         {
-            AndroidJavaObject jo =
-                new AndroidJavaObject("com.unity.android.helper.internet.UnityBroadcastHelper");
-            bool isNotch = jo.Call<bool>("hasNotch");
-            return isNotch;
+            using (AndroidJavaObject jo =
+                new AndroidJavaObject("com.unity.android.helper.internet.UnityBroadcastHelper"))
+            {
+                bool isNotch = jo.Call<bool>("hasNotch");
+                return isNotch;
+            }
         }
     }
 }

@@ -419,6 +419,12 @@ namespace PageMain
             var request = UnityWebRequest.Get(BaseIP.FINDER);
             request.SendWebRequest().completed += operation =>
             {
+                // The user may have left the screen before the response arrived.
+                if (!mounted)
+                {
+                    request.Dispose();
+                    return;
+                }
                 // Any status other than 200, including transport errors that leave responseCode at
                 // 0, is dropped without touching state.
                 if (request.responseCode == 200) 
@@ -442,6 +448,7 @@ namespace PageMain
                         }
                     }
                 }
+                request.Dispose();
             };
         }
     }

@@ -220,12 +220,11 @@ namespace PageParent
                                                         }
                                                         catch(Exception)
                                                         {}
-                                                        // The label is set to "0B" even when deletion
-                                                        // throws, for example if the folder does not exist,
-                                                        // so it can show 0B while files remain.
+                                                        // The label is measured again, so files that
+                                                        // could not be deleted are still counted.
                                                         setState(() =>
                                                         {
-                                                            cacheSize = "0B";
+                                                            cacheSize = _GetCacheSize();
                                                         });
                                                     }
                                                 });

@@ -37,6 +37,7 @@ namespace PageParent
 
         public override void dispose()
         {
+            _tabController.dispose();
             base.dispose();
             LogTool._getInstance()._logSucess -= this._logSucess;
             LogTool._getInstance()._logFailed -= this._logFailed;
