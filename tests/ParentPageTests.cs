@@ -89,9 +89,22 @@ public class ParentPageTests
         Assert.Equal("30分钟后", Screen.Beside("睡眠模式"));
         TextScreen.Back();
         Screen.WaitGone("自定义");
-        var timer = (Timer)typeof(SleepManager).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sleep);
-        Assert.Equal(30 * 60 * 1000, timer.Interval);
-        sleep.stopTimer();
+        var timer = typeof(SleepManager).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.Equal(30 * 60 * 1000, ((Timer)timer.GetValue(sleep)).Interval);
+
+        // Turned off, closing stops the timer; turned on with no delay left (the timer has stopped
+        // playback), closing starts none.
+        Screen.Tap("30分钟后");
+        TextScreen.Switch(Screen.After("睡眠模式", "switch"));
+        TextScreen.Back();
+        Screen.WaitGone("自定义");
+        Assert.Null(timer.GetValue(sleep));
+        sleep.timers = 0;
+        Screen.Tap("不开启");
+        TextScreen.Switch(Screen.After("睡眠模式", "switch"));
+        TextScreen.Back();
+        Screen.WaitGone("自定义");
+        Assert.Null(timer.GetValue(sleep));
         PlayerPrefs.SetInt(Constants.KEY_SLEEP, 0);
 
         Assert.Equal("46.9KB", Screen.Beside("清除缓存"));
@@ -179,6 +192,25 @@ public class ParentPageTests
 
         PlayerPrefs.DeleteKey(Constants.KEY_PLAYER_TIMER);
         PlayerPrefs.SetInt(Constants.KEY_PLAYER_PLAYED_DURATION, 0);
+    }
+
+    [Fact]
+    public void ALockPeriodOverMidnightBlocksPlaying()
+    {
+        // From a minute ago until a minute before that on the next day: the start is later than
+        // the end, and now is inside.
+        var now = DateTime.Now;
+        PlayerPrefs.SetInt(Constants.KEY_LOCK_PLAYER, 1);
+        foreach (var key in new[] { Constants.KEY_LOCK_TIMER_FIRST, Constants.KEY_LOCK_TIMER_THIRD }) PlayerPrefs.SetString(key, now.AddMinutes(-1).ToString("HH:mm"));
+        foreach (var key in new[] { Constants.KEY_LOCK_TIMER_SECOND, Constants.KEY_LOCK_TIMER_FOURTH }) PlayerPrefs.SetString(key, now.AddMinutes(-2).ToString("HH:mm"));
+        try
+        {
+            Assert.True(new ParentControler.ParentControler()._IsInControlTime());
+        }
+        finally
+        {
+            PlayerPrefs.SetInt(Constants.KEY_LOCK_PLAYER, 0);
+        }
     }
 
     // Opens the nth time still showing 00:00 and picks the hour and minute.
