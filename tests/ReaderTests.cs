@@ -208,9 +208,15 @@ public class ReaderTests
         Assert.Equal(new[] { "page 2 caption 1", "page 1 caption 1", "page 3 caption 1" },
             new[] { keeper.currentTextControl_, keeper.preTextControl_, keeper.nextTextControl_ }.Select(t => t.text));
 
+        // A second turn, either way, before the new neighbour page has loaded is not taken.
         bm.ShowNextPage();
+        bm.ShowNextPage();
+        bm.ShowPrePage();
         Frames(3);
         Assert.True(first == null);
+        Assert.Equal(2, bm.currentReadPageIndex_);
+        Assert.Equal(new[] { "pb01_page2(Clone)", "pb01_page3(Clone)", "pb01_page4(Clone)" }, new[] { bm.prePage_, bm.currentPage_, bm.nextPage_ }.Select(p => p.gameObject.name));
+        Assert.True(bm.currentPage_.gameObject.activeSelf);
         while (bm.currentReadPageIndex_ < 4)
         {
             bm.ShowNextPage();

@@ -219,8 +219,9 @@ namespace Evnero.Book
         /// </summary>
         public void ShowNextPage()
         {
-            // Does nothing on the last page, for example at index 4 of a 5-page book.
-            if (currentReadPageIndex_ >= bookPageCount_-1)
+            // Does nothing on the last page, for example at index 4 of a 5-page book, nor while a
+            // neighbour page is still loading.
+            if (currentReadPageIndex_ >= bookPageCount_-1 || nextPage_ == null || (currentReadPageIndex_ > 0 && prePage_ == null))
             {
                 return;
             }
@@ -248,6 +249,8 @@ namespace Evnero.Book
 
             //进行页面切换
             currentPage_ = nextPage_;
+            // Empty until the page after it has loaded.
+            nextPage_ = null;
 
             //恢复当前页面的currentShowTextIndex为0
             currentShowTextIndex_ = 0;
@@ -323,8 +326,8 @@ namespace Evnero.Book
         /// </summary>
         public void ShowPrePage()
         {
-            //Page 1 不能返回上一页
-            if (currentReadPageIndex_ == 0)
+            //Page 1 不能返回上一页; nor while a neighbour page is still loading.
+            if (currentReadPageIndex_ == 0 || prePage_ == null || (currentReadPageIndex_ < bookPageCount_ - 1 && nextPage_ == null))
             {
                 return;
             }
@@ -354,6 +357,8 @@ namespace Evnero.Book
 
             //进行页面切换
             currentPage_ = prePage_;
+            // Empty until the page before it has loaded.
+            prePage_ = null;
 
             //恢复当前页面的currentShowTextIndex为0
             currentShowTextIndex_ = 0;
