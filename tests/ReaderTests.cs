@@ -27,6 +27,19 @@ public class ReaderTests
         for (var i = 0; i < n; i++) EngineLoop.Step();
     }
 
+    // The pointer pressed, held a frame, then moved by dx a frame at a time.
+    static void PressAndMove(float x, float y, float dx, int moves)
+    {
+        Input.mousePosition = new Vector3(x, y, 0);
+        Input.SetMouseButton(0, true);
+        Frames(2);
+        for (var i = 1; i <= moves; i++)
+        {
+            Input.mousePosition = new Vector3(x + dx * i, y, 0);
+            EngineLoop.Step();
+        }
+    }
+
     // The book as the main scene's Init loads the catalogue: its key set as in the Inspector.
     internal static BookStorage Catalogued(string id)
     {
@@ -176,6 +189,20 @@ public class ReaderTests
             Assert.True(TestEnv.Wait(() => bm.currentPage_ != null && bm.nextPage_ != null && !k.BookStart_panel.activeSelf));
             return keeper = k;
         }
+
+        // Opened, off the last page, and idle with its arrows enabled.
+        public static SceneGateKeeper ReadyToTurnForward()
+        {
+            var k = Open();
+            var bm = BookManager.GetInstance();
+            while (bm.currentReadPageIndex_ >= bm.bookPageCount_ - 1)
+            {
+                bm.ShowPrePage();
+                Frames(3);
+            }
+            Assert.True(TestEnv.Wait(() => k.FlipState == SceneGateKeeper.FlipType.isNotFlip && k.R_btn.enabled));
+            return k;
+        }
     }
 
     [Fact]
@@ -240,14 +267,8 @@ public class ReaderTests
     [Fact]
     public void TheRightArrowFlipEndsOnTheNextPage()
     {
-        var keeper = ReadBookScene.Open();
+        var keeper = ReadBookScene.ReadyToTurnForward();
         var bm = BookManager.GetInstance();
-        while (bm.currentReadPageIndex_ >= bm.bookPageCount_ - 1)
-        {
-            bm.ShowPrePage();
-            Frames(3);
-        }
-        Assert.True(TestEnv.Wait(() => keeper.FlipState == SceneGateKeeper.FlipType.isNotFlip && keeper.R_btn.enabled));
         var from = bm.currentReadPageIndex_;
         var next = bm.nextPage_;
 
@@ -257,6 +278,66 @@ public class ReaderTests
         Assert.True(next.gameObject.activeSelf);
         Assert.Equal(next.texts_[0], keeper.currentTextControl_.text);
         Assert.True(keeper.BookFlip_mat.GetFloat("time") > 0.9f);
+
+        // Each flip's page snapshots replace the last ones.
+        void Flip(Button arrow, int to)
+        {
+            Assert.True(TestEnv.Wait(() => keeper.FlipState == SceneGateKeeper.FlipType.isNotFlip && arrow.enabled));
+            arrow.onClick.Invoke();
+            Assert.True(TestEnv.Wait(() => bm.currentReadPageIndex_ == to && keeper.FlipState == SceneGateKeeper.FlipType.isNotFlip));
+        }
+        Flip(keeper.L_btn, from);
+        var live = Texture2D.LiveCount;
+        Flip(keeper.R_btn, from + 1);
+        Flip(keeper.L_btn, from);
+        Assert.Equal(live, Texture2D.LiveCount);
+    }
+
+    [Fact]
+    public void ADragOnThePageCurlsItUnderThePointerAndTurnsItOnRelease()
+    {
+        var keeper = ReadBookScene.ReadyToTurnForward();
+        var bm = BookManager.GetInstance();
+        EngineLoop.Run(0.6);
+        var from = bm.currentReadPageIndex_;
+        var next = bm.nextPage_;
+
+        // Pressed beside the page's interactive object, then dragged leftwards over 40% of the screen.
+        PressAndMove(1700, 540, -96, 8);
+        Frames(2);
+        Assert.Equal(SceneGateKeeper.FlipType.isFlipKeep, keeper.FlipState);
+        Assert.True(keeper.BookFlip_panel.activeSelf);
+        Assert.Equal((1700 - 932) / 1920f - 0.1f, keeper.BookFlip_mat.GetFloat("time"), 3);
+
+        Input.SetMouseButton(0, false);
+        Assert.True(TestEnv.Wait(() => bm.currentReadPageIndex_ == from + 1 && keeper.FlipState == SceneGateKeeper.FlipType.isNotFlip));
+        Assert.Same(next, bm.currentPage_);
+    }
+
+    [Fact]
+    public void RubbingToRevealLeavesNoCopyOfTheMaskBehind()
+    {
+        var keeper = ReadBookScene.Open();
+        var page = BookManager.GetInstance().currentPage_;
+        page.flipBookType = SystemDefine.FlipBookType.OnlyBtnFlipBook;
+        page.mouseSlideType = SystemDefine.MouseSlideType.AllAroundNotFlip;
+        keeper.rdMask = new RenderTexture(40, 40, 0);
+        keeper.brush = Node("Brush");
+        keeper.brushGroup = Node("Brushes");
+
+        void Rub()
+        {
+            PressAndMove(1700, 300, -40, 3);
+            Input.SetMouseButton(0, false);
+            Frames(1);
+        }
+        Rub();
+        var live = Texture2D.LiveCount;
+        Rub();
+        Rub();
+        Assert.Equal(live, Texture2D.LiveCount);
+        page.flipBookType = SystemDefine.FlipBookType.BtnAndSlide;
+        page.mouseSlideType = SystemDefine.MouseSlideType.LeftAndRightFlip;
     }
 
     [Fact]

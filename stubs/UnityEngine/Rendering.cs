@@ -1,7 +1,8 @@
 // Stand-in for Unity's rendering: the screen, cameras (an orthographic mapping between screen
 // and world, and rendering that draws nothing), textures, render textures, sprites, shaders and
 // materials (a material keeps the floats and textures set on it), particle systems and audio
-// clips. Plain holders of what the code sets and reads back.
+// clips. Plain holders of what the code sets and reads back; a test can count the textures that
+// were made and not destroyed.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -50,12 +51,21 @@ namespace UnityEngine
 
     public partial class Texture2D : Texture
     {
+        // The textures made and not destroyed, which a test counts.
+        static readonly List<Texture2D> made = new List<Texture2D>();
+
         public static Texture2D blackTexture { get; } = new Texture2D(4, 4) { name = "black" };
+
+        public static int LiveCount
+        {
+            get { lock (made) { made.RemoveAll(t => t.destroyed); return made.Count; } }
+        }
 
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
+            lock (made) made.Add(this);
         }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }

@@ -444,6 +444,8 @@ namespace Evnero.Book
                     MouseDownEvent();
                     break;
                 case FlipType.isNotFlip:
+                    // Idle time counts too, so a press 0.5 s after the last release can begin a drag.
+                    MouseKeepTime += Time.deltaTime;
                     ButtonActive();
                     if (!isStart)
                     {
@@ -477,8 +479,8 @@ namespace Evnero.Book
                 return;
 
             // Both captures run on a drag start, because the drag direction is not yet known. The
-            // second call overwrites currTexture with an equal snapshot. Each call allocates new
-            // Texture2D objects, and the old ones are not destroyed here.
+            // second call overwrites currTexture with an equal snapshot. Each call destroys the
+            // Texture2D objects that its new ones replace.
             nextTexture = CameraTextureAndPauseTimeLines(true, out currTexture);
             preTexture = CameraTextureAndPauseTimeLines(false, out currTexture);
             BookFlip_mat.shader = Shader.Find("Book/BookFlip");
@@ -503,6 +505,7 @@ namespace Evnero.Book
             cam.Render();
             RenderTexture.active = currTex;
             Texture2D temp;
+            Destroy(currTexture);
             Texture2D _currTexture = new Texture2D(currTex.width, currTex.height);
             _currTexture.ReadPixels(new Rect(0, 0, currTex.width, currTex.height), 0, 0);
             _currTexture.Apply();
@@ -510,6 +513,7 @@ namespace Evnero.Book
 
             if (!leftToRight)
             {
+                Destroy(preTexture);
                 temp = null;
                 if (BookManager.GetInstance().prePage_ != null)
                 {
@@ -533,6 +537,7 @@ namespace Evnero.Book
             }
             else
             {
+                Destroy(nextTexture);
                 temp = null;
                 if (BookManager.GetInstance().nextPage_ != null)
                 {
@@ -839,10 +844,10 @@ namespace Evnero.Book
             time2 = 0;
             key = 0;
             keepPointDic.Clear();
-            // The release sorts into four cases. A hold over 0.5 s with a drag over 30% of screen
-            // width finishes the curl by hand (isFlipOver). A quick flick over 30% plays the auto
-            // flip. Anything under 30% cancels. A hold of exactly 0.5 s, or a distance of exactly
-            // 30%, falls to the else branch.
+            // The release sorts into four cases by MouseKeepTime, counted from the last release. Over
+            // 0.5 s with a drag over 30% of screen width finishes the curl by hand (isFlipOver). A
+            // flick over 30% within 0.5 s plays the auto flip. Anything under 30% cancels. Exactly
+            // 0.5 s, or a distance of exactly 30%, falls to the else branch.
             if (MouseKeepTime > 0.5f && Mathf.Abs(Input.mousePosition.x - startPoint.x) > Screen.width * 0.3 && isFlipWait == false)
             {
                 isLeftToRight = Input.mousePosition.x > startPoint.x ? true : false;
@@ -1144,6 +1149,7 @@ namespace Evnero.Book
                                         }
                                     }
                                 }
+                                Destroy(texture);
                                 // The rub-to-reveal counts as done once fewer than 2000 pure-black
                                 // pixels remain. The page timelines then resume and the effect
                                 // panel hides. The threshold is an absolute pixel count, so it
