@@ -340,6 +340,45 @@ public class ReaderTests
         page.mouseSlideType = SystemDefine.MouseSlideType.LeftAndRightFlip;
     }
 
+    // The flip test scene's page list: three page prefabs, its cameras, arrows and flip panel.
+    [Fact]
+    public void ThePageListTurnsBothWaysWithoutKeepingItsSnapshots()
+    {
+        TestEnv.Init();
+        var root = Node("PageList");
+        root.SetActive(false);
+        var list = root.AddComponent<FlipPageTest.ChangePageList>();
+        list.pages = new GameObject[3];
+        for (var i = 0; i < 3; i++)
+        {
+            list.pages[i] = Node("flip_page" + (i + 1));
+            list.pages[i].SetActive(false);
+            list.pages[i].AddComponent<Page>().allPlayableDirector_ = new PlayableDirector[0];
+        }
+        list.img = Enumerable.Range(0, 12).Select(i => Add<Image>("Image" + i)).ToArray();
+        list.preCamera = Add<Camera>("PreCamera");
+        list.currCamera = Add<Camera>("CurrCamera");
+        list.nextCamera = Add<Camera>("NextCamera");
+        list.btn_L = Add<Button>("BtnL");
+        list.btn_R = Add<Button>("BtnR");
+        list.btnL_panel = Node("LeftPanel");
+        list.btnR_panel = Node("RightPanel");
+        list.BookFlip_panel = Node("BookFlip");
+        list.BookFlip_mat = new Material(Shader.Find("Book/BookFlip"));
+        root.SetActive(true);
+        var live = Texture2D.LiveCount;
+
+        void Turn(Button arrow, string to)
+        {
+            arrow.onClick.Invoke();
+            Assert.True(TestEnv.Wait(() => list.currPageControl.gameObject.name == to && !list.BookFlip_panel.activeSelf));
+            Assert.Equal(live, Texture2D.LiveCount);
+        }
+        Turn(list.btn_R, "flip_page2(Clone)");
+        Turn(list.btn_L, "flip_page1(Clone)");
+        Object.Destroy(root);
+    }
+
     [Fact]
     public void TappingAnInteractiveObjectCyclesItsTimelinesOncePlayed()
     {

@@ -298,6 +298,8 @@ namespace FlipPageTest
                     currPageControl.ResumePausedTimeLines();
                     ShowPrePage();
                     BookFlip_panel.SetActive(false);
+                    Destroy(BookFlip_mat.GetTexture("sourceTex"));
+                    Destroy(BookFlip_mat.GetTexture("targetTex"));
                     isFlipBook = false;
                     isFilpBookOver = true;
                     t = 0;
@@ -314,6 +316,8 @@ namespace FlipPageTest
                     currPageControl.ResumePausedTimeLines();
                     ShowNextPage();
                     BookFlip_panel.SetActive(false);
+                    Destroy(BookFlip_mat.GetTexture("sourceTex"));
+                    Destroy(BookFlip_mat.GetTexture("targetTex"));
                     isFlipBook = false;
                     isFilpBookOver = true;
                     t = 0;

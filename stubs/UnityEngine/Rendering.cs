@@ -118,6 +118,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
         public void SetTexture(string name, Texture value) => textures[name] = value;
+        public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
     }
 
     public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
