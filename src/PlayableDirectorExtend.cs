@@ -36,7 +36,7 @@ public class PlayableDirectorExtend : MonoBehaviour
                 // several cameras and no brain, only a warning is logged.
                 if (cineBrain == null && cams.Length==1)
                 {
-                    cams[0].gameObject.AddComponent<CinemachineBrain>();
+                    cineBrain = cams[0].gameObject.AddComponent<CinemachineBrain>();
                 }
                 else if(cineBrain == null)
                 {

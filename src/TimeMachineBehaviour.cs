@@ -21,7 +21,7 @@ public class TimeMachineBehaviour : PlayableBehaviour
     // JumpToTime 跳转的目标时间(秒)
     public float timeToJumpTo;
 
-    // 片段已执行; 混合器跳转后立即重置
+    // 片段已执行; 播放离开片段后由混合器重置
     [System.NonSerialized]
     public bool clipExecuted;
 

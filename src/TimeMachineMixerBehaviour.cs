@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Playables;
 
 /// <summary>
-/// Each frame, moves the director's time for every active jump clip whose condition holds.
+/// Moves the director's time once each time playback enters a jump clip whose condition holds.
 /// </summary>
 public class TimeMachineMixerBehaviour : PlayableBehaviour
 {
@@ -21,9 +21,9 @@ public class TimeMachineMixerBehaviour : PlayableBehaviour
     // Called each time during the graph update for time increment or change.
     public override void ProcessFrame(Playable playable, FrameData info, object playerData)
     {
-        // 将在运行模式下过滤掉对剪辑的调用以允许编辑器执行
+        // 未允许编辑器模式时, 在编辑器中过滤掉对剪辑的调用; 运行模式下总是执行
         // ('OnBehaviourPlay' only runs while playing, but 'ProcessFrame' runs while playing or editing.)
-        if (!excuteInEditorMode)
+        if (!excuteInEditorMode && !Application.isPlaying)
             return;
 
         var inputCount = playable.GetInputCount();
@@ -63,13 +63,17 @@ public class TimeMachineMixerBehaviour : PlayableBehaviour
                                     break;
                             }
 
-                            // 立即重置，以便能够再次工作
-                            // Immediately reset so that it can work again later
-                            input.clipExecuted = false;
+                            // 离开片段之前不再执行, 片段离开后重置, 以便能够再次工作
+                            // Executed until playback leaves the clip, then reset so that it can work again later
+                            input.clipExecuted = true;
                         }
                         break;
                 }
 
+            }
+            else if (inputWeight == 0f)
+            {
+                input.clipExecuted = false;
             }
         }
     }

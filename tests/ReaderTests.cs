@@ -415,12 +415,36 @@ public class ReaderTests
     }
 
     [Fact]
+    public void ADirectorBindsItsCameraTracksToTheBrainItGivesTheOnlyCamera()
+    {
+        TestEnv.Init();
+        var others = Camera.allCameras;
+        foreach (var c in others) c.enabled = false;
+        var camera = Add<Camera>("Camera");
+        var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+        var shots = timeline.CreateTrack<Cinemachine.CinemachineTrack>(null, "Shots");
+        var director = Add<PlayableDirector>("Director");
+        director.playableAsset = timeline;
+        director.gameObject.AddComponent<PlayableDirectorExtend>();
+        Frames(1);
+        var brain = camera.GetComponent<Cinemachine.CinemachineBrain>();
+        foreach (var c in others) c.enabled = true;
+        Object.Destroy(camera.gameObject);
+        Object.Destroy(director.gameObject);
+
+        Assert.NotNull(brain);
+        Assert.Same(brain, director.GetGenericBinding(shots));
+    }
+
+    [Fact]
     public void TimeMachineClipsJumpToTheirMarkerOrTime()
     {
         TestEnv.Init();
         var director = Node("TimeMachine").AddComponent<PlayableDirector>();
         var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
         var track = timeline.CreateTrack<TimeMachineTrack>(null, "TimeMachine");
+        // Switched off for the editor only: while playing, the clips still jump.
+        track.excuteInEditorMode = false;
 
         TimelineClip Clip(double start, TimeMachineBehaviour.TimeMachineAction action, string label, float time = 0)
         {
@@ -437,6 +461,7 @@ public class ReaderTests
         var marker = Clip(1, TimeMachineBehaviour.TimeMachineAction.Marker, "loop");
         var toMarker = Clip(3, TimeMachineBehaviour.TimeMachineAction.JumpToMarker, "loop");
         var toTime = Clip(5, TimeMachineBehaviour.TimeMachineAction.JumpToTime, null, 0.5f);
+        Clip(6, TimeMachineBehaviour.TimeMachineAction.JumpToTime, null, 6.5f);
         director.playableAsset = timeline;
 
         double At(double time)
@@ -450,6 +475,11 @@ public class ReaderTests
         Assert.Equal(2.5, At(2.5));
         Assert.Equal(1, At(3.2));
         Assert.Equal(0.5, At(5.1), 3);
+        // A clip jumps once each time playback enters it: again when the loop comes round, but
+        // not again while playing on from a time inside its own span.
+        Assert.Equal(1, At(3.5));
+        Assert.Equal(6.5, At(6.1));
+        Assert.Equal(6.7, At(6.7), 3);
         Assert.Equal(new[] { "● loop", "↩\uFE0E  loop", "↩ 0.5" }, new[] { marker, toMarker, toTime }.Select(c => c.displayName));
     }
 }

@@ -159,6 +159,8 @@ namespace UnityEngine.Playables
             bindings[key] = value;
         }
 
+        public Object GetGenericBinding(Object key) => bindings.TryGetValue(key, out var value) ? value : null;
+
         void Advance(double dt)
         {
             time += dt;
