@@ -20,11 +20,12 @@ public class LoadSceneUIManager : MonoBehaviour
         btn.onClick.AddListener(delegate ()
         {
             _async = SceneManager.LoadSceneAsync("ReadBookScene", LoadSceneMode.Single);
+            // The button waits while the load runs.
+            btn.enabled = false;
         }
         );
         // The panel starts hidden. LoadScene shows it and enables the button once the counter
         // reaches 100.
-        btn.enabled = false;
         panel.SetActive(false);
     }
 
@@ -48,8 +49,9 @@ public class LoadSceneUIManager : MonoBehaviour
         Debug.Log("22222222222222222222");
         int targetProgress;
         // Scene loading progress holds at 0.9 until activation, so 0.9 counts as loaded and the
-        // counter is then run up to 100.
-        while (_async.progress < 0.9f)
+        // counter is then run up to 100. The load moves on with the frames, so each frame shows
+        // its progress and returns until then.
+        if (_async.progress < 0.9f)
         {
             targetProgress = (int)(_async.progress * 100);
             txt.text = _currProgress.ToString();
@@ -57,6 +59,7 @@ public class LoadSceneUIManager : MonoBehaviour
             {
                 ++_currProgress;
             }
+            return;
         }
         targetProgress = 100;
         while (_currProgress < targetProgress)

@@ -105,30 +105,39 @@ public class UI_BookShortcut :MonoBehaviour
             AsyncOperation ao = SceneManager.LoadSceneAsync("ReadBookScene", LoadSceneMode.Single);
             // 阻止当前协程
             ao.allowSceneActivation = false;
-            while (ao.progress < 0.9f)
+            // The load moves on with the frames, so it is waited for in a coroutine.
+            IEnumerator Activate()
             {
-                Debug.Log((int)(ao.progress * 100));
+                while (ao.progress < 0.9f)
+                {
+                    Debug.Log((int)(ao.progress * 100));
+                    yield return null;
+                }
+                // 继续当前协程
+                ao.allowSceneActivation = true;
             }
-            // 继续当前协程
-            ao.allowSceneActivation = true;
+            StartCoroutine(Activate());
         }
         );
     }
 
     /// <summary>
-    /// Copies PercentComplete (0 to 1) into the slider once per frame, then switches the button to
-    /// reading.
+    /// Copies PercentComplete (0 to 1) into the slider once per frame until the download ends,
+    /// then switches the button to reading if it succeeded.
     /// </summary>
     IEnumerator DownloadBookAsset(AsyncOperationHandle aoh)
     {
 
-        while (aoh.PercentComplete < 1.0f)
+        while (aoh.Status == AsyncOperationStatus.None)
         {
             // The slider needs its default 0–1 range for this to fill completely.
             progressBar_.value = aoh.PercentComplete;
             yield return null;
         }
         progressBar_.gameObject.SetActive(false);
+        // A failed download keeps the download button, for another try.
+        if (aoh.Status != AsyncOperationStatus.Succeeded)
+            yield break;
         this.buttonText_.text = "阅读";
         downSuccessed = true;
         SetButtonReadCallBack();

@@ -6,6 +6,7 @@ using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.Playables;
 using UnityEngine.ResourceManagement.AsyncOperations;
+using UnityEngine.SceneManagement;
 using UnityEngine.Timeline;
 using UnityEngine.UI;
 using Xunit;
@@ -82,6 +83,14 @@ public class ReaderTests
         Assert.Matches(@"^下载:[1-9]\d*B$", shortcut.buttonText_.text);
         Assert.NotNull(shortcut.bookThumbnail_.sprite);
 
+        // A download that fails leaves the book to download again.
+        Application.internetReachability = NetworkReachability.NotReachable;
+        shortcut.readButton_.onClick.Invoke();
+        var ended = TestEnv.Wait(() => !shortcut.progressBar_.gameObject.activeSelf);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Assert.True(ended);
+        Assert.Matches(@"^下载:[1-9]\d*B$", shortcut.buttonText_.text);
+
         shortcut.readButton_.onClick.Invoke();
         Assert.True(shortcut.progressBar_.gameObject.activeSelf);
         Assert.True(TestEnv.Wait(() => shortcut.buttonText_.text == "阅读"));
@@ -98,6 +107,53 @@ public class ReaderTests
         var unknown = Addressables.GetDownloadSizeAsync("no_such_book");
         Assert.True(TestEnv.Wait(() => unknown.Status != AsyncOperationStatus.None));
         Assert.Equal(AsyncOperationStatus.Failed, unknown.Status);
+
+        // Reading opens the reader in place of the list; its return button comes back.
+        Assert.True(Returns(again.readButton_.onClick.Invoke));
+        ReadThenReturn();
+    }
+
+    // The reader, loaded in single mode, becomes the only scene; returning loads the start scene.
+    static void ReadThenReturn()
+    {
+        Assert.True(TestEnv.Wait(() => SceneManager.GetActiveScene().name == "ReadBookScene"));
+        Assert.Equal(1, SceneManager.sceneCount);
+        new GameObject("Return").AddComponent<UI_ReturnMainMenu>().ReturnMainMenu();
+        Assert.True(TestEnv.Wait(() => SceneManager.GetActiveScene().name == "Main"));
+    }
+
+    // Whether the work returns, as a frame's must; when it freezes it is aborted.
+    static bool Returns(System.Action work)
+    {
+        var thread = new System.Threading.Thread(() => work());
+        thread.Start();
+        if (thread.Join(3000)) return true;
+        thread.Abort();
+        return false;
+    }
+
+    [Fact]
+    public void TheLoadPanelLoadsTheReaderShowingItsProgress()
+    {
+        TestEnv.Init();
+        var root = Node("LoadSceneUI");
+        root.SetActive(false);
+        var ui = root.AddComponent<LoadSceneUIManager>();
+        ui.btn = Add<Button>("Load", root.transform);
+        ui.txt = Add<Text>("Percent", root.transform);
+        ui.panel = Node("Panel", root.transform);
+        root.SetActive(true);
+        Frames(1);
+        Assert.True(ui.btn.enabled);
+
+        // The click arrives within a frame, as input does.
+        EngineLoop.Post(ui.btn.onClick.Invoke);
+        Assert.True(Returns(EngineLoop.Step));
+        Assert.True(TestEnv.Wait(() => ui.panel.activeSelf));
+        Assert.Equal("100", ui.txt.text);
+        Assert.True(ui.btn.enabled);
+        ReadThenReturn();
+        Object.Destroy(root);
     }
 
     static TimelineAsset Timeline(double seconds)

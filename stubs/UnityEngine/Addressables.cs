@@ -6,7 +6,7 @@
 // string and given as a blank placeholder. Prefabs are editor data and are not written: whoever
 // builds them (a test) registers them under their key. Downloading a key copies its files into a
 // cache under persistentDataPath from a worker thread started with the next frame,
-// PercentComplete moving from 0 to 1. Every
+// PercentComplete moving from 0 to 1; without a connection the download fails. Every
 // handle completes on the main thread, through the frame loop, with its Status and Result.
 using System;
 using System.Collections.Generic;
@@ -233,6 +233,7 @@ namespace UnityEngine.AddressableAssets
                 var ok = FilesOf(k).Count > 0;
                 try
                 {
+                    if (Application.internetReachability == NetworkReachability.NotReachable) throw new IOException("Unable to download " + k + ": no connection");
                     var missing = Missing(k);
                     long total = missing.Sum(f => new FileInfo(f).Length), done = 0;
                     var buffer = new byte[4096];

@@ -1,7 +1,9 @@
 // Stand-in for Unity's SceneManagement: a real list of the loaded scenes' names and the active
 // one. Scene contents are editor data and are not written, so loading a scene adds its name and
-// nothing more. Loading has nothing to read, so an operation stands at 0.9 at once (where Unity
-// waits for allowSceneActivation) and the scene is activated on the main thread in a later frame.
+// nothing more. Loading has nothing to read, but as in Unity it moves on only with the frames: an
+// operation stands at 0 until the next frame, then at 0.9 (where Unity waits for
+// allowSceneActivation), and the scene is activated on the main thread. As in Unity, the last
+// loaded scene cannot be unloaded, and the build's first scene is the player's start scene.
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
@@ -54,6 +56,9 @@ namespace UnityEngine.SceneManagement
             }
         }
 
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) =>
+            sceneBuildIndex == 0 ? LoadSceneAsync("Main", mode) : throw new System.ArgumentException("Scene " + sceneBuildIndex + " is not in the build");
+
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) =>
             Later(() =>
             {
@@ -65,18 +70,26 @@ namespace UnityEngine.SceneManagement
                 loaded.Add(sceneName);
             });
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName, UnloadSceneOptions options) =>
-            Later(() =>
+        public static AsyncOperation UnloadSceneAsync(string sceneName, UnloadSceneOptions options)
+        {
+            if (sceneCount == 1)
+            {
+                Debug.LogError("Unloading the last loaded scene " + sceneName + ", is not supported.");
+                return null;
+            }
+            return Later(() =>
             {
                 loaded.Remove(sceneName);
                 if (active == sceneName && loaded.Count > 0) active = loaded[0];
             });
+        }
 
         static AsyncOperation Later(System.Action change)
         {
-            var op = new AsyncOperation { loadProgress = 0.9f };
+            var op = new AsyncOperation();
             void Activate()
             {
+                op.loadProgress = 0.9f;
                 if (!op.allowSceneActivation)
                 {
                     EngineLoop.Post(Activate);
