@@ -100,7 +100,7 @@ public class GetTextPos : MonoBehaviour
         yield return null;
         while (pos < textComp.text.Length)
         {
-            Vector3 resultvector3 = GetPosAtText(canvas, textComp, pos);
+            Vector3 resultvector3 = GetPosAtText(canvas, textComp, pos + 1);
             go.transform.position = resultvector3;
             pos++;
             // Each Space press starts another run, and earlier runs keep going alongside it.

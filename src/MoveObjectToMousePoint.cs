@@ -16,7 +16,8 @@ public class MoveObjectToMousePoint : MonoBehaviour
             Debug.LogError("请将该页设置为仅支持按键翻页");
         }
         // Depth is read once, so the object keeps its starting z and only x and y follow clicks.
-        objZ = moveObj.transform.position.z;
+        if (moveObj != null)
+            objZ = moveObj.transform.position.z;
     }
 
     // Update is called once per frame

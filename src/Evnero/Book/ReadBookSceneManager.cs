@@ -304,10 +304,9 @@ namespace Evnero.Book
 					// ReadPixels copies from RenderTexture.active, so the active target must point
 					// at preTex before the read.
 					RenderTexture.active = preTex;
-					// Sized from Screen rather than preTex; this matches only while the screen
-					// size equals the size preTex was created with in Awake.
-					Texture2D temp = new Texture2D(Screen.width, Screen.height);
-					temp.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+					// Sized from preTex, the render texture it reads, which keeps its Awake size.
+					Texture2D temp = new Texture2D(preTex.width, preTex.height);
+					temp.ReadPixels(new Rect(0, 0, preTex.width, preTex.height), 0, 0);
 					temp.Apply();
 					back = temp;
 					prePageCamera.targetTexture = null;
@@ -328,8 +327,8 @@ namespace Evnero.Book
 					// ReadPixels reads from RenderTexture.active, so nextTex must be made active
 					// first.
 					RenderTexture.active = nextTex;
-					Texture2D temp = new Texture2D(Screen.width, Screen.height);
-					temp.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+					Texture2D temp = new Texture2D(nextTex.width, nextTex.height);
+					temp.ReadPixels(new Rect(0, 0, nextTex.width, nextTex.height), 0, 0);
 					temp.Apply();
 					back = temp;
 					nextPageCamera.targetTexture = null;

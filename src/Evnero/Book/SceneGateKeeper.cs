@@ -525,11 +525,10 @@ namespace Evnero.Book
                     prePageCamera.Render();
                     BookManager.GetInstance().prePage_.gameObject.SetActive(false);
                     RenderTexture.active = preTex;
-                    // Sized to the screen, which matches preTex because the render textures are
-                    // created at Screen.width × Screen.height in Awake. If the screen size changes
-                    // after Awake, the two stop matching.
-                    Texture2D texture = new Texture2D(Screen.width, Screen.height);
-                    texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+                    // Sized to preTex, the render texture it reads, which keeps its Awake size
+                    // when the screen size changes.
+                    Texture2D texture = new Texture2D(preTex.width, preTex.height);
+                    texture.ReadPixels(new Rect(0, 0, preTex.width, preTex.height), 0, 0);
                     texture.Apply();
                     temp = texture;
                     prePageCamera.targetTexture = null;
@@ -547,8 +546,8 @@ namespace Evnero.Book
                     nextPageCamera.Render();
                     BookManager.GetInstance().nextPage_.gameObject.SetActive(false);
                     RenderTexture.active = nextTex;
-                    Texture2D texture = new Texture2D(Screen.width, Screen.height);
-                    texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+                    Texture2D texture = new Texture2D(nextTex.width, nextTex.height);
+                    texture.ReadPixels(new Rect(0, 0, nextTex.width, nextTex.height), 0, 0);
                     texture.Apply();
                     temp = texture;
                     nextPageCamera.targetTexture = null;
