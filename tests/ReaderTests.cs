@@ -354,7 +354,7 @@ public class ReaderTests
     {
         var keeper = ReadBookScene.ReadyToTurnForward();
         var bm = BookManager.GetInstance();
-        EngineLoop.Run(0.6);
+        EngineLoop.Run(1);
         var from = bm.currentReadPageIndex_;
         var next = bm.nextPage_;
 
@@ -407,19 +407,19 @@ public class ReaderTests
         list.pages = new GameObject[3];
         for (var i = 0; i < 3; i++)
         {
-            list.pages[i] = Node("flip_page" + (i + 1));
+            list.pages[i] = Node("flip_page" + (i + 1), root.transform);
             list.pages[i].SetActive(false);
             list.pages[i].AddComponent<Page>().allPlayableDirector_ = new PlayableDirector[0];
         }
-        list.img = Enumerable.Range(0, 12).Select(i => Add<Image>("Image" + i)).ToArray();
-        list.preCamera = Add<Camera>("PreCamera");
-        list.currCamera = Add<Camera>("CurrCamera");
-        list.nextCamera = Add<Camera>("NextCamera");
-        list.btn_L = Add<Button>("BtnL");
-        list.btn_R = Add<Button>("BtnR");
-        list.btnL_panel = Node("LeftPanel");
-        list.btnR_panel = Node("RightPanel");
-        list.BookFlip_panel = Node("BookFlip");
+        list.img = Enumerable.Range(0, 12).Select(i => Add<Image>("Image" + i, root.transform)).ToArray();
+        list.preCamera = Add<Camera>("PreCamera", root.transform);
+        list.currCamera = Add<Camera>("CurrCamera", root.transform);
+        list.nextCamera = Add<Camera>("NextCamera", root.transform);
+        list.btn_L = Add<Button>("BtnL", root.transform);
+        list.btn_R = Add<Button>("BtnR", root.transform);
+        list.btnL_panel = Node("LeftPanel", root.transform);
+        list.btnR_panel = Node("RightPanel", root.transform);
+        list.BookFlip_panel = Node("BookFlip", root.transform);
         list.BookFlip_mat = new Material(Shader.Find("Book/BookFlip"));
         root.SetActive(true);
         var live = Texture2D.LiveCount;
