@@ -6,6 +6,7 @@ using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.Playables;
 using UnityEngine.ResourceManagement.AsyncOperations;
+using UnityEngine.SceneManagement;
 using UnityEngine.Timeline;
 using UnityEngine.UI;
 using Xunit;
@@ -25,6 +26,19 @@ public class ReaderTests
     static void Frames(int n)
     {
         for (var i = 0; i < n; i++) EngineLoop.Step();
+    }
+
+    // The pointer pressed, held a frame, then moved by dx a frame at a time.
+    static void PressAndMove(float x, float y, float dx, int moves)
+    {
+        Input.mousePosition = new Vector3(x, y, 0);
+        Input.SetMouseButton(0, true);
+        Frames(2);
+        for (var i = 1; i <= moves; i++)
+        {
+            Input.mousePosition = new Vector3(x + dx * i, y, 0);
+            EngineLoop.Step();
+        }
     }
 
     // The book as the main scene's Init loads the catalogue: its key set as in the Inspector.
@@ -69,6 +83,14 @@ public class ReaderTests
         Assert.Matches(@"^下载:[1-9]\d*B$", shortcut.buttonText_.text);
         Assert.NotNull(shortcut.bookThumbnail_.sprite);
 
+        // A download that fails leaves the book to download again.
+        Application.internetReachability = NetworkReachability.NotReachable;
+        shortcut.readButton_.onClick.Invoke();
+        var ended = TestEnv.Wait(() => !shortcut.progressBar_.gameObject.activeSelf);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Assert.True(ended);
+        Assert.Matches(@"^下载:[1-9]\d*B$", shortcut.buttonText_.text);
+
         shortcut.readButton_.onClick.Invoke();
         Assert.True(shortcut.progressBar_.gameObject.activeSelf);
         Assert.True(TestEnv.Wait(() => shortcut.buttonText_.text == "阅读"));
@@ -85,6 +107,53 @@ public class ReaderTests
         var unknown = Addressables.GetDownloadSizeAsync("no_such_book");
         Assert.True(TestEnv.Wait(() => unknown.Status != AsyncOperationStatus.None));
         Assert.Equal(AsyncOperationStatus.Failed, unknown.Status);
+
+        // Reading opens the reader in place of the list; its return button comes back.
+        Assert.True(Returns(again.readButton_.onClick.Invoke));
+        ReadThenReturn();
+    }
+
+    // The reader, loaded in single mode, becomes the only scene; returning loads the start scene.
+    static void ReadThenReturn()
+    {
+        Assert.True(TestEnv.Wait(() => SceneManager.GetActiveScene().name == "ReadBookScene"));
+        Assert.Equal(1, SceneManager.sceneCount);
+        new GameObject("Return").AddComponent<UI_ReturnMainMenu>().ReturnMainMenu();
+        Assert.True(TestEnv.Wait(() => SceneManager.GetActiveScene().name == "Main"));
+    }
+
+    // Whether the work returns, as a frame's must; when it freezes it is aborted.
+    static bool Returns(System.Action work)
+    {
+        var thread = new System.Threading.Thread(() => work());
+        thread.Start();
+        if (thread.Join(3000)) return true;
+        thread.Abort();
+        return false;
+    }
+
+    [Fact]
+    public void TheLoadPanelLoadsTheReaderShowingItsProgress()
+    {
+        TestEnv.Init();
+        var root = Node("LoadSceneUI");
+        root.SetActive(false);
+        var ui = root.AddComponent<LoadSceneUIManager>();
+        ui.btn = Add<Button>("Load", root.transform);
+        ui.txt = Add<Text>("Percent", root.transform);
+        ui.panel = Node("Panel", root.transform);
+        root.SetActive(true);
+        Frames(1);
+        Assert.True(ui.btn.enabled);
+
+        // The click arrives within a frame, as input does.
+        EngineLoop.Post(ui.btn.onClick.Invoke);
+        Assert.True(Returns(EngineLoop.Step));
+        Assert.True(TestEnv.Wait(() => ui.panel.activeSelf));
+        Assert.Equal("100", ui.txt.text);
+        Assert.True(ui.btn.enabled);
+        ReadThenReturn();
+        Object.Destroy(root);
     }
 
     static TimelineAsset Timeline(double seconds)
@@ -176,6 +245,20 @@ public class ReaderTests
             Assert.True(TestEnv.Wait(() => bm.currentPage_ != null && bm.nextPage_ != null && !k.BookStart_panel.activeSelf));
             return keeper = k;
         }
+
+        // Opened, off the last page, and idle with its arrows enabled.
+        public static SceneGateKeeper ReadyToTurnForward()
+        {
+            var k = Open();
+            var bm = BookManager.GetInstance();
+            while (bm.currentReadPageIndex_ >= bm.bookPageCount_ - 1)
+            {
+                bm.ShowPrePage();
+                Frames(3);
+            }
+            Assert.True(TestEnv.Wait(() => k.FlipState == SceneGateKeeper.FlipType.isNotFlip && k.R_btn.enabled));
+            return k;
+        }
     }
 
     [Fact]
@@ -208,9 +291,15 @@ public class ReaderTests
         Assert.Equal(new[] { "page 2 caption 1", "page 1 caption 1", "page 3 caption 1" },
             new[] { keeper.currentTextControl_, keeper.preTextControl_, keeper.nextTextControl_ }.Select(t => t.text));
 
+        // A second turn, either way, before the new neighbour page has loaded is not taken.
         bm.ShowNextPage();
+        bm.ShowNextPage();
+        bm.ShowPrePage();
         Frames(3);
         Assert.True(first == null);
+        Assert.Equal(2, bm.currentReadPageIndex_);
+        Assert.Equal(new[] { "pb01_page2(Clone)", "pb01_page3(Clone)", "pb01_page4(Clone)" }, new[] { bm.prePage_, bm.currentPage_, bm.nextPage_ }.Select(p => p.gameObject.name));
+        Assert.True(bm.currentPage_.gameObject.activeSelf);
         while (bm.currentReadPageIndex_ < 4)
         {
             bm.ShowNextPage();
@@ -234,14 +323,8 @@ public class ReaderTests
     [Fact]
     public void TheRightArrowFlipEndsOnTheNextPage()
     {
-        var keeper = ReadBookScene.Open();
+        var keeper = ReadBookScene.ReadyToTurnForward();
         var bm = BookManager.GetInstance();
-        while (bm.currentReadPageIndex_ >= bm.bookPageCount_ - 1)
-        {
-            bm.ShowPrePage();
-            Frames(3);
-        }
-        Assert.True(TestEnv.Wait(() => keeper.FlipState == SceneGateKeeper.FlipType.isNotFlip && keeper.R_btn.enabled));
         var from = bm.currentReadPageIndex_;
         var next = bm.nextPage_;
 
@@ -251,6 +334,105 @@ public class ReaderTests
         Assert.True(next.gameObject.activeSelf);
         Assert.Equal(next.texts_[0], keeper.currentTextControl_.text);
         Assert.True(keeper.BookFlip_mat.GetFloat("time") > 0.9f);
+
+        // Each flip's page snapshots replace the last ones.
+        void Flip(Button arrow, int to)
+        {
+            Assert.True(TestEnv.Wait(() => keeper.FlipState == SceneGateKeeper.FlipType.isNotFlip && arrow.enabled));
+            arrow.onClick.Invoke();
+            Assert.True(TestEnv.Wait(() => bm.currentReadPageIndex_ == to && keeper.FlipState == SceneGateKeeper.FlipType.isNotFlip));
+        }
+        Flip(keeper.L_btn, from);
+        var live = Texture2D.LiveCount;
+        Flip(keeper.R_btn, from + 1);
+        Flip(keeper.L_btn, from);
+        Assert.Equal(live, Texture2D.LiveCount);
+    }
+
+    [Fact]
+    public void ADragOnThePageCurlsItUnderThePointerAndTurnsItOnRelease()
+    {
+        var keeper = ReadBookScene.ReadyToTurnForward();
+        var bm = BookManager.GetInstance();
+        EngineLoop.Run(1);
+        var from = bm.currentReadPageIndex_;
+        var next = bm.nextPage_;
+
+        // Pressed beside the page's interactive object, then dragged leftwards over 40% of the screen.
+        PressAndMove(1700, 540, -96, 8);
+        Frames(2);
+        Assert.Equal(SceneGateKeeper.FlipType.isFlipKeep, keeper.FlipState);
+        Assert.True(keeper.BookFlip_panel.activeSelf);
+        Assert.Equal((1700 - 932) / 1920f - 0.1f, keeper.BookFlip_mat.GetFloat("time"), 3);
+
+        Input.SetMouseButton(0, false);
+        Assert.True(TestEnv.Wait(() => bm.currentReadPageIndex_ == from + 1 && keeper.FlipState == SceneGateKeeper.FlipType.isNotFlip));
+        Assert.Same(next, bm.currentPage_);
+    }
+
+    [Fact]
+    public void RubbingToRevealLeavesNoCopyOfTheMaskBehind()
+    {
+        var keeper = ReadBookScene.Open();
+        var page = BookManager.GetInstance().currentPage_;
+        page.flipBookType = SystemDefine.FlipBookType.OnlyBtnFlipBook;
+        page.mouseSlideType = SystemDefine.MouseSlideType.AllAroundNotFlip;
+        keeper.rdMask = new RenderTexture(40, 40, 0);
+        keeper.brush = Node("Brush");
+        keeper.brushGroup = Node("Brushes");
+
+        void Rub()
+        {
+            PressAndMove(1700, 300, -40, 3);
+            Input.SetMouseButton(0, false);
+            Frames(1);
+        }
+        Rub();
+        var live = Texture2D.LiveCount;
+        Rub();
+        Rub();
+        Assert.Equal(live, Texture2D.LiveCount);
+        page.flipBookType = SystemDefine.FlipBookType.BtnAndSlide;
+        page.mouseSlideType = SystemDefine.MouseSlideType.LeftAndRightFlip;
+    }
+
+    // The flip test scene's page list: three page prefabs, its cameras, arrows and flip panel.
+    [Fact]
+    public void ThePageListTurnsBothWaysWithoutKeepingItsSnapshots()
+    {
+        TestEnv.Init();
+        var root = Node("PageList");
+        root.SetActive(false);
+        var list = root.AddComponent<FlipPageTest.ChangePageList>();
+        list.pages = new GameObject[3];
+        for (var i = 0; i < 3; i++)
+        {
+            list.pages[i] = Node("flip_page" + (i + 1), root.transform);
+            list.pages[i].SetActive(false);
+            list.pages[i].AddComponent<Page>().allPlayableDirector_ = new PlayableDirector[0];
+        }
+        list.img = Enumerable.Range(0, 12).Select(i => Add<Image>("Image" + i, root.transform)).ToArray();
+        list.preCamera = Add<Camera>("PreCamera", root.transform);
+        list.currCamera = Add<Camera>("CurrCamera", root.transform);
+        list.nextCamera = Add<Camera>("NextCamera", root.transform);
+        list.btn_L = Add<Button>("BtnL", root.transform);
+        list.btn_R = Add<Button>("BtnR", root.transform);
+        list.btnL_panel = Node("LeftPanel", root.transform);
+        list.btnR_panel = Node("RightPanel", root.transform);
+        list.BookFlip_panel = Node("BookFlip", root.transform);
+        list.BookFlip_mat = new Material(Shader.Find("Book/BookFlip"));
+        root.SetActive(true);
+        var live = Texture2D.LiveCount;
+
+        void Turn(Button arrow, string to)
+        {
+            arrow.onClick.Invoke();
+            Assert.True(TestEnv.Wait(() => list.currPageControl.gameObject.name == to && !list.BookFlip_panel.activeSelf));
+            Assert.Equal(live, Texture2D.LiveCount);
+        }
+        Turn(list.btn_R, "flip_page2(Clone)");
+        Turn(list.btn_L, "flip_page1(Clone)");
+        Object.Destroy(root);
     }
 
     [Fact]
@@ -289,12 +471,36 @@ public class ReaderTests
     }
 
     [Fact]
+    public void ADirectorBindsItsCameraTracksToTheBrainItGivesTheOnlyCamera()
+    {
+        TestEnv.Init();
+        var others = Camera.allCameras;
+        foreach (var c in others) c.enabled = false;
+        var camera = Add<Camera>("Camera");
+        var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+        var shots = timeline.CreateTrack<Cinemachine.CinemachineTrack>(null, "Shots");
+        var director = Add<PlayableDirector>("Director");
+        director.playableAsset = timeline;
+        director.gameObject.AddComponent<PlayableDirectorExtend>();
+        Frames(1);
+        var brain = camera.GetComponent<Cinemachine.CinemachineBrain>();
+        foreach (var c in others) c.enabled = true;
+        Object.Destroy(camera.gameObject);
+        Object.Destroy(director.gameObject);
+
+        Assert.NotNull(brain);
+        Assert.Same(brain, director.GetGenericBinding(shots));
+    }
+
+    [Fact]
     public void TimeMachineClipsJumpToTheirMarkerOrTime()
     {
         TestEnv.Init();
         var director = Node("TimeMachine").AddComponent<PlayableDirector>();
         var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
         var track = timeline.CreateTrack<TimeMachineTrack>(null, "TimeMachine");
+        // Switched off for the editor only: while playing, the clips still jump.
+        track.excuteInEditorMode = false;
 
         TimelineClip Clip(double start, TimeMachineBehaviour.TimeMachineAction action, string label, float time = 0)
         {
@@ -311,6 +517,7 @@ public class ReaderTests
         var marker = Clip(1, TimeMachineBehaviour.TimeMachineAction.Marker, "loop");
         var toMarker = Clip(3, TimeMachineBehaviour.TimeMachineAction.JumpToMarker, "loop");
         var toTime = Clip(5, TimeMachineBehaviour.TimeMachineAction.JumpToTime, null, 0.5f);
+        Clip(6, TimeMachineBehaviour.TimeMachineAction.JumpToTime, null, 6.5f);
         director.playableAsset = timeline;
 
         double At(double time)
@@ -324,6 +531,11 @@ public class ReaderTests
         Assert.Equal(2.5, At(2.5));
         Assert.Equal(1, At(3.2));
         Assert.Equal(0.5, At(5.1), 3);
+        // A clip jumps once each time playback enters it: again when the loop comes round, but
+        // not again while playing on from a time inside its own span.
+        Assert.Equal(1, At(3.5));
+        Assert.Equal(6.5, At(6.1));
+        Assert.Equal(6.7, At(6.7), 3);
         Assert.Equal(new[] { "● loop", "↩\uFE0E  loop", "↩ 0.5" }, new[] { marker, toMarker, toTime }.Select(c => c.displayName));
     }
 }

@@ -444,6 +444,8 @@ namespace Evnero.Book
                     MouseDownEvent();
                     break;
                 case FlipType.isNotFlip:
+                    // Idle time counts too, so a press 0.5 s after the last release can begin a drag.
+                    MouseKeepTime += Time.deltaTime;
                     ButtonActive();
                     if (!isStart)
                     {
@@ -477,8 +479,8 @@ namespace Evnero.Book
                 return;
 
             // Both captures run on a drag start, because the drag direction is not yet known. The
-            // second call overwrites currTexture with an equal snapshot. Each call allocates new
-            // Texture2D objects, and the old ones are not destroyed here.
+            // second call overwrites currTexture with an equal snapshot. Each call destroys the
+            // Texture2D objects that its new ones replace.
             nextTexture = CameraTextureAndPauseTimeLines(true, out currTexture);
             preTexture = CameraTextureAndPauseTimeLines(false, out currTexture);
             BookFlip_mat.shader = Shader.Find("Book/BookFlip");
@@ -503,6 +505,7 @@ namespace Evnero.Book
             cam.Render();
             RenderTexture.active = currTex;
             Texture2D temp;
+            Destroy(currTexture);
             Texture2D _currTexture = new Texture2D(currTex.width, currTex.height);
             _currTexture.ReadPixels(new Rect(0, 0, currTex.width, currTex.height), 0, 0);
             _currTexture.Apply();
@@ -510,6 +513,7 @@ namespace Evnero.Book
 
             if (!leftToRight)
             {
+                Destroy(preTexture);
                 temp = null;
                 if (BookManager.GetInstance().prePage_ != null)
                 {
@@ -521,11 +525,10 @@ namespace Evnero.Book
                     prePageCamera.Render();
                     BookManager.GetInstance().prePage_.gameObject.SetActive(false);
                     RenderTexture.active = preTex;
-                    // Sized to the screen, which matches preTex because the render textures are
-                    // created at Screen.width × Screen.height in Awake. If the screen size changes
-                    // after Awake, the two stop matching.
-                    Texture2D texture = new Texture2D(Screen.width, Screen.height);
-                    texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+                    // Sized to preTex, the render texture it reads, which keeps its Awake size
+                    // when the screen size changes.
+                    Texture2D texture = new Texture2D(preTex.width, preTex.height);
+                    texture.ReadPixels(new Rect(0, 0, preTex.width, preTex.height), 0, 0);
                     texture.Apply();
                     temp = texture;
                     prePageCamera.targetTexture = null;
@@ -533,6 +536,7 @@ namespace Evnero.Book
             }
             else
             {
+                Destroy(nextTexture);
                 temp = null;
                 if (BookManager.GetInstance().nextPage_ != null)
                 {
@@ -542,8 +546,8 @@ namespace Evnero.Book
                     nextPageCamera.Render();
                     BookManager.GetInstance().nextPage_.gameObject.SetActive(false);
                     RenderTexture.active = nextTex;
-                    Texture2D texture = new Texture2D(Screen.width, Screen.height);
-                    texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+                    Texture2D texture = new Texture2D(nextTex.width, nextTex.height);
+                    texture.ReadPixels(new Rect(0, 0, nextTex.width, nextTex.height), 0, 0);
                     texture.Apply();
                     temp = texture;
                     nextPageCamera.targetTexture = null;
@@ -839,10 +843,10 @@ namespace Evnero.Book
             time2 = 0;
             key = 0;
             keepPointDic.Clear();
-            // The release sorts into four cases. A hold over 0.5 s with a drag over 30% of screen
-            // width finishes the curl by hand (isFlipOver). A quick flick over 30% plays the auto
-            // flip. Anything under 30% cancels. A hold of exactly 0.5 s, or a distance of exactly
-            // 30%, falls to the else branch.
+            // The release sorts into four cases by MouseKeepTime, counted from the last release. Over
+            // 0.5 s with a drag over 30% of screen width finishes the curl by hand (isFlipOver). A
+            // flick over 30% within 0.5 s plays the auto flip. Anything under 30% cancels. Exactly
+            // 0.5 s, or a distance of exactly 30%, falls to the else branch.
             if (MouseKeepTime > 0.5f && Mathf.Abs(Input.mousePosition.x - startPoint.x) > Screen.width * 0.3 && isFlipWait == false)
             {
                 isLeftToRight = Input.mousePosition.x > startPoint.x ? true : false;
@@ -1144,6 +1148,7 @@ namespace Evnero.Book
                                         }
                                     }
                                 }
+                                Destroy(texture);
                                 // The rub-to-reveal counts as done once fewer than 2000 pure-black
                                 // pixels remain. The page timelines then resume and the effect
                                 // panel hides. The threshold is an absolute pixel count, so it
