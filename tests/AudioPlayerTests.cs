@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Timers;
 using AudioManager;
 using Bean;
+using UnityEngine;
 using Xunit;
 
 public class AudioPlayerTests : IDisposable
@@ -57,6 +58,29 @@ public class AudioPlayerTests : IDisposable
         Assert.True(TestEnv.Wait(() => player.isPlaying()));
         Assert.True(TestEnv.Wait(() => Changes() == "p1,p2,p1"));
         Assert.Equal(300, progress);
+    }
+
+    [Fact]
+    public void WhatTheDeviceReportsReachesTheAppOnTheMainThread()
+    {
+        Mode(AudioPlayer.PLAYER_MODE_CYCLE);
+        Playlist(300, "t1", "t2");
+        var offMain = new List<string>();
+        Action<Song> item = s => { if (!EngineLoop.IsMainThread) lock (offMain) offMain.Add("item " + s?.id); };
+        Action<bool> state = playing => { if (!EngineLoop.IsMainThread) lock (offMain) offMain.Add("state " + playing); };
+        player.OnPlayingItemChanged += item;
+        player.OnPlayStateChanged += state;
+        try
+        {
+            player.setPlayerIndex(0);
+            Assert.True(TestEnv.Wait(() => Changes() == "t1,t2,t1"));
+        }
+        finally
+        {
+            player.OnPlayingItemChanged -= item;
+            player.OnPlayStateChanged -= state;
+        }
+        lock (offMain) Assert.Empty(offMain);
     }
 
     [Fact]

@@ -60,8 +60,9 @@ namespace AudioManager
             public void onCompleted()
             {
                 Debug.LogError("audio player onCompleted");
-                // Passes false so single-repeat mode replays the same track when it finishes.
-                getInstance().playNext(false);
+                // Passes false so single-repeat mode replays the same track when it finishes; like
+                // progress, the playlist moves on the main thread.
+                Loom.QueueOnMainThread(() => getInstance().playNext(false));
 
 
             }
@@ -71,17 +72,20 @@ namespace AudioManager
                 Debug.LogError("audio player onError");
                 // An error also advances through the playlist, so in single-repeat mode a failing
                 // track is retried.
-                getInstance().playNext(false);
+                Loom.QueueOnMainThread(() => getInstance().playNext(false));
             }
 
             public void onPlayerStateChanged(bool isPlaying)
             {
-                // Unlike progress, this event is raised directly on the Java callback thread, not
-                // queued to the main thread.
-                if (AudioPlayer.getInstance().OnPlayStateChanged != null)
+                // Like progress, this event is queued from the Java callback thread to the main
+                // thread.
+                Loom.QueueOnMainThread(() =>
                 {
-                    AudioPlayer.getInstance().OnPlayStateChanged(isPlaying);
-                }
+                    if (AudioPlayer.getInstance().OnPlayStateChanged != null)
+                    {
+                        AudioPlayer.getInstance().OnPlayStateChanged(isPlaying);
+                    }
+                });
             }
         }
 
