@@ -10,6 +10,7 @@ using Data;
 using DL;
 using Pay;
 using Search;
+using Unity.UIWidgets.animation;
 using Unity.UIWidgets.engine;
 using UnityEngine;
 using Xunit;
@@ -39,6 +40,13 @@ public class AudioScreenTests : IDisposable
     // between the download thread and the screens, so downloads must not run into the next test.
     static void Downloaded(string id) =>
         Assert.True(TestEnv.Wait(() => Db.GetDLStatus(id) == Status.STATUS_FINISHED, 20), id + " did not finish downloading");
+
+    // Whether each floating button's cover is turning (the buttons are the item event's listeners).
+    static bool[] CoversTurning() =>
+        ((Delegate)typeof(AudioPlayer).GetField("OnPlayingItemChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Player))
+        .GetInvocationList().Select(d => d.Target).OfType<_StateAudioFloatBtn>()
+        .Select(b => ((AnimationController)typeof(_StateAudioFloatBtn).GetField("_controller", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(b)).isAnimating)
+        .ToArray();
 
     [Fact]
     public void TheListenPageShowsEachCategoryAsATabWithItsAlbumsAndOpensOne()
@@ -223,6 +231,9 @@ public class AudioScreenTests : IDisposable
         Screen.WaitFor("[ic_playlist]");
         TextScreen.Back();
         Screen.WaitGone("[ic_playlist]");
+        // The buttons mounted while nothing played; the track that started sets their covers turning.
+        Assert.NotEmpty(CoversTurning());
+        Assert.All(CoversTurning(), Assert.True);
         Screen.Tap("[" + Player.getPlayingItem().pic + "]");
         Screen.WaitFor("[ic_playlist]");
         Assert.Contains("萝卜快长大", Screen.Shown);

@@ -88,9 +88,9 @@ namespace AudioPage
 
         public override void dispose()
         {
+            _controller.dispose();
             base.dispose();
             AudioPlayer.getInstance().OnPlayingItemChanged -= _OnPlayingItem;
-            _controller.dispose();
         }
 
         private void _StartAnim()
@@ -119,7 +119,7 @@ namespace AudioPage
                     _PlayingItem = song;
                 });
                 // When playback stops the rotation is reset to 0; the offstage check hides the
-                // button.
+                // button. A track that starts sets it turning.
                 if (_PlayingItem == null)
                 {
                     if (_controller != null)
@@ -129,6 +129,10 @@ namespace AudioPage
                             _controller.reset();   
                         }
                     }
+                }
+                else
+                {
+                    _StartAnim();
                 }
             }
         }
