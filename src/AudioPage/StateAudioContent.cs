@@ -616,9 +616,9 @@ namespace AudioPage {
             // ask for the same page again.
             var request = UnityWebRequest.Get(BaseIP.SHEET_DATA + this.album.id + "&page=" + page + "&pageSize=12");
             // This callback runs when the request completes, which can be after the screen is
-            // gone. It reaches this.context and setState without checking _Deactivate, unlike
-            // _OnPlayingItem.
+            // gone; a screen that is gone takes nothing from it.
             request.SendWebRequest().completed += (AsyncOperation operation) => {
+                if (!mounted) return;
                 if (request.responseCode == 200) {
                     string data = Encoding.UTF8.GetString(request.downloadHandler.data);
                     // The response body is UTF-8 text that has to go through Utils._decrypt before

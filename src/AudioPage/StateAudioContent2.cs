@@ -765,6 +765,7 @@ namespace AudioPage
             // needs to schedule a rebuild.
             request.SendWebRequest().completed += (AsyncOperation operation) =>
             {
+                if (!mounted) return;
                 // The body is used only on a 200 response. Any other code leaves `datas` and
                 // `page` untouched, so the same page is asked for again on the next scroll to the
                 // bottom.

@@ -166,7 +166,9 @@ namespace AudioPage
         private void updateContents(List<PageData> datas)//更新tab
         {
             // The callback runs from a web request completion rather than inside the widget
-            // framework, so the update is wrapped in the window scope before setState.
+            // framework, so the update is wrapped in the window scope before setState; a screen
+            // already left takes nothing.
+            if (!mounted) return;
             using (WindowProvider.of(context).getScope()) 
             {
                 this.setState(() => { this.datas = datas; });
