@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using AudioManager;
 using AudioPage;
@@ -254,6 +256,27 @@ public class AudioScreenTests : IDisposable
     }
 
     [Fact]
+    public void ASlowLyricServerDoesNotHoldUpThePlayerScreen()
+    {
+        // A lyric server that takes the connection and does not answer.
+        var silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        try
+        {
+            var lrc = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/q1.lrc";
+            Player.setPlayList(new List<Song> { new Song("q1", "慢慢的歌", url: TestEnv.Wav("q1", 5000), lrc: lrc) });
+            Player.setPlayerIndex(0);
+            Screen.Page(new AudioPlayerContent());
+            Assert.Contains("歌词加载中...", Screen.Shown);
+            Screen.WaitFor("未找到歌词");
+        }
+        finally
+        {
+            silent.Stop();
+        }
+    }
+
+    [Fact]
     public void TheFloatingButtonShowsOnlyWhilePlayingAndOpensThePlayer()
     {
         Screen.Page(new AudioList());
@@ -269,7 +292,7 @@ public class AudioScreenTests : IDisposable
         Assert.All(CoversTurning(), Assert.True);
         Screen.Tap("[" + Player.getPlayingItem().pic + "]");
         Screen.WaitFor("[ic_playlist]");
-        Assert.Contains("萝卜快长大", Screen.Shown);
+        Screen.WaitFor("萝卜快长大");
     }
 
     [Fact]

@@ -98,8 +98,9 @@ namespace LRC
             // Set before getLrc so its download and parse checks see this load as current; it is
             // cleared only by an empty id or src.
             isContinueLoad = true;
-            // Runs on the calling thread, so the network and file work here blocks the caller.
-            getLrc(src);
+            // The network and file work runs on its own thread, which the next load or dispose
+            // breaks off, so the caller is not blocked.
+            _GetLrcFromSrc(src);
         }
 
 
@@ -359,9 +360,15 @@ namespace LRC
             if (_thread != null && _thread.IsAlive) _thread.Abort();
         }
 
+        /// <summary>
+        /// One load at a time: a new load waits until the one broken off has ended, so what that one
+        /// still writes as it ends cannot land after the new load.
+        /// </summary>
+        readonly object loading = new object();
+
         void _GetLrcFromSrc(string src)
         {
-            _thread = new Thread(new ParameterizedThreadStart(getLrc));
+            _thread = new Thread(new ParameterizedThreadStart(o => { lock (loading) getLrc(o); }));
             _thread.Start(src);
         }
 
