@@ -277,6 +277,21 @@ public class AudioScreenTests : IDisposable
     }
 
     [Fact]
+    public void ALyricLineWithSeveralTimesShowsItsTextAtEachInTimeOrder()
+    {
+        // The service no longer has the lyric; the copy kept in the cache is shown.
+        var cached = Path.Combine(Application.persistentDataPath, "cache/lrc/q2.lrc");
+        Directory.CreateDirectory(Path.GetDirectoryName(cached));
+        File.WriteAllText(cached, "[00:00.00][00:04.00]拍拍小手唱起来\n[00:02.00]跺跺小脚跳起来\n");
+        var song = new Song("q2", "拍手歌", url: TestEnv.Wav("q2", 6000), lrc: TestEnv.Service.BaseUrl + "media/lrc/q2.lrc");
+        Player.setPlayList(new List<Song> { song });
+        Player.setPlayerIndex(0);
+        Screen.Page(new AudioPlayerContent());
+        Screen.WaitFor("拍拍小手唱起来\n跺跺小脚跳起来\n拍拍小手唱起来");
+        Assert.DoesNotContain("00:04.00", Screen.Shown);
+    }
+
+    [Fact]
     public void TheFloatingButtonShowsOnlyWhilePlayingAndOpensThePlayer()
     {
         Screen.Page(new AudioList());

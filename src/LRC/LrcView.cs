@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -530,9 +531,22 @@ namespace LRC
                                 continue;
                             }
 
-                            lrc.lrcItems.Add(_formatLrcItem(str));
+                            // Several time tags may lead one text, as in "[00:01.00][00:05.00]text":
+                            // each tag gets an item with the text after the last one.
+                            string text = str;
+                            while (text.StartsWith("[") && text.IndexOf("][") >= 0 && text.IndexOf("][") == text.IndexOf(']'))
+                            {
+                                text = text.Substring(text.IndexOf(']') + 1);
+                            }
+                            foreach (string tag in str.Substring(0, str.Length - text.Length).Split(new[] { ']' }, StringSplitOptions.RemoveEmptyEntries))
+                            {
+                                lrc.lrcItems.Add(_formatLrcItem(tag + text.Substring(text.IndexOf(']'))));
+                            }
+                            lrc.lrcItems.Add(_formatLrcItem(text));
 
                         }
+                        // In time order, as the lines are shown and followed.
+                        lrc.lrcItems = lrc.lrcItems.OrderBy(item => item.duration).ToList();
 
                         using (WindowProvider.of(context).getScope())
                         {
