@@ -553,6 +553,7 @@ namespace AudioPage {
                                                 song.dlStatus = Status.STATUS_WAITING;
                                                 SqliteHelper.GetInstance().InsertDLAudioItem(song);
                                                 LoopDLUtil.GetInstance()._AddTask(song);
+                                                this.setState(() => { this._Downloaded = true; });
                                             }));
                                         }
                                         else {

@@ -695,12 +695,12 @@ namespace AudioPage
                                                (BuildContext context) => new AudioDlTip(() =>
                                                {
                                                    // The confirmed download is marked as waiting,
-                                                   // stored and queued. `_Downloaded` is not changed on
-                                                   // this path, so the menu icon stays in its
-                                                   // not-downloaded state until the menu is reopened.
+                                                   // stored and queued, and the menu icon switches to
+                                                   // downloaded.
                                                    song.dlStatus = Status.STATUS_WAITING;
                                                    SqliteHelper.GetInstance().InsertDLAudioItem(song);
                                                    LoopDLUtil.GetInstance()._AddTask(song);
+                                                   setState(delegate { _Downloaded = true; });
                                                })
                                             );
                                             return;

@@ -192,6 +192,7 @@ namespace AudioPage
                     DataParser datas = JsonConvert.DeserializeObject<DataParser>(Utils._decrypt(System.Text.Encoding.UTF8.GetString(request.downloadHandler.data)));
                     updateContents(datas.data);
                 }
+                request.Dispose();
             };
         }
     }

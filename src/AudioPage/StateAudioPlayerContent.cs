@@ -237,6 +237,7 @@ namespace AudioPage {
                                                                                             .InsertDLAudioItem(playingItem);
                                                                                         LoopDLUtil.GetInstance()
                                                                                             ._AddTask(playingItem);
+                                                                                        setState(() => { _Downloaded = true; });
                                                                                     }));
                                                                             }
                                                                             else {
@@ -244,10 +245,9 @@ namespace AudioPage {
                                                                                 SqliteHelper.GetInstance()
                                                                                     .InsertDLAudioItem(playingItem);
                                                                                 LoopDLUtil.GetInstance()._AddTask(playingItem);
-                                                                                // Only this direct path flips the downloaded icon
-                                                                                // immediately. The confirmed path through AudioDlTip
-                                                                                // does not change _Downloaded here, so the icon
-                                                                                // updates on the next track change or rebuild.
+                                                                                // This direct path flips the downloaded icon at
+                                                                                // once; the confirmed path through AudioDlTip sets it
+                                                                                // when the listener confirms.
                                                                                 setState(() => { _Downloaded = !_Downloaded; });
                                                                             }
                                                                         }

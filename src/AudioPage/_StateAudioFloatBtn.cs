@@ -154,7 +154,7 @@ namespace AudioPage
                                 turns: _controller,
                                 child: 
                                     new ClipOval(
-                                        child: Image.network(
+                                        child: _GetCover() == "" ? null : Image.network(
                                             _GetCover(), 
                                             colorBlendMode: BlendMode.srcIn,
                                             filterMode: FilterMode.Bilinear
