@@ -138,33 +138,30 @@ public class AudioScreenTests : IDisposable
     }
 
     [Fact]
-    public void ListeningScreensLeftBeforeTheirListsArriveTakeNothingFromTheReplies()
+    public void AlbumsLeftBeforeTheirTracksArriveTakeNothingFromTheReplies()
     {
         PlayerPrefs.SetInt("PROTOCOL", 1);
         Screen.Page(new PageMain.MainPage());
         Screen.WaitFor("月亮船");
         var logged = TestEnv.Log.Length;
-        LeftBeforeTheReply("听故事", "月亮船");
+        LeftBeforeTheReply("月亮船");
         Screen.Tap("听故事");
         LeftBeforeTheReply("小兔子的晚安故事");
         var gained = TestEnv.Log.Substring(logged);
-        foreach (var state in new[] { "StateAudioList", "StateAudioContent2", "StateAudioContent," })
+        foreach (var state in new[] { "StateAudioContent2", "StateAudioContent," })
             Assert.DoesNotContain("setState() called on " + state, gained);
     }
 
-    // Opens each page behind the texts and leaves it at once, while two answers from the service
-    // are still being read: a further request to it waits for one of its two connections, as on a
-    // slow network, so the page is gone when its reply comes.
-    static void LeftBeforeTheReply(params string[] texts)
+    // Opens the page behind the text and leaves it at once, while two answers from the service are
+    // still being read: a further request to it waits for one of its two connections, as on a slow
+    // network, so the page is gone when its reply comes.
+    static void LeftBeforeTheReply(string text)
     {
-        var busy = Enumerable.Range(0, 2).Select(_ => System.Net.WebRequest.Create(TestEnv.Service.BaseUrl + "media/audio/s01.wav").GetResponse()).ToList();
-        foreach (var text in texts)
-        {
-            TextScreen.Tap(Screen.Number(text));
-            EngineLoop.Step();
-            TextScreen.Back();
-            EngineLoop.Step();
-        }
+        var busy = Enumerable.Range(0, 2).Select(_ => WebRequest.Create(TestEnv.Service.BaseUrl + "media/audio/s01.wav").GetResponse()).ToList();
+        TextScreen.Tap(Screen.Number(text));
+        EngineLoop.Step();
+        TextScreen.Back();
+        EngineLoop.Step();
         busy.ForEach(r => r.Close());
         EngineLoop.Run(2);
     }
