@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using AudioManager;
 using AudioPage;
@@ -10,6 +13,7 @@ using Data;
 using DL;
 using Pay;
 using Search;
+using Unity.UIWidgets.animation;
 using Unity.UIWidgets.engine;
 using UnityEngine;
 using Xunit;
@@ -39,6 +43,13 @@ public class AudioScreenTests : IDisposable
     // between the download thread and the screens, so downloads must not run into the next test.
     static void Downloaded(string id) =>
         Assert.True(TestEnv.Wait(() => Db.GetDLStatus(id) == Status.STATUS_FINISHED, 20), id + " did not finish downloading");
+
+    // Whether each floating button's cover is turning (the buttons are the item event's listeners).
+    static bool[] CoversTurning() =>
+        ((Delegate)typeof(AudioPlayer).GetField("OnPlayingItemChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Player))
+        .GetInvocationList().Select(d => d.Target).OfType<_StateAudioFloatBtn>()
+        .Select(b => ((AnimationController)typeof(_StateAudioFloatBtn).GetField("_controller", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(b)).isAnimating)
+        .ToArray();
 
     [Fact]
     public void TheListenPageShowsEachCategoryAsATabWithItsAlbumsAndOpensOne()
@@ -124,6 +135,35 @@ public class AudioScreenTests : IDisposable
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             PlayerPrefs.SetInt(Constants.KEY_ONLY_WIFI_DL, 0);
         }
+    }
+
+    [Fact]
+    public void AlbumsLeftBeforeTheirTracksArriveTakeNothingFromTheReplies()
+    {
+        PlayerPrefs.SetInt("PROTOCOL", 1);
+        Screen.Page(new PageMain.MainPage());
+        Screen.WaitFor("月亮船");
+        var logged = TestEnv.Log.Length;
+        LeftBeforeTheReply("月亮船");
+        Screen.Tap("听故事");
+        LeftBeforeTheReply("小兔子的晚安故事");
+        var gained = TestEnv.Log.Substring(logged);
+        foreach (var state in new[] { "StateAudioContent2", "StateAudioContent," })
+            Assert.DoesNotContain("setState() called on " + state, gained);
+    }
+
+    // Opens the page behind the text and leaves it at once, while two answers from the service are
+    // still being read: a further request to it waits for one of its two connections, as on a slow
+    // network, so the page is gone when its reply comes.
+    static void LeftBeforeTheReply(string text)
+    {
+        var busy = Enumerable.Range(0, 2).Select(_ => WebRequest.Create(TestEnv.Service.BaseUrl + "media/audio/s01.wav").GetResponse()).ToList();
+        TextScreen.Tap(Screen.Number(text));
+        EngineLoop.Step();
+        TextScreen.Back();
+        EngineLoop.Step();
+        busy.ForEach(r => r.Close());
+        EngineLoop.Run(2);
     }
 
     [Fact]
@@ -213,6 +253,42 @@ public class AudioScreenTests : IDisposable
     }
 
     [Fact]
+    public void ASlowLyricServerDoesNotHoldUpThePlayerScreen()
+    {
+        // A lyric server that takes the connection and does not answer.
+        var silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        try
+        {
+            var lrc = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/q1.lrc";
+            Player.setPlayList(new List<Song> { new Song("q1", "慢慢的歌", url: TestEnv.Wav("q1", 5000), lrc: lrc) });
+            Player.setPlayerIndex(0);
+            Screen.Page(new AudioPlayerContent());
+            Assert.Contains("歌词加载中...", Screen.Shown);
+            Screen.WaitFor("未找到歌词");
+        }
+        finally
+        {
+            silent.Stop();
+        }
+    }
+
+    [Fact]
+    public void ALyricLineWithSeveralTimesShowsItsTextAtEachInTimeOrder()
+    {
+        // The service no longer has the lyric; the copy kept in the cache is shown.
+        var cached = Path.Combine(Application.persistentDataPath, "cache/lrc/q2.lrc");
+        Directory.CreateDirectory(Path.GetDirectoryName(cached));
+        File.WriteAllText(cached, "[00:00.00][00:04.00]拍拍小手唱起来\n[00:02.00]跺跺小脚跳起来\n");
+        var song = new Song("q2", "拍手歌", url: TestEnv.Wav("q2", 6000), lrc: TestEnv.Service.BaseUrl + "media/lrc/q2.lrc");
+        Player.setPlayList(new List<Song> { song });
+        Player.setPlayerIndex(0);
+        Screen.Page(new AudioPlayerContent());
+        Screen.WaitFor("拍拍小手唱起来\n跺跺小脚跳起来\n拍拍小手唱起来");
+        Assert.DoesNotContain("00:04.00", Screen.Shown);
+    }
+
+    [Fact]
     public void TheFloatingButtonShowsOnlyWhilePlayingAndOpensThePlayer()
     {
         Screen.Page(new AudioList());
@@ -223,9 +299,12 @@ public class AudioScreenTests : IDisposable
         Screen.WaitFor("[ic_playlist]");
         TextScreen.Back();
         Screen.WaitGone("[ic_playlist]");
+        // The buttons mounted while nothing played; the track that started sets their covers turning.
+        Assert.NotEmpty(CoversTurning());
+        Assert.All(CoversTurning(), Assert.True);
         Screen.Tap("[" + Player.getPlayingItem().pic + "]");
         Screen.WaitFor("[ic_playlist]");
-        Assert.Contains("萝卜快长大", Screen.Shown);
+        Screen.WaitFor("萝卜快长大");
     }
 
     [Fact]

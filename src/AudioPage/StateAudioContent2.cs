@@ -695,12 +695,12 @@ namespace AudioPage
                                                (BuildContext context) => new AudioDlTip(() =>
                                                {
                                                    // The confirmed download is marked as waiting,
-                                                   // stored and queued. `_Downloaded` is not changed on
-                                                   // this path, so the menu icon stays in its
-                                                   // not-downloaded state until the menu is reopened.
+                                                   // stored and queued, and the menu icon switches to
+                                                   // downloaded.
                                                    song.dlStatus = Status.STATUS_WAITING;
                                                    SqliteHelper.GetInstance().InsertDLAudioItem(song);
                                                    LoopDLUtil.GetInstance()._AddTask(song);
+                                                   setState(delegate { _Downloaded = true; });
                                                })
                                             );
                                             return;
@@ -765,6 +765,7 @@ namespace AudioPage
             // needs to schedule a rebuild.
             request.SendWebRequest().completed += (AsyncOperation operation) =>
             {
+                if (!mounted) return;
                 // The body is used only on a 200 response. Any other code leaves `datas` and
                 // `page` untouched, so the same page is asked for again on the next scroll to the
                 // bottom.

@@ -166,7 +166,9 @@ namespace AudioPage
         private void updateContents(List<PageData> datas)//更新tab
         {
             // The callback runs from a web request completion rather than inside the widget
-            // framework, so the update is wrapped in the window scope before setState.
+            // framework, so the update is wrapped in the window scope before setState; a screen
+            // already left takes nothing.
+            if (!mounted) return;
             using (WindowProvider.of(context).getScope()) 
             {
                 this.setState(() => { this.datas = datas; });
@@ -190,6 +192,7 @@ namespace AudioPage
                     DataParser datas = JsonConvert.DeserializeObject<DataParser>(Utils._decrypt(System.Text.Encoding.UTF8.GetString(request.downloadHandler.data)));
                     updateContents(datas.data);
                 }
+                request.Dispose();
             };
         }
     }

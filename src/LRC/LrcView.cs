@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -98,8 +99,9 @@ namespace LRC
             // Set before getLrc so its download and parse checks see this load as current; it is
             // cleared only by an empty id or src.
             isContinueLoad = true;
-            // Runs on the calling thread, so the network and file work here blocks the caller.
-            getLrc(src);
+            // The network and file work runs on its own thread, which the next load or dispose
+            // breaks off, so the caller is not blocked.
+            _GetLrcFromSrc(src);
         }
 
 
@@ -359,9 +361,15 @@ namespace LRC
             if (_thread != null && _thread.IsAlive) _thread.Abort();
         }
 
+        /// <summary>
+        /// One load at a time: a new load waits until the one broken off has ended, so what that one
+        /// still writes as it ends cannot land after the new load.
+        /// </summary>
+        readonly object loading = new object();
+
         void _GetLrcFromSrc(string src)
         {
-            _thread = new Thread(new ParameterizedThreadStart(getLrc));
+            _thread = new Thread(new ParameterizedThreadStart(o => { lock (loading) getLrc(o); }));
             _thread.Start(src);
         }
 
@@ -523,9 +531,22 @@ namespace LRC
                                 continue;
                             }
 
-                            lrc.lrcItems.Add(_formatLrcItem(str));
+                            // Several time tags may lead one text, as in "[00:01.00][00:05.00]text":
+                            // each tag gets an item with the text after the last one.
+                            string text = str;
+                            while (text.StartsWith("[") && text.IndexOf("][") >= 0 && text.IndexOf("][") == text.IndexOf(']'))
+                            {
+                                text = text.Substring(text.IndexOf(']') + 1);
+                            }
+                            foreach (string tag in str.Substring(0, str.Length - text.Length).Split(new[] { ']' }, StringSplitOptions.RemoveEmptyEntries))
+                            {
+                                lrc.lrcItems.Add(_formatLrcItem(tag + text.Substring(text.IndexOf(']'))));
+                            }
+                            lrc.lrcItems.Add(_formatLrcItem(text));
 
                         }
+                        // In time order, as the lines are shown and followed.
+                        lrc.lrcItems = lrc.lrcItems.OrderBy(item => item.duration).ToList();
 
                         using (WindowProvider.of(context).getScope())
                         {
