@@ -103,7 +103,8 @@ public class CollectDownloadTests : IDisposable
     }
 
     // A queued download waits, shows its percent while it runs, stops on pause and finishes on
-    // resume; the finished row plays the downloaded file; its delete removes the record and the file.
+    // resume, fetching only the rest into its temp file; the finished row plays the downloaded file;
+    // its delete removes the record and the file.
     [Fact]
     public void ADownloadShowsItsPercentPausesResumesThenPlaysLocallyAndDeletesItsFile()
     {
@@ -123,9 +124,11 @@ public class CollectDownloadTests : IDisposable
             held.Release();
             Screen.Tap("[ic_dl_paused]");
             Assert.True(TestEnv.Wait(() => Db.GetDLStatus("dl01") == Status.STATUS_FINISHED, 20));
+            Assert.NotEqual(0, held.ResumedFrom);
         }
         var file = Db.getDLPath("dl01");
         Assert.Equal(44 + 16 * 12500, new FileInfo(file).Length);
+        Assert.Empty(Directory.GetFiles(Path.GetDirectoryName(file), "*dl01.wav.temp"));
         Screen.WaitGone("[ic_dl_");
 
         // Opened again, the page reads the finished row from the database.
@@ -140,6 +143,31 @@ public class CollectDownloadTests : IDisposable
         Screen.WaitGone("慢慢下载的故事");
         Assert.False(Db.CheckDLAudioItem("dl01"));
         Assert.False(File.Exists(file));
+    }
+
+    // A server that gives no length fails the download at once, with nothing fetched and no
+    // percent, both from the queue and from the pool's jobs.
+    [Fact]
+    public void ADownloadWhoseServerGivesNoLengthFailsWithoutFetching()
+    {
+        foreach (var s in Db.GetAllDLAudioItems()) Db.delDLAudioItem(s.id);
+        using (var held = new HeldSong("dl02", 2000, length: false))
+        {
+            held.Release();
+            var song = new Song("dl02", "没有长度的故事", url: held.Url);
+            Db.InsertDLAudioItem(song);
+            LoopDLUtil.GetInstance()._AddTask(song);
+            Screen.Page(new DLPage());
+            Assert.True(TestEnv.Wait(() => Db.GetDLStatus("dl02") == Status.STATUS_ERROR, 20));
+            Screen.WaitFor("[ic_dl_paused]");
+            Assert.Contains(" 0%\n", Screen.Shown);
+            Assert.Equal(0, held.Gets);
+
+            // The pool's job asks for the length with a GET of its own, and fetches nothing more.
+            PoolManager.GetInstance().StartJob(new Song("dl03", "没有长度的故事", url: held.Url));
+            Assert.True(TestEnv.Wait(() => Db.GetDLStatus("dl03") == Status.STATUS_ERROR, 20));
+            Assert.Equal(1, held.Gets);
+        }
     }
 
     // The books tab shows the recorded books; a tap opens the book dialog, or the parental tip
@@ -174,18 +202,23 @@ public class CollectDownloadTests : IDisposable
         Assert.DoesNotContain("pb01", Db._GetAllBooks().Select(b => b.id));
     }
 
-    // Serves one WAV, holding back the second half of the first GET until released, so that a
-    // download can be seen (and paused) halfway.
+    // Serves one WAV, holding back the second half of each GET until released, so that a download
+    // can be seen (and paused) halfway; "Range: bytes=N-" gets the rest from N, as the service
+    // answers. Without a length it sends the body chunked, as a server that names none.
     sealed class HeldSong : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
         readonly ManualResetEventSlim released = new ManualResetEventSlim();
         readonly byte[] body;
+        readonly bool length;
         int gets;
         public readonly string Url;
+        public int Gets => gets;
+        public int ResumedFrom { get; private set; }
 
-        public HeldSong(string name, int ms)
+        public HeldSong(string name, int ms, bool length = true)
         {
+            this.length = length;
             body = File.ReadAllBytes(TestEnv.Wav(name, ms));
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -194,11 +227,12 @@ public class CollectDownloadTests : IDisposable
             listener.Prefixes.Add(prefix);
             listener.Start();
             Url = prefix + name + ".wav";
+            // Mono's listener still says it is listening once closed, so the loop ends on the
+            // closed listener's exception.
             new Thread(() =>
             {
-                while (listener.IsListening)
-                    try { var ctx = listener.GetContext(); ThreadPool.QueueUserWorkItem(_ => Answer(ctx)); }
-                    catch (Exception) { }
+                try { while (true) { var ctx = listener.GetContext(); new Thread(() => Answer(ctx)) { IsBackground = true }.Start(); } }
+                catch (Exception) { }
             }) { IsBackground = true }.Start();
         }
 
@@ -206,11 +240,17 @@ public class CollectDownloadTests : IDisposable
         {
             try
             {
-                ctx.Response.ContentLength64 = body.Length;
+                var range = ctx.Request.Headers["Range"];
+                var from = range == null ? 0 : int.Parse(range.Substring("bytes=".Length).TrimEnd('-'));
+                if (from > 0) ctx.Response.StatusCode = 206;
+                if (length) ctx.Response.ContentLength64 = body.Length - from;
+                else ctx.Response.SendChunked = true;
                 if (ctx.Request.HttpMethod == "GET")
                 {
-                    var half = Interlocked.Increment(ref gets) == 1 ? body.Length / 2 : 0;
-                    ctx.Response.OutputStream.Write(body, 0, half);
+                    Interlocked.Increment(ref gets);
+                    if (from > 0) ResumedFrom = from;
+                    var half = Math.Max(from, body.Length / 2);
+                    ctx.Response.OutputStream.Write(body, from, half - from);
                     ctx.Response.OutputStream.Flush();
                     released.Wait();
                     ctx.Response.OutputStream.Write(body, half, body.Length - half);

@@ -64,7 +64,9 @@ namespace DL
             //取文件名
             string fileName = Path.GetFileName(song.url);
             //不同的文件路径，取不同的下载后地址
-            string fullPath = Application.persistentDataPath + "/download/audio/" + DateTime.Now.Ticks.ToString() + fileName;
+            // The song's id keeps the path the same on every run, so an interrupted download's temp
+            // file is found and resumed.
+            string fullPath = Application.persistentDataPath + "/download/audio/" + song.id + fileName;
             song.localPath = fullPath;
 
             //判断文件是否已经存在，这里判断本地存储
@@ -106,9 +108,9 @@ namespace DL
             Debug.LogError("远程文件长度为 -->" + hLength.ToString());
 
 
-            // A zero length means the HEAD request failed, returned a status other than 200, or
-            // reported no length; in every case nothing is downloaded.
-            if (hLength == 0)
+            // A zero length means the HEAD request failed or returned a status other than 200, and
+            // -1 that it reported no length; in every case nothing is downloaded.
+            if (hLength <= 0)
             {
                 song.dlStatus = Status.STATUS_ERROR;
                 SqliteHelper.GetInstance().UpdateDLStatus(song.id, Status.STATUS_ERROR);

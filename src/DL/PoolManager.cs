@@ -200,7 +200,8 @@ namespace DL
             //获取远程文件长度
             long hLength = GetHeepFileLength(song.url);
 
-            if (hLength == 0)
+            // A length of -1 means the server gave none; that, like 0, downloads nothing.
+            if (hLength <= 0)
             {
                 Debug.LogError("远程文件长度为 0 ！！1");
                 UpdateStatus(song.id, Status.STATUS_ERROR);
