@@ -170,6 +170,27 @@ public class CollectDownloadTests : IDisposable
         }
     }
 
+    // A song started again while its pool job downloads waits for that job to let go of the temp
+    // file, then resumes it and finishes.
+    [Fact]
+    public void APoolJobStartedAgainWhileItDownloadsFinishesTheSong()
+    {
+        using (var held = new HeldSong("dl04", 12500))
+        {
+            var song = new Song("dl04", "重新开始的故事", url: held.Url);
+            var temp = Path.Combine(Application.persistentDataPath, "download/audio/dl04.wav.temp");
+            PoolManager.GetInstance().StartJob(song);
+            Assert.True(TestEnv.Wait(() => File.Exists(temp) && new FileInfo(temp).Length > 0, 20));
+            PoolManager.GetInstance().StartJob(song);
+            // Time for the second job to start, were it not to wait.
+            TestEnv.Wait(() => false, 1);
+            held.Release();
+            Assert.True(TestEnv.Wait(() => Db.GetDLStatus("dl04") == Status.STATUS_FINISHED, 20));
+        }
+        var file = Path.Combine(Application.persistentDataPath, "download/audio/dl04.wav");
+        Assert.Equal(44 + 16 * 12500, new FileInfo(file).Length);
+    }
+
     // The books tab shows the recorded books; a tap opens the book dialog, or the parental tip
     // inside a lock period; edit mode deletes a record.
     [Fact]

@@ -21,7 +21,10 @@ namespace DL
         private static UnityEngine.Object obj = new UnityEngine.Object();
         private static PoolManager _instance = null;
 
+        // Shared by the caller's thread and the pool threads, so every use holds its lock.
         private Dictionary<string, CancellationTokenSource> tokens = new Dictionary<string, CancellationTokenSource>();
+        // One lock object per song id, which a job holds from start to end.
+        private Dictionary<string, object> gates = new Dictionary<string, object>();
 
         private string Suffix = ".temp";
 
@@ -44,45 +47,54 @@ namespace DL
         public void StartJob(Song song)
         {
             CancellationTokenSource source;
-            // Starting a song that is already running cancels the earlier job, so the latest
-            // request wins.
-            if (tokens.TryGetValue(song.id, out source))
+            lock (tokens)
             {
-                source.Cancel();
-                tokens.Remove(song.id);
+                // Starting a song that is already running cancels the earlier job, so the latest
+                // request wins; the new job waits for the earlier one to end (see AddTask).
+                if (tokens.TryGetValue(song.id, out source))
+                {
+                    source.Cancel();
+                    tokens.Remove(song.id);
+                }
+
+                source = new CancellationTokenSource();
+                CancellationToken token = source.Token;
+
+                Holder holder = new Holder();
+                holder.song = song;
+                holder.token = token;
+                ThreadPool.QueueUserWorkItem(AddTask, holder);
+                // Added under the lock, which downloadEnd also takes, so a very fast job cannot
+                // end before this entry exists.
+                tokens.Add(song.id, source);
             }
-
-            source = new CancellationTokenSource();
-            CancellationToken token = source.Token;
-
-            Holder holder = new Holder();
-            holder.song = song;
-            holder.token = token;
-            ThreadPool.QueueUserWorkItem(AddTask, holder);
-            // Added after queueing, so a very fast job can finish and call downloadEnd before this
-            // entry exists, leaving a stale token behind.
-            tokens.Add(song.id, source);
         }
 
         public void StopJob(Song song)
         {
             CancellationTokenSource source;
-            if (tokens.TryGetValue(song.id, out source))
+            lock (tokens)
             {
-                source.Cancel();
+                if (tokens.TryGetValue(song.id, out source))
+                {
+                    source.Cancel();
 
-                // The stopped status is set immediately, not when the worker notices the
-                // cancellation at its next chunk.
-                song.dlStatus = Status.STATUS_STOPPED;
+                    // The stopped status is set immediately, not when the worker notices the
+                    // cancellation at its next chunk.
+                    song.dlStatus = Status.STATUS_STOPPED;
 
-                SqliteHelper.GetInstance().UpdateDLStatus(song.id, Status.STATUS_STOPPED);
-                UpdateStatus(song.id, Status.STATUS_STOPPED);
+                    SqliteHelper.GetInstance().UpdateDLStatus(song.id, Status.STATUS_STOPPED);
+                    UpdateStatus(song.id, Status.STATUS_STOPPED);
+                }
             }
         }
 
         private void downloadEnd(string id)
         {
-            tokens.Remove(id);
+            lock (tokens)
+            {
+                tokens.Remove(id);
+            }
         }
 
         private void AddTask(System.Object info)
@@ -91,63 +103,81 @@ namespace DL
             var song = holder.song;
             var token = holder.token;
 
-            //判断文件目录是否存在
-            if (!Directory.Exists(Application.persistentDataPath + "/download/audio/"))
+            object gate;
+            lock (tokens)
             {
-                Directory.CreateDirectory(Application.persistentDataPath + "/download/audio/");
-            }
-
-            //取文件名
-            string fileName = Path.GetFileName(song.url);
-            //不同的文件路径，取不同的下载后地址
-            string fullPath = Application.persistentDataPath + "/download/audio/" + fileName;
-            song.localPath = fullPath;
-
-            // An existing database row is updated; otherwise a row is inserted with the status set
-            // just before.
-            if (SqliteHelper.GetInstance().CheckDLAudioItem(song.id))
-            {
-                //判断文件是否已经存在，这里判断本地存储
-                if (File.Exists(fullPath))
+                if (!gates.TryGetValue(song.id, out gate))
                 {
-                    song.dlStatus = Status.STATUS_FINISHED;
-                    SqliteHelper.GetInstance().UpdateDLStatus(song.id, Status.STATUS_FINISHED);
-                    UpdateStatus(song.id, Status.STATUS_FINISHED);
-                    // Aborts a pool thread to skip the download; the abort surfaces as
-                    // ThreadAbortException in the work item.
-                    Thread.CurrentThread.Abort();
+                    gate = new object();
+                    gates.Add(song.id, gate);
+                }
+            }
+            // A restarted song's job waits here until the earlier job has closed the temp file and
+            // written its last status; a job cancelled before it began does nothing.
+            lock (gate)
+            {
+                if (token.IsCancellationRequested)
+                {
+                    return;
+                }
+
+                //判断文件目录是否存在
+                if (!Directory.Exists(Application.persistentDataPath + "/download/audio/"))
+                {
+                    Directory.CreateDirectory(Application.persistentDataPath + "/download/audio/");
+                }
+
+                //取文件名
+                string fileName = Path.GetFileName(song.url);
+                //不同的文件路径，取不同的下载后地址
+                string fullPath = Application.persistentDataPath + "/download/audio/" + fileName;
+                song.localPath = fullPath;
+
+                // An existing database row is updated; otherwise a row is inserted with the status set
+                // just before.
+                if (SqliteHelper.GetInstance().CheckDLAudioItem(song.id))
+                {
+                    //判断文件是否已经存在，这里判断本地存储
+                    if (File.Exists(fullPath))
+                    {
+                        song.dlStatus = Status.STATUS_FINISHED;
+                        SqliteHelper.GetInstance().UpdateDLStatus(song.id, Status.STATUS_FINISHED);
+                        UpdateStatus(song.id, Status.STATUS_FINISHED);
+                        // Returns to skip the download; the pool thread goes on to other work.
+                        return;
+                    }
+                    else
+                    {
+                        song.dlStatus = Status.STATUS_WAITING;
+
+                        SqliteHelper.GetInstance().UpdateDLStatus(song.id, Status.STATUS_WAITING);
+                        UpdateStatus(song.id, Status.STATUS_WAITING);
+                    }
                 }
                 else
                 {
-                    song.dlStatus = Status.STATUS_WAITING;
 
-                    SqliteHelper.GetInstance().UpdateDLStatus(song.id, Status.STATUS_WAITING);
-                    UpdateStatus(song.id, Status.STATUS_WAITING);
+                    if (File.Exists(fullPath))
+                    {
+                        song.dlStatus = Status.STATUS_FINISHED;
+
+                        SqliteHelper.GetInstance().InsertDLAudioItem(song);
+                        UpdateStatus(song.id, Status.STATUS_FINISHED);
+                        return;
+                    }
+                    else
+                    {
+
+                        song.dlStatus = Status.STATUS_WAITING;
+
+                        SqliteHelper.GetInstance().InsertDLAudioItem(song);
+                        UpdateStatus(song.id, Status.STATUS_WAITING);
+                    }
                 }
+
+
+                DlFile(song, token);
             }
-            else
-            {
-
-                if (File.Exists(fullPath))
-                {
-                    song.dlStatus = Status.STATUS_FINISHED;
-
-                    SqliteHelper.GetInstance().InsertDLAudioItem(song);
-                    UpdateStatus(song.id, Status.STATUS_FINISHED);
-                    Thread.CurrentThread.Abort();
-                }
-                else
-                {
-
-                    song.dlStatus = Status.STATUS_WAITING;
-
-                    SqliteHelper.GetInstance().InsertDLAudioItem(song);
-                    UpdateStatus(song.id, Status.STATUS_WAITING);
-                }
-            }
-
-
-            DlFile(song, token);
         }
 
         private class Holder
@@ -334,9 +364,6 @@ namespace DL
                 {
                     fs.Close();
                 }
-                // Aborts the pool thread on every path, so the work item always ends with
-                // ThreadAbortException.
-                Thread.CurrentThread.Abort();
             }
         }
 
