@@ -17,6 +17,7 @@ namespace DL
         private static LoopDLUtil _instance = null;
 
         private DLTask _task;
+        // Shared by the callers' threads and the polling thread, so every use holds its lock.
         private LinkedList<Song> _tasks = new LinkedList<Song>();
 
         private Thread _loopThread = null;
@@ -107,8 +108,11 @@ namespace DL
             {
                 // On an empty list First is null, and the resulting NullReferenceException is
                 // caught to mean that no task is waiting.
-                item = _tasks.First.Value;
-                _tasks.RemoveFirst();
+                lock (_tasks)
+                {
+                    item = _tasks.First.Value;
+                    _tasks.RemoveFirst();
+                }
             }
             catch (System.NullReferenceException)
             {
@@ -120,8 +124,10 @@ namespace DL
         public void _AddTask(Song song)
         {
             SqliteHelper.GetInstance().UpdateDLStatus(song.id, Status.STATUS_WAITING);
-            // The list is shared with the polling thread without a lock.
-            _tasks.AddLast(song);
+            lock (_tasks)
+            {
+                _tasks.AddLast(song);
+            }
 
             if (_dlStatus != null)
             {
@@ -131,14 +137,20 @@ namespace DL
 
         public void _RemoveTask(Song song)
         {
-            _tasks.Remove(song);
+            lock (_tasks)
+            {
+                _tasks.Remove(song);
+            }
         }
 
         public void _StopTask(Song song)
         {
             SqliteHelper.GetInstance().UpdateDLStatus(song.id, Status.STATUS_STOPPED);
 
-            _tasks.Remove(song);
+            lock (_tasks)
+            {
+                _tasks.Remove(song);
+            }
 
             if (_dlStatus != null)
             {
