@@ -71,8 +71,8 @@ namespace Data
         }
 
         /// <summary>
-        /// Only Android copies anything. There, streamingAssets sits inside the packed app and must
-        /// be read through WWW rather than File, so on iOS nothing is copied.
+        /// On Android streamingAssets sits inside the packed app and must be read through WWW; on
+        /// iOS it is a plain folder, copied as a file.
         /// </summary>
         private void CopyFileFromStreamingAssetsToPersistentDataPath(string relativePath)
         {
@@ -89,6 +89,10 @@ namespace Data
                 }
 
                 System.IO.File.WriteAllBytes(to, www.bytes);
+            }
+            else
+            {
+                System.IO.File.Copy(from, to);
             }
         }
 
