@@ -74,10 +74,10 @@ namespace PageDL
 
         public override void dispose()
         {
-            // The controller is disposed after base.dispose; it is owned by this state and created
-            // in initState.
-            base.dispose();
+            // The controller is disposed before base.dispose, which checks that its ticker has
+            // stopped; it is owned by this state and created in initState.
             _controller.dispose();
+            base.dispose();
         }
 
         public override Widget build(BuildContext context)
