@@ -362,10 +362,11 @@ namespace LRC
         }
 
         /// <summary>
-        /// One load at a time: a new load waits until the one broken off has ended, so what that one
-        /// still writes as it ends cannot land after the new load.
+        /// One load at a time, across every lyric view: a new load waits until the one broken off
+        /// has ended, so what that one still writes as it ends, to the view or to the shared cache
+        /// file, cannot land after or under the new load.
         /// </summary>
-        readonly object loading = new object();
+        static readonly object loading = new object();
 
         void _GetLrcFromSrc(string src)
         {
