@@ -59,7 +59,10 @@ static class TestEnv
         get
         {
             var path = Path.Combine(Application.persistentDataPath, "Player.log");
-            return File.Exists(path) ? File.ReadAllText(path) : "";
+            if (!File.Exists(path)) return "";
+            // Shared for writing, so the app's threads can go on logging while it is read.
+            using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return reader.ReadToEnd();
         }
     }
 
