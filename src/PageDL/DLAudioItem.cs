@@ -10,7 +10,7 @@ namespace PageDL
     public class DLAudioItem : Unity.UIWidgets.widgets.StatefulWidget
     {
         /// <summary>
-        /// The one state instance handed out by createState, kept so edit-mode changes can reach
+        /// The latest state instance handed out by createState, kept so edit-mode changes can reach
         /// it.
         /// </summary>
         private StateDlAudioItem pageDL;
@@ -36,12 +36,12 @@ namespace PageDL
         }
 
         /// <summary>
-        /// Returns the same state object on every call.
+        /// Returns a new state object each time the tab view mounts the page again (it disposes a
+        /// page it switched away from).
         /// </summary>
         public override State createState()
         {
-            if (pageDL == null)
-                pageDL = new StateDlAudioItem();
+            pageDL = new StateDlAudioItem();
             return pageDL;
         }
     }

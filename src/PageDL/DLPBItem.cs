@@ -31,12 +31,9 @@ namespace PageDL
 
         public override State createState()
         {
-            // The first state object is cached and returned on every later call, so the edit flag
-            // is always pushed to that same object.
-            if (pageDL == null)
-            {
-                pageDL = new StateDLPBItem();
-            }
+            // A new state object each time the tab view mounts the page again (it disposes a page
+            // it switched away from); the latest one is kept, so the edit flag is pushed to it.
+            pageDL = new StateDLPBItem();
             
 
             return pageDL;

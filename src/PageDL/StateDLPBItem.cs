@@ -40,6 +40,8 @@ namespace PageDL
         public override void initState()
         {
             base.initState();
+            // A page mounted again after its tab was left starts in the edit mode its widget keeps.
+            isEditMode = widget.GetIsEditMode();
             // Data is loaded synchronously here, so datas is set before the first build enumerates
             // it.
             _GetData();

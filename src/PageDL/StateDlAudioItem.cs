@@ -49,6 +49,8 @@ namespace PageDL
         public override void initState()
         {
             base.initState();
+            // A page mounted again after its tab was left starts in the edit mode its widget keeps.
+            isEditMode = widget.GetIsEditMode();
             // The handlers are added once here and taken off in dispose, so events stop reaching
             // this state after it leaves the tree.
             LoopDLUtil.GetInstance()._dlStatus += DlStatusCallback;
