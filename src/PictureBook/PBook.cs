@@ -126,18 +126,18 @@ namespace PictureBook
         /// </summary>
         List<Widget> CreatePages()
         {
-            var tabs = new List<Widget>();
+            var pages = new List<Widget>();
             if (datas == null)
             {
-                return tabs;
+                return pages;
             }
 
             for (var i = 0; i < datas.Count; i++)
             {
-                tabs.Add(new PBPageItem(datas[i].id));
+                pages.Add(new PBPageItem(datas[i].id));
             }
 
-            return tabs;
+            return pages;
         }
 
         /// <summary>

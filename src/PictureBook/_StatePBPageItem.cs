@@ -166,7 +166,7 @@ namespace PictureBook
             // Requests the page of books whose id comes from the widget; the body is read only
             // when the response code is exactly 200, and any other code leaves the grid loading.
             var request = UnityWebRequest.Get(BaseIP.SHEET_DATA + widget._id);
-            ((UnityEngine.AsyncOperation)request.SendWebRequest()).completed += operation =>
+            request.SendWebRequest().completed += operation =>
             {
                 // The page may be gone (another tab chosen, or the shelf left) before the response
                 // arrived; the request is released on every path.
