@@ -347,7 +347,7 @@ namespace PictureBook
                                                         _ReadBook(_bookStorage);
                                                         // The dialog is popped right after the scene load
                                                         // starts. The load itself finishes later in
-                                                        // AsyncOperation_completed.
+                                                        // OnReadBookSceneLoaded.
                                                         Navigator.of(context).pop();
                                                     }
                                                 ),
@@ -388,11 +388,10 @@ namespace PictureBook
                 BookManager.GetInstance().loadInterface = _book.bookLoadInterface_.texture;
             }
             // The scene is loaded additively, so the current scene stays loaded underneath it.
-            UnityEngine.AsyncOperation asyncOperation = SceneManager.LoadSceneAsync("ReadBookScene", LoadSceneMode.Additive);
-            asyncOperation.completed += AsyncOperation_completed;
+            SceneManager.LoadSceneAsync("ReadBookScene", LoadSceneMode.Additive).completed += OnReadBookSceneLoaded;
         }
 
-        private void AsyncOperation_completed( UnityEngine.AsyncOperation obj )
+        private void OnReadBookSceneLoaded( UnityEngine.AsyncOperation obj )
         {
             Debug.Log($"LoadSceneAsync OK ,SceneCount = {SceneManager.sceneCount}");
             // With additive loading, the new scene is expected at index 1. Making it active and
