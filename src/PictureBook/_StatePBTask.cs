@@ -423,15 +423,14 @@ namespace PictureBook
                     if (obj.Result > 0)
                     {
                         var _Size = "0B";
-                        var bytelength = obj.Result;
                         // The units use integer division, so the number is truncated, not rounded.
                         // For example, 1536 bytes shows as "1KB", and 5,500,000 bytes shows as
                         // "5MB", because 5,500,000 / 1,048,576 is about 5.24.
-                        if (bytelength < 1024)
+                        if (obj.Result < 1024)
                         {
                             _Size = $"{obj.Result}B";
                         }
-                        else if (bytelength >= 1024 && bytelength < 1048576)
+                        else if (obj.Result >= 1024 && obj.Result < 1048576)
                         {
                             _Size = $"{obj.Result / 1024}KB";
                         }
