@@ -347,7 +347,7 @@ namespace PictureBook
                                                         _ReadBook(_bookStorage);
                                                         // The dialog is popped right after the scene load
                                                         // starts. The load itself finishes later in
-                                                        // AsyncOperation_completed.
+                                                        // OnReadBookSceneLoaded.
                                                         Navigator.of(context).pop();
                                                     }
                                                 ),
@@ -388,11 +388,10 @@ namespace PictureBook
                 BookManager.GetInstance().loadInterface = _book.bookLoadInterface_.texture;
             }
             // The scene is loaded additively, so the current scene stays loaded underneath it.
-            UnityEngine.AsyncOperation asyncOperation = SceneManager.LoadSceneAsync("ReadBookScene", LoadSceneMode.Additive);
-            asyncOperation.completed += AsyncOperation_completed;
+            SceneManager.LoadSceneAsync("ReadBookScene", LoadSceneMode.Additive).completed += OnReadBookSceneLoaded;
         }
 
-        private void AsyncOperation_completed( UnityEngine.AsyncOperation obj )
+        private void OnReadBookSceneLoaded( UnityEngine.AsyncOperation obj )
         {
             Debug.Log($"LoadSceneAsync OK ,SceneCount = {SceneManager.sceneCount}");
             // With additive loading, the new scene is expected at index 1. Making it active and
@@ -424,15 +423,14 @@ namespace PictureBook
                     if (obj.Result > 0)
                     {
                         var _Size = "0B";
-                        var bytelength = obj.Result;
                         // The units use integer division, so the number is truncated, not rounded.
                         // For example, 1536 bytes shows as "1KB", and 5,500,000 bytes shows as
                         // "5MB", because 5,500,000 / 1,048,576 is about 5.24.
-                        if (bytelength < 1024)
+                        if (obj.Result < 1024)
                         {
                             _Size = $"{obj.Result}B";
                         }
-                        else if (bytelength >= 1024 && bytelength < 1048576)
+                        else if (obj.Result >= 1024 && obj.Result < 1048576)
                         {
                             _Size = $"{obj.Result / 1024}KB";
                         }
