@@ -15,7 +15,7 @@ namespace Internet
         /// <summary>
         /// Creates the Java object lazily so that every call below shares one instance.
         /// </summary>
-        private void getJ()
+        private void initJavaObject()
         {
 
             if (javaObject == null)
@@ -26,7 +26,7 @@ namespace Internet
 
         public void startListener(string[] actions, UnityBroadcastListener listener)
         {
-            getJ();
+            initJavaObject();
             // Registration happens before the listener is set, so an event arriving between the
             // two calls finds no listener.
             // Wrapped in object[] so the array reaches Java as one String[] argument, not as
@@ -36,7 +36,7 @@ namespace Internet
             javaObject.Call("setListener", adapter);
         }
 
-        public void stopLitener()
+        public void stopListener()
         {
             // Calling this before startListener throws, because the Java object is still null.
             javaObject.Call("stop");

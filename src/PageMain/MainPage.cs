@@ -26,7 +26,7 @@ namespace PageMain
             /// Not read by any code in this class.
             /// </summary>
             private bool _ChildScrollable;
-            public IntentMontior montior= null;
+            public IntentMonitor monitor= null;
 
             /// <summary>
             /// A single promise instance shared by every back press. onWillPop returns it each
@@ -38,10 +38,10 @@ namespace PageMain
             {   
                 base.initState();
                 // 开启管理器
-                if (montior == null)
+                if (monitor == null)
                 {
-                    montior = new IntentMontior();
-                    montior.start();
+                    monitor = new IntentMonitor();
+                    monitor.start();
                 }
                 
                 // GetInt returns 0 for a missing key, so a first run, or any stored value other
@@ -63,9 +63,9 @@ namespace PageMain
                 // state has already been torn down.
                 base.dispose();
                 // 关闭管理器
-                if (montior != null)
+                if (monitor != null)
                 {
-                    montior.stop();
+                    monitor.stop();
                 }
             }
             

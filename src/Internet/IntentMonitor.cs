@@ -8,7 +8,7 @@ namespace Internet
     /// Starts and stops an Android broadcast listener for connectivity changes and shows the
     /// network type as a toast.
     /// </summary>
-    public class IntentMontior
+    public class IntentMonitor
     {
 
         UnityBroadcastHelper helper;
@@ -19,7 +19,7 @@ namespace Internet
             if (helper == null)
             {
                 helper = new UnityBroadcastHelper();
-                helper.startListener(new string[] { "android.net.conn.CONNECTIVITY_CHANGE" }, new IBroadcastListener());
+                helper.startListener(new string[] { "android.net.conn.CONNECTIVITY_CHANGE" }, new ConnectivityListener());
             }
         }
 
@@ -28,12 +28,12 @@ namespace Internet
             if (helper != null)
             {
                 // The helper is dropped after stopping, so a later start call registers again.
-                helper.stopLitener();
+                helper.stopListener();
                 helper = null;
             }
         }
 
-        public class IBroadcastListener : UnityBroadcastHelper.UnityBroadcastListener
+        public class ConnectivityListener : UnityBroadcastHelper.UnityBroadcastListener
         {
             public void onReceiver(string action, Dictionary<string, string> dictionary)
             {
