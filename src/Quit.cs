@@ -5,7 +5,7 @@ public class Quit
     private Quit() { }
     private static UnityEngine.Object _obj = new UnityEngine.Object();
     private static Quit _instance = null;
-    public static Quit _getIntsance()
+    public static Quit _getInstance()
     {
         if (_instance == null)
         {

@@ -80,8 +80,8 @@ public class DeviceHelperTests
     public void QuitSendsTheActiveCountToTheActivity()
     {
         Device.Calls.Clear();
-        Quit._getIntsance()._setActive();
-        Quit._getIntsance()._setActive();
+        Quit._getInstance()._setActive();
+        Quit._getInstance()._setActive();
         Assert.Equal(new[] { "setIsActive 2", "setIsActive 1" }, Device.Calls);
     }
 }
