@@ -165,7 +165,7 @@ namespace Common
                         }
                     )
                 ),
-                onWillPop: () => { return bp; }
+                onWillPop: () => { return backPressPromise; }
             );
         }
 
@@ -173,7 +173,7 @@ namespace Common
         /// Every back press gets this same promise. Nothing shown here resolves it, so the future
         /// from onWillPop stays pending and the back button never pops this route.
         /// </summary>
-        private readonly Promise<bool> bp = new Promise<bool>(true);
+        private readonly Promise<bool> backPressPromise = new Promise<bool>(true);
     }
 
 }

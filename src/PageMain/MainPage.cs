@@ -32,7 +32,7 @@ namespace PageMain
             /// A single promise instance shared by every back press. onWillPop returns it each
             /// time, and both exit buttons call Done on it.
             /// </summary>
-            private readonly Promise<bool> bp = new Promise<bool>(true);
+            private readonly Promise<bool> backPressPromise = new Promise<bool>(true);
 
             public override void initState()
             {   
@@ -169,7 +169,7 @@ namespace PageMain
                                                             onTap: ()=>{
                                                                 // Confirm ends the process through Application.Quit,
                                                                 // which has no effect inside the editor.
-                                                                bp.Done();
+                                                                backPressPromise.Done();
                                                                 Application.Quit();
                                                                 return;
                                                             }
@@ -192,7 +192,7 @@ namespace PageMain
                                                                 )
                                                             ),
                                                             onTap: ()=>{
-                                                                bp.Done();
+                                                                backPressPromise.Done();
                                                                 // Cancel pops only the confirm dialog, and the main
                                                                 // page stays.
                                                                 Navigator.of(context).pop();
@@ -207,7 +207,7 @@ namespace PageMain
                                 }
                             )
                         );
-                        return bp;
+                        return backPressPromise;
                     }
                     
                 );
@@ -257,14 +257,14 @@ namespace PageMain
                         // Passes the builder context of this widget so the dialog opens on the
                         // navigator that holds MainPage.
                         DialogUtils.showDialog(context1, true,
-                            buildContext => new StateParentCheckDialog()
+                            buildContext => new ParentCheckDialog()
                         );
                     }
                 );
             }
         }
 
-        class StateParentCheckDialog : StatefulWidget
+        class ParentCheckDialog : StatefulWidget
         {
             /// <summary>
             /// Created once per widget instance and handed to the state's constructor. The puzzle
@@ -272,17 +272,17 @@ namespace PageMain
             /// redraw the same question.
             /// </summary>
             public ParentCheckUtil parentCheckUtil = new ParentCheckUtil();
-            public override State createState() => new ParentCheckDialog(parentCheckUtil);
+            public override State createState() => new StateParentCheckDialog(parentCheckUtil);
         }
 
         /// <summary>
         /// Parent gate: a single-digit multiplication that the parent answers on a ten-key pad
         /// before the parent section opens.
         /// </summary>
-        class ParentCheckDialog : State<StateParentCheckDialog>
+        class StateParentCheckDialog : State<ParentCheckDialog>
         {   
             ParentCheckUtil parentCheckUtil;
-            public ParentCheckDialog(ParentCheckUtil pcUtil)
+            public StateParentCheckDialog(ParentCheckUtil pcUtil)
             {
                 parentCheckUtil = pcUtil;
             }
