@@ -13,8 +13,7 @@ namespace Common
             using (AndroidJavaObject jo =
                 new AndroidJavaObject("com.unity.android.helper.internet.UnityBroadcastHelper"))
             {
-                bool isNotch = jo.Call<bool>("hasNotch");
-                return isNotch;
+                return jo.Call<bool>("hasNotch");
             }
         }
     }

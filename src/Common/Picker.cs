@@ -42,15 +42,14 @@ namespace Common
 
 	class _StatePicker : Unity.UIWidgets.widgets.State<Picker> {
 		public override Unity.UIWidgets.widgets.Widget build(Unity.UIWidgets.widgets.BuildContext context) {
-			EdgeInsets paddingPadding = EdgeInsets.all(6.0f);
             return new Unity.UIWidgets.widgets.Container(
 					key: null, 
 					alignment: Unity.UIWidgets.painting.Alignment.center, 
-					padding: paddingPadding,
+					padding: EdgeInsets.all(6.0f),
                     width: null, 
 					height: 200, 
 					child: new CupertinoPicker(
-							itemExtent: (float)33.0f, 
+							itemExtent: 33.0f, 
 							onSelectedItemChanged: (int index) => {
 								// onChanged is optional, so a null callback simply ignores
 								// scrolling.
