@@ -184,7 +184,7 @@ namespace PageMain
                             crossAxisAlignment: CrossAxisAlignment.start,
                             children: new List<Widget>()
                             {
-                                _getFirst(_finder.data),
+                                _getFirstItem(_finder.data),
                                 new Container(
                                     width: 400,
                                     height: 268,
@@ -205,7 +205,7 @@ namespace PageMain
             );
         }
 
-        Widget _getFirst(List<FinderItem> _items)
+        Widget _getFirstItem(List<FinderItem> _items)
         {
             // A null or empty list yields an empty Text so the Row still has a child instead of
             // throwing on index 0.
@@ -339,7 +339,7 @@ namespace PageMain
         List<Widget> _CreateViewType2(List<FinderItem> _items)
         {
             List<Widget> _widgets = new List<Widget>();
-            // Starts at 1 because item 0 is already shown by _getFirst beside this grid.
+            // Starts at 1 because item 0 is already shown by _getFirstItem beside this grid.
             for (int i = 1; i < _items.Count; i++)
             {
                 FinderItem item = _items[i];
