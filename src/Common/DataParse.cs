@@ -5,7 +5,7 @@ namespace Common
 {
     // 数据解析
     [System.Serializable]
-    public class DataParser
+    public class ListenData
     {
         public List<PageData> data;
     }
