@@ -36,7 +36,7 @@ public class ServiceTests
         Assert.Contains(find.SelectMany(f => f.data), i => i.type == 2 && i.id == "a01");
         Assert.Contains(find.SelectMany(f => f.data), i => i.type == 3 && i.id == "pb01");
 
-        var albums = Get<ListenData>(BaseIP.LISTEN).data.SelectMany(p => p.data).ToList();
+        var albums = Get<DataParser>(BaseIP.LISTEN).data.SelectMany(p => p.data).ToList();
         Assert.Equal("6", albums.Single(a => a.id == "a03").price);
 
         var page1 = Get<SongData>(BaseIP.SHEET_DATA + "a01&page=1&pageSize=12").data;

@@ -189,7 +189,7 @@ namespace AudioPage
                     // The body is read as UTF-8 and passed through Utils._decrypt before JSON
                     // parsing; a parse failure throws inside the callback and the screen keeps
                     // loading.
-                    ListenData datas = JsonConvert.DeserializeObject<ListenData>(Utils._decrypt(System.Text.Encoding.UTF8.GetString(request.downloadHandler.data)));
+                    DataParser datas = JsonConvert.DeserializeObject<DataParser>(Utils._decrypt(System.Text.Encoding.UTF8.GetString(request.downloadHandler.data)));
                     updateContents(datas.data);
                 }
                 request.Dispose();

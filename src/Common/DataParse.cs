@@ -5,7 +5,7 @@ namespace Common
 {
     // 数据解析
     [System.Serializable]
-    public class ListenData
+    public class DataParser
     {
         public List<PageData> data;
     }
