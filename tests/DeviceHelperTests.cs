@@ -44,7 +44,7 @@ public class DeviceHelperTests
     [Fact]
     public void AConnectivityChangeShowsTheNetworkTypeOnlyWhileTheReminderIsOn()
     {
-        var monitor = new IntentMonitor();
+        var monitor = new IntentMontior();
         monitor.start();
         Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
         var extras = new Dictionary<string, string> { { "type", "mobile" } };

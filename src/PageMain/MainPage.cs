@@ -26,7 +26,7 @@ namespace PageMain
             /// Not read by any code in this class.
             /// </summary>
             private bool _ChildScrollable;
-            public IntentMonitor monitor= null;
+            public IntentMontior monitor= null;
 
             /// <summary>
             /// A single promise instance shared by every back press. onWillPop returns it each
@@ -40,7 +40,7 @@ namespace PageMain
                 // 开启管理器
                 if (monitor == null)
                 {
-                    monitor = new IntentMonitor();
+                    monitor = new IntentMontior();
                     monitor.start();
                 }
                 
@@ -257,14 +257,14 @@ namespace PageMain
                         // Passes the builder context of this widget so the dialog opens on the
                         // navigator that holds MainPage.
                         DialogUtils.showDialog(context1, true,
-                            buildContext => new ParentCheckDialog()
+                            buildContext => new StateParentCheckDialog()
                         );
                     }
                 );
             }
         }
 
-        class ParentCheckDialog : StatefulWidget
+        class StateParentCheckDialog : StatefulWidget
         {
             /// <summary>
             /// Created once per widget instance and handed to the state's constructor. The puzzle
@@ -272,17 +272,17 @@ namespace PageMain
             /// redraw the same question.
             /// </summary>
             public ParentCheckUtil parentCheckUtil = new ParentCheckUtil();
-            public override State createState() => new StateParentCheckDialog(parentCheckUtil);
+            public override State createState() => new ParentCheckDialog(parentCheckUtil);
         }
 
         /// <summary>
         /// Parent gate: a single-digit multiplication that the parent answers on a ten-key pad
         /// before the parent section opens.
         /// </summary>
-        class StateParentCheckDialog : State<ParentCheckDialog>
+        class ParentCheckDialog : State<StateParentCheckDialog>
         {   
             ParentCheckUtil parentCheckUtil;
-            public StateParentCheckDialog(ParentCheckUtil pcUtil)
+            public ParentCheckDialog(ParentCheckUtil pcUtil)
             {
                 parentCheckUtil = pcUtil;
             }

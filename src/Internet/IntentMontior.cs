@@ -8,7 +8,7 @@ namespace Internet
     /// Starts and stops an Android broadcast listener for connectivity changes and shows the
     /// network type as a toast.
     /// </summary>
-    public class IntentMonitor
+    public class IntentMontior
     {
 
         UnityBroadcastHelper helper;
@@ -19,7 +19,7 @@ namespace Internet
             if (helper == null)
             {
                 helper = new UnityBroadcastHelper();
-                helper.startListener(new string[] { "android.net.conn.CONNECTIVITY_CHANGE" }, new ConnectivityListener());
+                helper.startListener(new string[] { "android.net.conn.CONNECTIVITY_CHANGE" }, new IBroadcastListener());
             }
         }
 
@@ -33,7 +33,7 @@ namespace Internet
             }
         }
 
-        public class ConnectivityListener : UnityBroadcastHelper.UnityBroadcastListener
+        public class IBroadcastListener : UnityBroadcastHelper.UnityBroadcastListener
         {
             public void onReceiver(string action, Dictionary<string, string> dictionary)
             {
