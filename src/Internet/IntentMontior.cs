@@ -28,7 +28,7 @@ namespace Internet
             if (helper != null)
             {
                 // The helper is dropped after stopping, so a later start call registers again.
-                helper.stopLitener();
+                helper.stopListener();
                 helper = null;
             }
         }

@@ -26,22 +26,22 @@ namespace PageMain
             /// Not read by any code in this class.
             /// </summary>
             private bool _ChildScrollable;
-            public IntentMontior montior= null;
+            public IntentMontior monitor= null;
 
             /// <summary>
             /// A single promise instance shared by every back press. onWillPop returns it each
             /// time, and both exit buttons call Done on it.
             /// </summary>
-            private readonly Promise<bool> bp = new Promise<bool>(true);
+            private readonly Promise<bool> backPressPromise = new Promise<bool>(true);
 
             public override void initState()
             {   
                 base.initState();
                 // 开启管理器
-                if (montior == null)
+                if (monitor == null)
                 {
-                    montior = new IntentMontior();
-                    montior.start();
+                    monitor = new IntentMontior();
+                    monitor.start();
                 }
                 
                 // GetInt returns 0 for a missing key, so a first run, or any stored value other
@@ -63,9 +63,9 @@ namespace PageMain
                 // state has already been torn down.
                 base.dispose();
                 // 关闭管理器
-                if (montior != null)
+                if (monitor != null)
                 {
-                    montior.stop();
+                    monitor.stop();
                 }
             }
             
@@ -169,7 +169,7 @@ namespace PageMain
                                                             onTap: ()=>{
                                                                 // Confirm ends the process through Application.Quit,
                                                                 // which has no effect inside the editor.
-                                                                bp.Done();
+                                                                backPressPromise.Done();
                                                                 Application.Quit();
                                                                 return;
                                                             }
@@ -192,7 +192,7 @@ namespace PageMain
                                                                 )
                                                             ),
                                                             onTap: ()=>{
-                                                                bp.Done();
+                                                                backPressPromise.Done();
                                                                 // Cancel pops only the confirm dialog, and the main
                                                                 // page stays.
                                                                 Navigator.of(context).pop();
@@ -207,7 +207,7 @@ namespace PageMain
                                 }
                             )
                         );
-                        return bp;
+                        return backPressPromise;
                     }
                     
                 );
