@@ -89,7 +89,7 @@ public class AudioPlayerTests : IDisposable
         Playlist(5000, "m1", "m2", "m3");
         Mode(AudioPlayer.PLAYER_MODE_CYCLE);
         player.setPlayerIndex(0);
-        player.playPreviois(false);
+        player.playPrevious(false);
         Assert.Equal("m3", player.getPlayingItem().id);
         player.playNext(false);
         Assert.Equal("m1", player.getPlayingItem().id);
@@ -99,7 +99,7 @@ public class AudioPlayerTests : IDisposable
         Assert.Equal("m1", player.getPlayingItem().id);
         player.playNext(true);
         Assert.Equal("m2", player.getPlayingItem().id);
-        player.playPreviois(true);
+        player.playPrevious(true);
         Assert.Equal("m1", player.getPlayingItem().id);
 
         Mode(AudioPlayer.PLAYER_MODE_RANDOM);

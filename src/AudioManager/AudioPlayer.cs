@@ -40,7 +40,7 @@ namespace AudioManager
         }
 
 
-        private class IAudioPlayerListener : AudioPlayerListener
+        private class MainThreadListener : AudioPlayerListener
         {
             public void onProgress(int total, int current)
             {
@@ -232,7 +232,7 @@ namespace AudioManager
         private void setAudioPlayerListener()
         {
             getPlayer();
-            ListenerAdapter adapter = new ListenerAdapter(new IAudioPlayerListener());
+            ListenerAdapter adapter = new ListenerAdapter(new MainThreadListener());
             player.Call("setListener", adapter);
         }
 
@@ -326,7 +326,7 @@ namespace AudioManager
         /// 加载上一首
         /// </summary>
         /// <param name="force">是否强制 true 忽略播放模式直接加载上一首</param>
-        public void playPreviois(bool force)
+        public void playPrevious(bool force)
         {
             // Wraps backwards: with 5 songs, index 0 goes to 4.
             if (playerMode.Equals(PLAYER_MODE_CYCLE))

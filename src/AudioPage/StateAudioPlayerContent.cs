@@ -359,7 +359,7 @@ namespace AudioPage {
                                                             height: 50),
                                                         onTap: () => {
                                                             AudioPlayer.getInstance()
-                                                                .playPreviois(true);
+                                                                .playPrevious(true);
                                                         })
                                                 ),
                                                 new SizedBox(
