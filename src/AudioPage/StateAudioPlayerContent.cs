@@ -341,7 +341,7 @@ namespace AudioPage {
                                                     margin: EdgeInsets.only(0, 30, 0, 0),
                                                     child: new GestureDetector(
                                                         child: Image.asset(
-                                                            this.getPlayerMode(),
+                                                            this.getPlayerModeIcon(),
                                                             width: 50,
                                                             height: 50),
                                                         onTap: () => {
@@ -402,7 +402,7 @@ namespace AudioPage {
                                                             // 500 ms.
                                                             Unity.UIWidgets.material.DialogUtils.showGeneralDialog(context,
                                                                 this._GetPageRouteBuilder, true, null,
-                                                                TimeSpan.FromMilliseconds(500), (context1, animation, _sceondary, child) => {
+                                                                TimeSpan.FromMilliseconds(500), (context1, animation, secondaryAnimation, child) => {
                                                                         return new FractionalTranslation(
                                                                             translation: new Offset(1.0f - animation.value, 0.0f),
                                                                             child: child
@@ -456,7 +456,7 @@ namespace AudioPage {
                                                             )
                                                         ),
                                                         child: new Slider(
-                                                            value: System.Convert.ToSingle(currentDuration),
+                                                            value: currentDuration,
                                                             onChanged: (v) => {
                                                                 // The seek goes to the player first, then
                                                                 // currentDuration is set locally. The thumb follows
@@ -468,7 +468,7 @@ namespace AudioPage {
                                                                 });
                                                             },
                                                             min: 0,
-                                                            max: totalDuration==0?1:System.Convert.ToSingle(totalDuration),
+                                                            max: totalDuration==0?1:totalDuration,
                                                             divisions: 0,
                                                             activeColor: CColor.a9,
                                                             inactiveColor: CColor.a10)
@@ -525,7 +525,7 @@ namespace AudioPage {
         /// Any unrecognised or cycle mode maps to the cycle icon. playerMode must be non-null,
         /// because Equals is called on it.
         /// </summary>
-        public string getPlayerMode() {
+        public string getPlayerModeIcon() {
             if (playerMode.Equals(AudioPlayer.PLAYER_MODE_CYCLE)) {
                 return "ic_cycle";
             }
