@@ -23,7 +23,7 @@ namespace AudioPage
     /// </summary>
     class _StateAudioFloatBtn : SingleTickerProviderStateMixin<AudioFloatBtn>
     {
-        private bool _IsActive;
+        private bool _Deactivate;
         private Song _PlayingItem;
         private AnimationController _controller;
         public override void initState()
@@ -56,7 +56,7 @@ namespace AudioPage
                         // On completion the controller resets to 0 and runs forward again, so the
                         // cover keeps spinning with no end.
                         case AnimationStatus.completed:
-                            Debug.LogError($"restart anim");
+                            Debug.LogError("restart anim");
                             _controller.reset();
                             _controller.forward();
                             break;
@@ -79,8 +79,8 @@ namespace AudioPage
             base.deactivate();
             // The flag flips on every deactivate rather than being set, so it alternates; the
             // controller is reset only on calls that set it true.
-            _IsActive = !_IsActive;
-            if (_IsActive)
+            _Deactivate = !_Deactivate;
+            if (_Deactivate)
             {
                 _controller.reset();
             }
@@ -97,7 +97,7 @@ namespace AudioPage
         {
             // Forward is skipped while already animating, so repeated dependency changes do not
             // restart the turn.
-            if (_IsActive == false && _PlayingItem != null)
+            if (_Deactivate == false && _PlayingItem != null)
             {
                 if (_controller.isAnimating)
                 {
@@ -113,7 +113,7 @@ namespace AudioPage
             // scope.
             using (WindowProvider.of(context).getScope())
             {
-                if (_IsActive) return;
+                if (_Deactivate) return;
                 setState(() =>
                 {
                     _PlayingItem = song;
