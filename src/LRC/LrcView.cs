@@ -20,7 +20,7 @@ namespace LRC
     /// </summary>
     public class LrcView : StatefulWidget
     {
-        _StateLrcView lrcView;
+        _StateLrcView state;
 
         public string id;
         public string src;
@@ -33,23 +33,23 @@ namespace LRC
         {
             this.id = id;
             this.src = src;
-            if (lrcView != null) lrcView.SetMsg(id, src);
+            if (state != null) state.SetMsg(id, src);
         }
 
         public void UpdateProgress(int current)
         {
-            if (lrcView != null) lrcView.UpdateProgress(current);
+            if (state != null) state.UpdateProgress(current);
         }
 
         public override State createState()
         {
             // The state is created once and reused, so every later createState returns the same
             // instance and its loaded lyrics.
-            if (lrcView == null)
+            if (state == null)
             {
-                lrcView = new _StateLrcView();
+                state = new _StateLrcView();
             }
-            return lrcView;
+            return state;
         }
     }
 
@@ -62,7 +62,7 @@ namespace LRC
         /// Shared lock for every instance, so progress updates in all lyric views run one at a
         /// time.
         /// </summary>
-        static UnityEngine.Object obj = new UnityEngine.Object();
+        static UnityEngine.Object progressLock = new UnityEngine.Object();
         /// <summary>
         /// Cancels any load in flight and clears the old lyrics before starting a new one. An empty
         /// id or src shows the not-found text.
@@ -122,16 +122,16 @@ namespace LRC
         public void UpdateProgress(int current)
         {
 #pragma warning disable 0420
-            lock (obj)
+            lock (progressLock)
             {
                 if (lrc != null && lrc.lrcItems != null && lrc.lrcItems.Count > 0)
                 {
                     // Rounds to the nearest second, for example 12600 ms becomes 13.
-                    int durationSecond = Convert.ToInt32(current * 1.0f / 1000);
+                    int currentSecond = Convert.ToInt32(current * 1.0f / 1000);
 
                     for (int i = 0; i < lrc.lrcItems.Count; i++)
                     {
-                        if (durationSecond == Convert.ToInt32(lrc.lrcItems[i].duration))
+                        if (currentSecond == Convert.ToInt32(lrc.lrcItems[i].time))
                         {
                             setState(() =>
                             {
@@ -206,7 +206,7 @@ namespace LRC
 
                    // Turns the list position into a lyric index by skipping the leading spacer.
                    int _index = index - 1;
-                   var data = lrc.lrcItems[_index].world;
+                   var data = lrc.lrcItems[_index].text;
                    return getItem(data, _index);
                },
                itemCount: _count + 2,
@@ -390,19 +390,19 @@ namespace LRC
             }
             else
             {
-                long inerLen = getHttpFileLength(_src);
+                long remoteLen = getHttpFileLength(_src);
                 FileStream _fs = System.IO.File.OpenRead(path); //读歌词
                 long localLen = _fs.Length;
                 _fs.Close();
 
-                if (inerLen > 0)
+                if (remoteLen > 0)
                 {
-                    if (inerLen == localLen)
+                    if (remoteLen == localLen)
                     {
                         //本地无需下载歌词
                         parseLrc(path);
                     }
-                    else if (localLen > inerLen)
+                    else if (localLen > remoteLen)
                     {
                         //文件损坏 删除本地
                         System.IO.File.Delete(path);
@@ -547,7 +547,7 @@ namespace LRC
 
                         }
                         // In time order, as the lines are shown and followed.
-                        lrc.lrcItems = lrc.lrcItems.OrderBy(item => item.duration).ToList();
+                        lrc.lrcItems = lrc.lrcItems.OrderBy(item => item.time).ToList();
 
                         using (WindowProvider.of(context).getScope())
                         {
@@ -618,9 +618,9 @@ namespace LRC
 
         class LrcItem
         {
-            public double duration { get; set; }
+            public double time { get; set; }
 
-            public string world { get; set; }
+            public string text { get; set; }
 
         }
 
@@ -641,9 +641,9 @@ namespace LRC
             _line = _line.Replace("[", "");
             string[] arr = _line.Split(']');
 
-            model.world = arr[1];
+            model.text = arr[1];
             // The "00:" prefix makes TimeSpan read the tag as hours:minutes:seconds.
-            model.duration = TimeSpan.Parse("00:" + arr[0]).TotalSeconds;
+            model.time = TimeSpan.Parse("00:" + arr[0]).TotalSeconds;
             return model;
         }
         #endregion
