@@ -46,7 +46,7 @@ namespace AudioPage {
             // The first page is requested here without setting isLoadingMore. A bottom hit before
             // it returns could therefore start a second request for page 1.
             this.getSongs();
-            this.checkoutCollectState();
+            this.checkCollectState();
             this._scrollController.addListener(() => {
                 // The equality test fires only when the list is scrolled exactly to its end. If
                 // the position stops short of maxScrollExtent, no page is requested.
@@ -129,7 +129,7 @@ namespace AudioPage {
         /// Marked async but contains no await, so it runs synchronously. It calls setState from
         /// initState, before the first build.
         /// </summary>
-        async void checkoutCollectState() {
+        async void checkCollectState() {
             var state = SqliteHelper.GetInstance().CheckAlbumCollectState(album.id);
             this.setState(() => { isAlbumCollected = state; });
         }

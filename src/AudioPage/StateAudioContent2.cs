@@ -64,7 +64,7 @@ namespace AudioPage
             // The first page is requested immediately. The list shows "加载中..." until `datas`
             // becomes non-empty.
             getSongs();
-            checkoutCollectState();
+            checkCollectState();
             // Fires whenever the list is scrolled exactly to its maximum extent, and that is what
             // triggers the next page load.
             _scrollController.addListener(delegate
@@ -94,7 +94,7 @@ namespace AudioPage
 
         private void _TipPay()
         {
-            if (Convert.ToDouble((album.price)) > 0)
+            if (Convert.ToDouble(album.price) > 0)
             {
                 bool isHavePayed = PayTool.GetInstance()._isHavePayed(album.id);
                 bool subscripted = PayTool.GetInstance()._isSubscribedState();
@@ -165,7 +165,7 @@ namespace AudioPage
             this._Deactivate = !_Deactivate;
         }
 
-        private async void checkoutCollectState()
+        private async void checkCollectState()
         {
             // Reads the album's collected state from the local database. The heart button is first
             // built from this value.
@@ -259,7 +259,7 @@ namespace AudioPage
                                                             ),
 
                                                             new Offstage(
-                                                            offstage: !(Convert.ToDouble((album.price)) > 0),
+                                                            offstage: !(Convert.ToDouble(album.price) > 0),
                                                             child:Image.asset("ic_vip_tag",
                                                                 width: 30,
                                                                 height: 20,
