@@ -40,7 +40,7 @@ namespace AudioManager
         }
 
 
-        private class MainThreadListener : AudioPlayerListener
+        private class IAudioPlayerListener : AudioPlayerListener
         {
             public void onProgress(int total, int current)
             {
@@ -232,7 +232,7 @@ namespace AudioManager
         private void setAudioPlayerListener()
         {
             getPlayer();
-            ListenerAdapter adapter = new ListenerAdapter(new MainThreadListener());
+            ListenerAdapter adapter = new ListenerAdapter(new IAudioPlayerListener());
             player.Call("setListener", adapter);
         }
 
