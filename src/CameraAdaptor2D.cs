@@ -39,7 +39,7 @@ public class CameraAdaptor2D : MonoBehaviour
         initOrthoSize = initHeight / 100.0f / 2.0f;
         //因为背景的尺寸可以是任意宽高比，为了防止背景显示出镜头外面的空白，需要动态调整摄像机的正交大小。
         // 计算初始摄像机正交大小
-        float factWidthHeightRatio = initWidth / initHeight;//取得图片宽高比
+        float initWidthHeightRatio = initWidth / initHeight;//取得图片宽高比
         // The screen size is read only when this runs, so a later resolution change needs another
         // DoAdjustLogic call.
         factWidth = Screen.width;
@@ -49,7 +49,7 @@ public class CameraAdaptor2D : MonoBehaviour
         // = 4.32.
         float screenWidthHeightRatio = factWidth / factHeight;//取得现在屏幕宽高比
         // 判断当前屏幕宽高比是否小于图片宽高比
-        if (screenWidthHeightRatio < factWidthHeightRatio)
+        if (screenWidthHeightRatio < initWidthHeightRatio)
         {
             // 如果当前屏幕宽高比小于图片宽高比，直接使用图片的高度计算摄像机宽高
             factOrthoSize = initOrthoSize;

@@ -26,5 +26,5 @@ public class SimulateLeaf : MonoBehaviour
     public Camera preCamera;
     public Camera currCamera;
     public Camera nextCamera;
-    SceneGateKeeper sce = new SceneGateKeeper();
+    SceneGateKeeper sceneGateKeeper = new SceneGateKeeper();
 }

@@ -12,7 +12,7 @@ public class TexAdaptiveScreen : MonoBehaviour
     [CustomLabelAttribute("摄像机是否正在移动")]
     public bool cameraChange;
     
-    private Dictionary<string, Vector2> dic = new Dictionary<string, Vector2>();
+    private Dictionary<string, Vector2> screenPointByName = new Dictionary<string, Vector2>();
     Vector3 adapObjWorldPoint;
     Vector2 adapObjScreenPoint;
     float screenSize;
@@ -41,7 +41,7 @@ public class TexAdaptiveScreen : MonoBehaviour
             adapObj[i].transform.position = new Vector3(adapObjWorldPoint.x, adapObjWorldPoint.y, 0);
             // Points are keyed by object name, so the names must be unique; Add throws on a
             // duplicate.
-            dic.Add(adapObj[i].name, adapObjPoint);
+            screenPointByName.Add(adapObj[i].name, adapObjPoint);
         }
         
     }
@@ -55,7 +55,7 @@ public class TexAdaptiveScreen : MonoBehaviour
                 Vector2 adapObjWillPoint;
                 // Re-projects the stored screen point every frame, so the object stays put on
                 // screen as the camera moves.
-                dic.TryGetValue(adapObj[i].name, out adapObjWillPoint);
+                screenPointByName.TryGetValue(adapObj[i].name, out adapObjWillPoint);
                 adapObjWorldPoint = Camera.main.ScreenToWorldPoint(adapObjWillPoint);
                 adapObj[i].transform.position = new Vector3(adapObjWorldPoint.x, adapObjWorldPoint.y, 0);
             }

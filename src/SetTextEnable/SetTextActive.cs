@@ -10,14 +10,14 @@ namespace SetTextEnable
         /// Copies of the two targets taken at start, so the toggle target can be swapped back and
         /// forth later.
         /// </summary>
-        GameObject gs1;
-        GameObject gs2;
+        GameObject firstTarget;
+        GameObject secondTarget;
 
         // Start is called before the first frame update
         void Start()
         {
-            gs2 = g2;
-            gs1 = g;
+            secondTarget = g2;
+            firstTarget = g;
         }
 
         // Update is called once per frame
@@ -46,12 +46,12 @@ namespace SetTextEnable
 
         public void ChangegTog2()
         {
-            g = gs2;
+            g = secondTarget;
         }
 
         public void ChangegTog()
         {
-            g = gs1;
+            g = firstTarget;
         }
     }
 }

@@ -1211,9 +1211,9 @@ namespace Evnero.Book
         /// </summary>
         private void OnPostRender()
         {
-            InitBrushes();
+            RecycleActiveBrushes();
         }
-        private void InitBrushes()
+        private void RecycleActiveBrushes()
         {
             for (int i = 0; i < activeBrushes.Count; i++)
             {
