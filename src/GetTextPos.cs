@@ -100,8 +100,7 @@ public class GetTextPos : MonoBehaviour
         yield return null;
         while (pos < textComp.text.Length)
         {
-            Vector3 resultvector3 = GetPosAtText(canvas, textComp, pos + 1);
-            go.transform.position = resultvector3;
+            go.transform.position = GetPosAtText(canvas, textComp, pos + 1);
             pos++;
             // Each Space press starts another run, and earlier runs keep going alongside it.
             yield return new WaitForSeconds(0.5f);

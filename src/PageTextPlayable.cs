@@ -129,20 +129,16 @@ public class PageTextControlTrack : TrackAsset
 {
     public override Playable CreateTrackMixer(PlayableGraph graph, GameObject go, int inputCount)
     {
-        IExposedPropertyTable resolver = graph.GetResolver();
         var playable = ScriptPlayable<PageTextControlMixerBehaviour>.Create(graph, inputCount);
 
         foreach (var c in GetClips())
         {
             var pageTextControlClip = (PageTextControlClip)c.asset;
-            var pageTextControlBehaviour = pageTextControlClip.template;
 
             // Change the displayed name of this clip.
-            var name = c.displayName;
             // The label shows the index, for example "ShowText 2". It is rebuilt every time the
             // mixer is created.
-            name = "ShowText " + pageTextControlClip.showTextIndex_.ToString();
-            c.displayName = name;
+            c.displayName = "ShowText " + pageTextControlClip.showTextIndex_.ToString();
         }
 
         return playable;

@@ -48,8 +48,7 @@ public class PlayableDirectorExtend : MonoBehaviour
                     // bound.
                     if (trackItem.GetType() == typeof(CinemachineTrack))
                     {
-                        CinemachineTrack ct = trackItem as CinemachineTrack;
-									pd.SetGenericBinding(ct, cineBrain);
+                        pd.SetGenericBinding(trackItem, cineBrain);
                     }
                 }
             }

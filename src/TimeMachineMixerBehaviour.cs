@@ -41,8 +41,7 @@ public class TimeMachineMixerBehaviour : PlayableBehaviour
             trigger a jump which loops back and forth (ie: MyMarker -> JumpToMarker  MyMarker -> JumpToMarker  MyMarker -> JumpToMarker)*/
             if (inputWeight > 0f && !input.clipExecuted  )
             {
-                var action = input.action;
-                switch (action)
+                switch (input.action)
                 {
                     case TimeMachineBehaviour.TimeMachineAction.JumpToMarker:
                     case TimeMachineBehaviour.TimeMachineAction.JumpToTime:
@@ -58,8 +57,7 @@ public class TimeMachineMixerBehaviour : PlayableBehaviour
                                 default:
                                     // The indexer throws KeyNotFoundException if no Marker clip
                                     // carries this label.
-                                    double newTime = markerClips[input.markerToJumpTo];
-                                    ((PlayableDirector)playable.GetGraph().GetResolver()).time = newTime;
+                                    ((PlayableDirector)playable.GetGraph().GetResolver()).time = markerClips[input.markerToJumpTo];
                                     break;
                             }
 

@@ -323,7 +323,7 @@ namespace Evnero.Book
                 {
                     if (effectPS.main.stopAction == ParticleSystemStopAction.Destroy)
                     {
-                        ParticleSystem particle = Instantiate(effectPS) as ParticleSystem;
+                        ParticleSystem particle = Instantiate(effectPS);
                         Vector3 pos = UnityEngine.Camera.main.ScreenToWorldPoint(Input.touches[0].position);
                         pos.z = 0;
                         particle.transform.position = pos;
@@ -779,7 +779,7 @@ namespace Evnero.Book
                 // runs once per press.
                 if (effectPS.main.stopAction == ParticleSystemStopAction.Destroy)
                 {
-                    ParticleSystem particle = Instantiate(effectPS) as ParticleSystem;
+                    ParticleSystem particle = Instantiate(effectPS);
                     Vector3 pos = UnityEngine.Camera.main.ScreenToWorldPoint(Input.mousePosition);
                     pos.z = 0;
                     particle.transform.position = pos;
@@ -1259,7 +1259,7 @@ namespace Evnero.Book
                 // Only the pool-empty case creates a new object. Pooled brushes are reused by
                 // taking the last entry, so growth stops at the most stamps used in a single
                 // frame.
-                brush = Instantiate(this.brush, pos, Quaternion.identity) as GameObject;
+                brush = Instantiate(this.brush, pos, Quaternion.identity);
             }
             brush.transform.position = pos;
             brush.transform.localScale = Vector3.one * radius;
