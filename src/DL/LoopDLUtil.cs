@@ -13,7 +13,7 @@ namespace DL
     /// </summary>
     public class LoopDLUtil
     {
-        private static UnityEngine.Object obj = new UnityEngine.Object();
+        private static UnityEngine.Object singleLock = new UnityEngine.Object();
         private static LoopDLUtil _instance = null;
 
         private DLTask _task;
@@ -39,7 +39,7 @@ namespace DL
         {
             if (_instance == null)
             {
-                lock (obj)
+                lock (singleLock)
                 {
                     if (_instance == null)
                     {

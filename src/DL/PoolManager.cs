@@ -18,7 +18,7 @@ namespace DL
         public event Action<string, int> DLStatusCallback;
         public event Action<string, int> DLPercentCallback;
 
-        private static UnityEngine.Object obj = new UnityEngine.Object();
+        private static UnityEngine.Object singleLock = new UnityEngine.Object();
         private static PoolManager _instance = null;
 
         // Shared by the caller's thread and the pool threads, so every use holds its lock.
@@ -33,7 +33,7 @@ namespace DL
         {
             if (_instance == null)
             {
-                lock (obj)
+                lock (singleLock)
                 {
                     if (_instance == null)
                     {
@@ -50,7 +50,7 @@ namespace DL
             lock (tokens)
             {
                 // Starting a song that is already running cancels the earlier job, so the latest
-                // request wins; the new job waits for the earlier one to end (see AddTask).
+                // request wins; the new job waits for the earlier one to end (see RunJob).
                 if (tokens.TryGetValue(song.id, out source))
                 {
                     source.Cancel();
@@ -63,7 +63,7 @@ namespace DL
                 Holder holder = new Holder();
                 holder.song = song;
                 holder.token = token;
-                ThreadPool.QueueUserWorkItem(AddTask, holder);
+                ThreadPool.QueueUserWorkItem(RunJob, holder);
                 // Added under the lock, which downloadEnd also takes, so a very fast job cannot
                 // end before this entry exists.
                 tokens.Add(song.id, source);
@@ -97,7 +97,7 @@ namespace DL
             }
         }
 
-        private void AddTask(System.Object info)
+        private void RunJob(System.Object info)
         {
             var holder = (info as Holder);
             var song = holder.song;
@@ -228,7 +228,7 @@ namespace DL
             HttpWebResponse httpWebResponse = null;
 
             //获取远程文件长度
-            long hLength = GetHeepFileLength(song.url);
+            long hLength = GetRemoteFileLength(song.url);
 
             // A length of -1 means the server gave none; that, like 0, downloads nothing.
             if (hLength <= 0)
@@ -368,7 +368,7 @@ namespace DL
         }
 
 
-        private long GetHeepFileLength(string src)
+        private long GetRemoteFileLength(string src)
         {
             long hLength = 0;
             HttpWebResponse httpWebResponse = null;
