@@ -36,9 +36,9 @@ public class DataTests
         foreach (var id in new[] { "a", "b", "c", "d" }) db.InsertAudioItem(new Song(id, "title " + id));
         Assert.True(db.CheckAudioCollectState("c"));
 
-        db.AlertAudioItemOrder("b", 1, 3);
+        db.MoveAudioItemDown("b", 1, 3);
         Assert.Equal("acdb", string.Concat(db.GetSongs().Select(s => s.id)));
-        db.AlertAudioItemOrder2("b", 3, 0);
+        db.MoveAudioItemUp("b", 3, 0);
         Assert.Equal("bacd", string.Concat(db.GetSongs().Select(s => s.id)));
         Assert.Equal(new[] { 0, 1, 2, 3 }, db.GetSongs().Select(s => s.order));
 

@@ -413,7 +413,7 @@ namespace Data
         /// become 1 and 2, and the track becomes 3. These two statements have no try/catch and no
         /// transaction.
         /// </summary>
-        public void AlertAudioItemOrder(string id, int from, int to)
+        public void MoveAudioItemDown(string id, int from, int to)
         {
             execute("update " + Tables.TABLE_COLLECT_AUDIO + " set orderNum = orderNum -1 " +
                     "where orderNum > @p0 and orderNum <= @p1", from, to);
@@ -426,7 +426,7 @@ namespace Data
         /// place, including the moving track itself, and then the track is set to position to.
         /// Example: with from=3 and to=1, rows 1 and 2 become 2 and 3, and the track becomes 1.
         /// </summary>
-        public void AlertAudioItemOrder2(string id, int from, int to)
+        public void MoveAudioItemUp(string id, int from, int to)
         {
             execute("update " + Tables.TABLE_COLLECT_AUDIO + " set orderNum = orderNum + 1 " +
                     "where orderNum >= @p0 and orderNum <= @p1", to, from);

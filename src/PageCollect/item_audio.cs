@@ -58,10 +58,10 @@ namespace  PageCollect
                         // Downward and upward moves shift the rows in between in opposite
                         // directions, hence two separate database calls; when the indexes are
                         // equal nothing is written.
-                        SqliteHelper.GetInstance().AlertAudioItemOrder(datas[oldIndex].id,oldIndex,newIndex);
+                        SqliteHelper.GetInstance().MoveAudioItemDown(datas[oldIndex].id,oldIndex,newIndex);
                     }else if (oldIndex > newIndex)
                     {
-                        SqliteHelper.GetInstance().AlertAudioItemOrder2(datas[oldIndex].id,oldIndex,newIndex);
+                        SqliteHelper.GetInstance().MoveAudioItemUp(datas[oldIndex].id,oldIndex,newIndex);
                     }
                     
                     // The list is reloaded from the database rather than reordered in memory, so
