@@ -54,7 +54,7 @@ namespace PageDL
             // The handlers are added once here and taken off in dispose, so events stop reaching
             // this state after it leaves the tree.
             LoopDLUtil.GetInstance()._dlStatus += DlStatusCallback;
-            LoopDLUtil.GetInstance()._dlProgress += DlProgresCallback;
+            LoopDLUtil.GetInstance()._dlProgress += DlProgressCallback;
             GetDatas();
         }
 
@@ -62,14 +62,14 @@ namespace PageDL
         {
             base.dispose();
             LoopDLUtil.GetInstance()._dlStatus -= DlStatusCallback;
-            LoopDLUtil.GetInstance()._dlProgress -= DlProgresCallback;
+            LoopDLUtil.GetInstance()._dlProgress -= DlProgressCallback;
         }
 
         /// <summary>
         /// Download events only record which id changed; the percent and status shown in every row
         /// are read again from Sqlite on each build, so a rebuild is what picks up new values.
         /// </summary>
-        void DlProgresCallback(string id, int percent)
+        void DlProgressCallback(string id, int percent)
         {
             // The callbacks are raised by LoopDLUtil, so setState runs inside the window scope
             // taken from this state's context.
@@ -211,7 +211,7 @@ namespace PageDL
                 {
                     new Offstage(
                         offstage:  status != DL.Status.STATUS_WAITING,
-                        child: _getStatus("等待下载")
+                        child: _getStatusText("等待下载")
                     ),
                     new Offstage(
                         offstage:  status != DL.Status.STATUS_ERROR,
@@ -223,7 +223,7 @@ namespace PageDL
                     ),
                     new Offstage(
                         offstage:  status != DL.Status.STATUS_FINISHED,
-                        child: _getStatus("")
+                        child: _getStatusText("")
                     ),
                     new Offstage(
                         offstage:  status != DL.Status.STATUS_DOWNLOADING,
@@ -233,7 +233,7 @@ namespace PageDL
             );
         }
 
-        Widget _getStatus(string msg)
+        Widget _getStatusText(string msg)
         {
             return new Text(msg, style: new TextStyle(fontSize: 15, color: CColor.a3));
         }
@@ -264,7 +264,7 @@ namespace PageDL
                                     progressColor: CColor.a2
                                 ),
                                 child : new GestureDetector(
-                                    child: Image.asset(getState(status), width:24, height:24),
+                                    child: Image.asset(getStatusIcon(status), width:24, height:24),
                                     onTap: () =>{
                                         // Downloading and waiting both go to _StopTask; stopped or
                                         // error goes to _AddTask to start again. Finished has no
@@ -333,7 +333,7 @@ namespace PageDL
                 // The sweep is progress / max of a full turn, in radians, starting at -1.57 (about
                 // -π/2, twelve o'clock). With progress 25 and max 100 it is 360 * 25 / 100 * π /
                 // 180 ≈ 1.571, a quarter circle clockwise. max of 0 divides by zero.
-                canvas.drawArc(Rect.fromPoints(new Offset(0, 0), new Offset(24, 24)), -1.57f, Convert.ToSingle((float)360.0 * progress / max * Math.PI / 180), false, pPaint);
+                canvas.drawArc(Rect.fromPoints(new Offset(0, 0), new Offset(24, 24)), -1.57f, Convert.ToSingle(360f * progress / max * Math.PI / 180), false, pPaint);
             }
 
             /// <summary>
@@ -359,7 +359,7 @@ namespace PageDL
         /// <summary>
         /// Only downloading shows the in-progress icon; every other status shows the paused icon.
         /// </summary>
-        string getState(int status)
+        string getStatusIcon(int status)
         {
             if (status == DL.Status.STATUS_DOWNLOADING)
             {
