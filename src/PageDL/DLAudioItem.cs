@@ -13,7 +13,7 @@ namespace PageDL
         /// The latest state instance handed out by createState, kept so edit-mode changes can reach
         /// it.
         /// </summary>
-        private StateDlAudioItem pageDL;
+        private StateDlAudioItem state;
 
         private bool isEditMode;
 
@@ -29,9 +29,9 @@ namespace PageDL
         {
         
             isEditMode = !isEditMode;
-            if (pageDL != null)
+            if (state != null)
             {
-                pageDL.updateEditState(isEditMode);
+                state.updateEditState(isEditMode);
             }
         }
 
@@ -41,8 +41,8 @@ namespace PageDL
         /// </summary>
         public override State createState()
         {
-            pageDL = new StateDlAudioItem();
-            return pageDL;
+            state = new StateDlAudioItem();
+            return state;
         }
     }
 }

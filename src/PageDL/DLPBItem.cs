@@ -8,7 +8,7 @@ namespace PageDL
 {
     public class DLPBItem : StatefulWidget
     {
-        StateDLPBItem pageDL;
+        StateDLPBItem state;
         bool isEditMode;
         public bool GetIsEditMode()
         {
@@ -22,9 +22,9 @@ namespace PageDL
         public void updateEditState()
         {
             isEditMode = !isEditMode;
-            if (pageDL != null)
+            if (state != null)
             {
-                pageDL.updateEditState(isEditMode);
+                state.updateEditState(isEditMode);
             }
             
         }
@@ -33,10 +33,10 @@ namespace PageDL
         {
             // A new state object each time the tab view mounts the page again (it disposes a page
             // it switched away from); the latest one is kept, so the edit flag is pushed to it.
-            pageDL = new StateDLPBItem();
+            state = new StateDLPBItem();
             
 
-            return pageDL;
+            return state;
         }
     }
 }
