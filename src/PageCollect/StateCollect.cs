@@ -3,7 +3,6 @@ using Unity.UIWidgets.widgets;
 using Unity.UIWidgets.painting;
 using UnityEngine;
 using Unity.UIWidgets.ui;
-using Unity.UIWidgets.widgets;
 using Unity.UIWidgets.material;
 using Unity.UIWidgets.rendering;
 using System.Collections.Generic;

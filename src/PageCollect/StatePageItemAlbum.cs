@@ -93,7 +93,7 @@ namespace PageCollect
                                  height:24,
                                  child:new GestureDetector(
                                      child: new Image(image: new AssetImage("ic_delete")),
-                                     onTap: () => { if(datas.Remove(album)){SqliteHelper.GetInstance().DelAlbumItem(album.id);setState((() =>{ }));} })))
+                                     onTap: () => { if(datas.Remove(album)){SqliteHelper.GetInstance().DelAlbumItem(album.id);setState(() =>{ });} })))
                      }
                  ),
                  new Container(

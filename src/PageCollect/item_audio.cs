@@ -74,12 +74,12 @@ namespace  PageCollect
 
         List<Widget> getItems()
         {
-            List<Widget> rt = new List<Widget>();
+            List<Widget> items = new List<Widget>();
             foreach (var song in datas)
             {
                 // Keying by song id lets the reorderable list keep each row's identity across
                 // reloads; ids must be unique.
-                rt.Add(new Container(
+                items.Add(new Container(
                     key: new ValueKey<String>(song.id),
                     height: 48,
                     child: new Row(
@@ -176,7 +176,7 @@ namespace  PageCollect
                     }
                 )));
             }
-            return rt;
+            return items;
         }
 
         /// <summary>
@@ -185,12 +185,12 @@ namespace  PageCollect
         /// </summary>
         async void getDatas()
         {
-            var ls = SqliteHelper.GetInstance().GetSongs();
+            var songs = SqliteHelper.GetInstance().GetSongs();
             using (WindowProvider.of(context).getScope())
             {
                 setState(() =>
                 {
-                    datas = ls;
+                    datas = songs;
                 });
             }
         }
