@@ -90,7 +90,7 @@ namespace PageMine
         {
             // Five stops give the first colour the leftmost fifth of the bar; the rest stays one
             // solid colour.
-            var decoration1 = new BoxDecoration(
+            var decoration = new BoxDecoration(
                 gradient: new LinearGradient(
                     begin: Alignment.centerLeft,
                     end: Alignment.centerRight,
@@ -101,7 +101,7 @@ namespace PageMine
                 onTap: () => { Navigator.of(context).pop(); },
                 child: new Container(
                     padding: EdgeInsets.only(48, 0, 48, 0),
-                    decoration: decoration1,
+                    decoration: decoration,
                     child: new Row(
                         mainAxisAlignment: MainAxisAlignment.spaceAround,
                         crossAxisAlignment: CrossAxisAlignment.baseline,
