@@ -433,9 +433,7 @@ namespace Search
 
         private bool isDownloaded(Song song)
         {
-            bool isdone = 
-            SqliteHelper.GetInstance().CheckDLAudioItem(song.id);
-            return isdone;
+            return SqliteHelper.GetInstance().CheckDLAudioItem(song.id);
         }
 
         private int expandItemIndex = -1;
