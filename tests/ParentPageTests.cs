@@ -178,17 +178,17 @@ public class ParentPageTests
             new[] { Constants.KEY_LOCK_TIMER_FIRST, Constants.KEY_LOCK_TIMER_SECOND, Constants.KEY_LOCK_TIMER_THIRD, Constants.KEY_LOCK_TIMER_FOURTH }
                 .Select(k => PlayerPrefs.GetString(k)));
         Assert.True(control._IsInControlTime());
-        Assert.True(control._CanPlay());
+        Assert.True(control._IsPlayBlocked());
 
         TextScreen.Switch(Screen.After("禁播时段", "switch"));
-        Assert.False(control._CanPlay());
+        Assert.False(control._IsPlayBlocked());
 
         // Five minutes played is still within a limit of five; one more is over it.
         Play(control, 5);
-        Assert.False(control._CanPlay());
+        Assert.False(control._IsPlayBlocked());
         Play(control, 1);
         Assert.True(control._IsOutOfPlayerDuration());
-        Assert.True(control._CanPlay());
+        Assert.True(control._IsPlayBlocked());
 
         PlayerPrefs.DeleteKey(Constants.KEY_PLAYER_TIMER);
         PlayerPrefs.SetInt(Constants.KEY_PLAYER_PLAYED_DURATION, 0);

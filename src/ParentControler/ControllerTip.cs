@@ -33,14 +33,14 @@ namespace ParentControler
     {
         public override Widget build(BuildContext context)
         {
-            List<Widget> widgets1 = new List<Widget>();
-            widgets1.Add(
+            List<Widget> children = new List<Widget>();
+            children.Add(
                         new Center(
                             child: new Text( data: widget.msg,
                               style: new TextStyle(fontSize: 14, color: CColor.a3)
                             )
                         ));
-            widgets1.Add(
+            children.Add(
                         new GestureDetector(
                               onTap: ()=>{
                                   // Tapping confirm only pops the current route; no value is
@@ -67,7 +67,7 @@ namespace ParentControler
                         ),
                         child:new Column(
                         mainAxisAlignment: MainAxisAlignment.spaceAround,
-                        children: widgets1)
+                        children: children)
                     )
                 }
             );

@@ -13,10 +13,10 @@ namespace ParentControler
     public class ParentControler
     {
         /// <summary>
-        /// Despite the name, true means playback is blocked: either inside a locked window or over
+        /// True means playback is blocked: either inside a locked window or over
         /// the daily limit.
         /// </summary>
-        public bool _CanPlay()
+        public bool _IsPlayBlocked()
         {
             if(_IsInControlTime() || _IsOutOfPlayerDuration())
             {
