@@ -15,7 +15,7 @@ namespace PageParent
 {
   /// <summary>
   /// Dialog for choosing the hour and minute of a playback-blocking time. Confirm stores it as
-  /// "HH:mm" in PlayerPrefs under TAG and calls onDismiss(true); cancel only pops the route, so
+  /// "HH:mm" in PlayerPrefs under prefsKey and calls onDismiss(true); cancel only pops the route, so
   /// onDismiss is not called.
   /// </summary>
   public class TimerPickerDialog : StatefulWidget
@@ -23,14 +23,14 @@ namespace PageParent
         /// <summary>
         /// PlayerPrefs key that the chosen time is written to.
         /// </summary>
-        public string TAG;
+        public string prefsKey;
         /// <summary>
         /// Called with true after the time is saved; may be null.
         /// </summary>
         public ValueChanged<bool> onDismiss;
-        public TimerPickerDialog(string tag, ValueChanged<bool> onDismiss)
+        public TimerPickerDialog(string prefsKey, ValueChanged<bool> onDismiss)
         {
-            this.TAG = tag;
+            this.prefsKey = prefsKey;
             this.onDismiss = onDismiss;
         }
 
@@ -236,13 +236,13 @@ namespace PageParent
         /// <summary>
         /// Row height matches the picker's itemExtent of 33, so each row fills one slot exactly.
         /// </summary>
-        Widget getItem(int index, string extra)
+        Widget getItem(int value, string unit)
         {
             return new Container(
                 alignment: Alignment.center,
                 height: 33,
                 child: new Text(
-                   getMsg(index, extra),
+                   getMsg(value, unit),
                     style: new TextStyle(
                         color: CColor.a6,
                         fontSize: 13
@@ -258,14 +258,14 @@ namespace PageParent
         /// Pads to two digits and adds the unit suffix, e.g. 7 with "时" becomes "07时" and 15
         /// becomes "15时".
         /// </summary>
-        string getMsg(int msg, string extra)
+        string getMsg(int value, string unit)
         {
-            if (msg < 10)
+            if (value < 10)
             {
-                return "0" + System.Convert.ToString(msg) + extra;
+                return "0" + System.Convert.ToString(value) + unit;
             }
             
-            return System.Convert.ToString(msg) + extra;
+            return System.Convert.ToString(value) + unit;
         }
 
 
@@ -298,7 +298,7 @@ namespace PageParent
             
 
             // Overwrites any value already stored under the same key.
-            PlayerPrefs.SetString(widget.TAG,hourStr+":"+minStr);
+            PlayerPrefs.SetString(widget.prefsKey,hourStr+":"+minStr);
             if (widget.onDismiss != null){
                 widget.onDismiss(true);
             }
