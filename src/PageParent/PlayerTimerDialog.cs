@@ -52,12 +52,12 @@ namespace PageParent
         /// Matches datas[0] because the wheel starts at item 0; confirming without scrolling
         /// therefore stores -1 (no limit).
         /// </summary>
-        int prePlayerTimer = -1;
+        int selectedLimit = -1;
         FixedExtentScrollController _controller;
         public override void initState()
         {
             base.initState();
-            prePlayerTimer = -1;
+            selectedLimit = -1;
             // Starts on the first row rather than the saved preference, so a previous choice is
             // not preselected.
             _controller = new FixedExtentScrollController(initialItem: 0);
@@ -101,7 +101,7 @@ namespace PageParent
                                  onSelectedItemChanged: (index)=>{
                                     // With looping on, the index still falls within datas, so it
                                     // maps straight to the minute value.
-                                    prePlayerTimer = datas[index];
+                                    selectedLimit = datas[index];
                                  }, //滑动后的回调，滑动结束后返回当前选中item的索引
                                  children: getChildren(), //通过该列表来加载内部的多个item
                                  useMagnifier: false,
@@ -117,7 +117,7 @@ namespace PageParent
                          new GestureDetector(child: new Container(alignment: Alignment.center,width: 90, height: 26, decoration: new BoxDecoration(borderRadius: BorderRadius.all(13), color: CColor.a2), child: new Text("确定", style: new TextStyle(fontSize: 14, color: CColor.a9))),onTap: ()=>{
                                   // Saved before notifying the caller, so onDismiss can read the
                                   // new value from PlayerPrefs.
-                                  PlayerPrefs.SetInt(Common.Constants.KEY_PLAYER_TIMER, prePlayerTimer);
+                                  PlayerPrefs.SetInt(Common.Constants.KEY_PLAYER_TIMER, selectedLimit);
                                   if(widget.onDismiss != null){widget.onDismiss(true);}
                                 // Pop comes last, after the save and callback, so both run while
                                 // the dialog is still mounted.

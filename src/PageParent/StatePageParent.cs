@@ -52,7 +52,7 @@ namespace PageParent
             base.initState();
             // The stored values are loaded here, before the first build, so the labels never show
             // the field initializers.
-            getMsg();
+            loadSettings();
             // Only a stored 1 turns the switch on. A missing key falls back to 0, so blocked
             // periods start switched off.
             isLockPlayerTime = PlayerPrefs.GetInt(Constants.KEY_LOCK_PLAYER, 0) == 1;
@@ -66,7 +66,7 @@ namespace PageParent
         /// <returns></returns>
         string getWatchTime(int time)
         {
-            // -1 is the marker for no daily limit. It is the default both in getMsg and after the
+            // -1 is the marker for no daily limit. It is the default both in loadSettings and after the
             // dialog closes.
             if (time == -1)
                 return "不限时";
@@ -78,7 +78,7 @@ namespace PageParent
         /// <summary>
         /// 从本地获取数据
         /// </summary>
-        private void getMsg()
+        private void loadSettings()
         {
             // Each time label falls back to "00:00" when its key has never been saved. The same
             // default is used when a dialog result is read back.
@@ -150,7 +150,7 @@ namespace PageParent
                                                                             // The dialog has already saved the chosen limit
                                                                             // under KEY_PLAYER_TIMER, so the page reads it back
                                                                             // rather than taking a value from the callback. The
-                                                                            // default -1 must match the one in getMsg, or an
+                                                                            // default -1 must match the one in loadSettings, or an
                                                                             // unset key would show differently after a reopen.
                                                                             watchTime = PlayerPrefs.GetInt(
                                                                                 Constants.KEY_PLAYER_TIMER, -1);
@@ -268,7 +268,7 @@ namespace PageParent
                                                                                         // writes the chosen time there itself. This rereads
                                                                                         // that same key so the label matches what is stored.
                                                                                         // The "00:00" default must stay the same as in
-                                                                                        // getMsg.
+                                                                                        // loadSettings.
                                                                                         lockTime1 = PlayerPrefs.GetString(
                                                                                             Constants.KEY_LOCK_TIMER_FIRST, "00:00");
 
@@ -395,7 +395,7 @@ namespace PageParent
 
                                                                                         // The start of the weekend range comes from
                                                                                         // KEY_LOCK_TIMER_THIRD, the same key given to the
-                                                                                        // dialog above. The default matches getMsg.
+                                                                                        // dialog above. The default matches loadSettings.
                                                                                         lockTime3 = PlayerPrefs.GetString(
                                                                                             Constants.KEY_LOCK_TIMER_THIRD, "00:00");
 
@@ -452,7 +452,7 @@ namespace PageParent
 
                                                                                         // The end of the weekend range comes from
                                                                                         // KEY_LOCK_TIMER_FOURTH, the same key given to the
-                                                                                        // dialog above. The default matches getMsg.
+                                                                                        // dialog above. The default matches loadSettings.
                                                                                         lockTime4 = PlayerPrefs.GetString(
                                                                                             Constants.KEY_LOCK_TIMER_FOURTH, "00:00");
 
