@@ -77,10 +77,10 @@ namespace PageParent {
                     new Row(
                         mainAxisAlignment: MainAxisAlignment.spaceEvenly,
                         children: new List<Widget>() {
-                            getPrivate("ic_vip_1"),
-                            getPrivate("ic_vip_2"),
-                            getPrivate("ic_vip_3"),
-                            getPrivate("ic_vip_4"),
+                            getBenefitIcon("ic_vip_1"),
+                            getBenefitIcon("ic_vip_2"),
+                            getBenefitIcon("ic_vip_3"),
+                            getBenefitIcon("ic_vip_4"),
                         }
                     ),
                     new GestureDetector(
@@ -217,15 +217,15 @@ namespace PageParent {
         }
 
         /// <summary>
-        /// The title is used directly as an image asset name. The 36x36 box with 8 padding on every
+        /// The image is an asset name. The 36x36 box with 8 padding on every
         /// side leaves 20x20 for the icon.
         /// </summary>
-        Widget getPrivate(string title) {
+        Widget getBenefitIcon(string image) {
             return new Container(
                 width: 36,
                 height: 36,
                 padding: EdgeInsets.all(8),
-                child: Image.asset(title, alignment: Alignment.center)
+                child: Image.asset(image, alignment: Alignment.center)
             );
         }
         
